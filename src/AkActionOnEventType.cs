@@ -1,0 +1,8 @@
+public enum AkActionOnEventType
+{
+    AkActionOnEventType_Stop = 0,
+    AkActionOnEventType_Pause = 1,
+    AkActionOnEventType_Resume = 2,
+    AkActionOnEventType_Break = 3,
+    AkActionOnEventType_ReleaseEnvelope = 4
+}

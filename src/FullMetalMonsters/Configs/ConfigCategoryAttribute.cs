@@ -1,0 +1,15 @@
+using System;
+
+namespace FullMetalMonsters.Configs
+{
+	[AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
+	public sealed class ConfigCategoryAttribute : Attribute
+	{
+		public string Category { get; private set; }
+				
+		public ConfigCategoryAttribute(string group)
+		{
+			this.Category = group;
+		}
+	}
+}

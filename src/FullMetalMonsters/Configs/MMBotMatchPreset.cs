@@ -1,0 +1,22 @@
+using Configs.Util;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace FullMetalMonsters.Configs
+{
+	[Serializable]
+	[ConfigGroupAttribute("BotPresets")]
+	[ConfigCategoryAttribute("CommonConfigCategory")]
+	public class MMBotMatchPreset : BotMatchPreset 
+	{
+		public string MMGroupId;
+
+		public override void PostParse(Dictionary<string, EntityWithId> configData)
+		{
+			base.PostParse(configData);
+			BotAvailableDinosData = BotAvailableDinos.ConvertAll(el => configData[el] as DinoConfigData);
+			BotAvailableWeaponsData = BotAvailableWeapons.ConvertAll(el => configData[el] as WeaponConfigData);
+		}
+	}
+}

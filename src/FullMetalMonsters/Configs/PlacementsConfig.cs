@@ -1,0 +1,11 @@
+using System;
+
+namespace FullMetalMonsters.Configs
+{
+    [Serializable, ConfigCategory("CommonConfigCategory")]
+    public class PlacementsConfig : EntityWithId
+    {
+        public string PlacementId;
+        public Placements PlacementInGame;
+    }
+}

@@ -1,0 +1,9 @@
+namespace FullMetalMonsters.Core
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class ImmediateFactory
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace FullMetalMonsters.Core
+{
+    /// <summary>
+    /// Two projectile kinds only.
+    /// </summary>
+    public enum ProjectileTypes
+    {
+        Gun,
+        Rocket
+    }
+}

@@ -1,0 +1,10 @@
+namespace FullMetalMonsters.GameServer
+{
+    public interface IEventsSender
+    {
+        /// <summary>
+        /// Queues an event for sending; a null actorId leaves the recipient unspecified.
+        /// </summary>
+        void AddToSendQueue(byte eventCode, object data, int? actorId, bool reliable);
+    }
+}

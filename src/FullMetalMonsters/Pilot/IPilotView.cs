@@ -1,0 +1,10 @@
+namespace FullMetalMonsters.Pilot
+{
+    public interface IPilotView
+    {
+        /// <summary>
+        /// Poses are selected by name.
+        /// </summary>
+        void SetPose(string pose);
+    }
+}
