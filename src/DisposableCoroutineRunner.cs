@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using FullMetalMonsters.Core.DisposableExt;
+using static FullMetalMonsters.Core.DisposableExt;
 using UnityEngine;
 using Zenject;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FullMetalMonsters;
 using FullMetalMonsters.Ads;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;

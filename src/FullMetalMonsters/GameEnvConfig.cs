@@ -2,7 +2,6 @@ namespace FullMetalMonsters
 {
     using System.Collections.Generic;
     using Log;
-    using MatchmakingAPI;
     using Newtonsoft.Json;
     using UnityEngine;
 

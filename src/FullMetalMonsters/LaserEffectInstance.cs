@@ -1,5 +1,4 @@
 using UnityEngine;
-using FullMetalMonsters.Tools;
 using FullMetalMonsters.FX;
 
 namespace FullMetalMonsters

@@ -1,6 +1,6 @@
 using System;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Core.PlayerPrefsUtils;
+using static FullMetalMonsters.Core.PlayerPrefsUtils;
 using RSG;
 using UnityEngine;
 using UnityEngine.Advertisements;

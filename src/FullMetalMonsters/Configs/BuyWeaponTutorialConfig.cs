@@ -8,7 +8,7 @@ namespace FullMetalMonsters.Configs
     [Serializable]
     public class BuyWeaponTutorialConfig : TutorialStepConfig
     {
-        public override ITutorialStep CreateStep(DiContainer container)
+        public override TutorialStep CreateStep(DiContainer container)
         {
             // This config creates the context variant of the step, BuyWeaponContextTutorialStep.
             return container.Instantiate<BuyWeaponContextTutorialStep>();

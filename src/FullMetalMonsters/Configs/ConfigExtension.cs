@@ -33,7 +33,7 @@ namespace FullMetalMonsters.Configs
             }
         }
 
-        public static bool GetDesignBool(this ConfigService cfg, string cfgVarId, bool defaultValue)
+        public static bool GetDesignBool(this ConfigService cfg, string cfgVarId, bool defaultValue = false)
         {
             try {
                 return cfg.Get<DesignVariableConfigData>(cfgVarId)?.GetBool(defaultValue) ?? defaultValue;

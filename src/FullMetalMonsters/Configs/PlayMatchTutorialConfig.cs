@@ -11,7 +11,7 @@ namespace FullMetalMonsters.Configs
         /// <summary>
         /// Builds a PlayMatchTutorialStep through the container so its dependencies get injected.
         /// </summary>
-        public override ITutorialStep CreateStep(DiContainer container)
+        public override TutorialStep CreateStep(DiContainer container)
         {
             return container.Instantiate<PlayMatchTutorialStep>();
         }

@@ -1,4 +1,3 @@
-using Configs.Util;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using FullMetalMonsters.Meta;
+using Zenject;
 
 namespace FullMetalMonsters.Configs
 {
@@ -12,5 +14,16 @@ namespace FullMetalMonsters.Configs
         public string TypeName;
         public bool CanBeSkipped;
         public int MaxAvailableLevel = -1;
+
+        /// <summary>
+        /// Not called by TutorialService, whose factory also picks the class named by TypeName but
+        /// passes the TutorialHUD too; this passes only the config, the rest comes from the container.
+        /// </summary>
+        public virtual TutorialStep CreateStep(DiContainer container)
+        {
+            return (TutorialStep) container.Instantiate(
+                ConfigSource.XmlConfigSource.GetAllSubTypes(typeof(TutorialStep)).Find(t => t.Name == TypeName),
+                new object[] { this });
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace FullMetalMonsters.Configs
         /// Builds an UpgradeDinoTutorialStep through the container so its dependencies get
         /// injected.
         /// </summary>
-        public override ITutorialStep CreateStep(DiContainer container)
+        public override TutorialStep CreateStep(DiContainer container)
         {
             return container.Instantiate<UpgradeDinoTutorialStep>();
         }

@@ -1,9 +1,6 @@
-using FullMetalMonsters.Audio;
 using FullMetalMonsters.Core.Network;
-using FullMetalMonsters.Core.Network.Extensions;
-using FullMetalMonsters.Core.Network.Session;
 using FullMetalMonsters.FX;
-using InputData;
+using static FullMetalMonsters.Core.InputData;
 using FullMetalMonsters.Configs;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using FullMetalMonsters.Core.Mech.Abilities;
 
 namespace FullMetalMonsters.Core
 {

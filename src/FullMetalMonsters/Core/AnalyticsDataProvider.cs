@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core;
+using FullMetalMonsters.Core;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Facebook;
@@ -11,13 +11,12 @@ using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Network;
 using FullMetalMonsters.Meta.Protocol;
 using FullMetalMonsters.Meta.Shared;
+using StoreActions = FullMetalMonsters.Meta.StoreActions;
 using Grpc.Core;
 using Grpc.Core.Internal;
-using ProtoModels;
-using Scripts.Utils;
-using SocialModule.Core;
 using UnityEngine;
 using Zenject;
+using LobbyMatchResult = FullMetalMonsters.Core.Network.MatchFinishResult;
 
 namespace FullMetalMonsters.Core
 {
@@ -273,7 +272,7 @@ namespace FullMetalMonsters.Core
         }
 
         public void OnMMStatus(int wait_time, string game_mode, string regionId, string regionName, MMStatus result,
-            int matchmaking_group)
+            int matchmaking_group = 0)
         {
             var parameters = new Dictionary<string, object>
             {

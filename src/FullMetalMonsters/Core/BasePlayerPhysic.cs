@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Core;
+using FullMetalMonsters.Core;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.UI;

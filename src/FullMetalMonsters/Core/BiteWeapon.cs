@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core.Network;
-using FullMetalMonsters.Core.Prediction;
 using UnityEngine;
 using Zenject;
 

@@ -190,7 +190,7 @@ namespace FullMetalMonsters.Core
                 // analytics reporter (aggregating dino lives)
             _analytics.OnMatchFinished(_settings, _gameState.MatchState, 
                 GetPlayerControlledId(), GetPlayerControlled() != null, 
-                isDeserterLeft ? AnalyticsDataProvider.MatchFinishReason.deserter : AnalyticsDataProvider.MatchFinishReason.left);
+                isDeserterLeft ? AnalyticsDataProvider.MatchFinishReason.left_no_pilots : AnalyticsDataProvider.MatchFinishReason.left);
         }
 
         #endregion

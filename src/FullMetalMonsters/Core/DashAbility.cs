@@ -1,7 +1,5 @@
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Core.Network.Extensions;
-using FullMetalMonsters.Core.Network.Session;
-using InputData;
+using static FullMetalMonsters.Core.InputData;
 using Newtonsoft.Json;
 using UnityEngine;
 

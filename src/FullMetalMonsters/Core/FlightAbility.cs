@@ -1,8 +1,7 @@
 using System;
 using DG.Tweening;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Core.Network.Session;
-using InputData;
+using static FullMetalMonsters.Core.InputData;
 using Newtonsoft.Json;
 using UnityEngine;
 

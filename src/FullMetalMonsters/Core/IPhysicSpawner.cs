@@ -44,11 +44,11 @@ namespace FullMetalMonsters.Core
         /// A null argument clears the override, so the physics falls back to its own computed
         /// value.
         /// </summary>
-        void SetGroundedOverride(bool? isGrounded);
+        void SetGroundedOverride(bool? isGrounded = null);
         /// <summary>
         /// Null clears the root motion override in the same way.
         /// </summary>
-        void SetApplyRootMotion(bool? aplyRootMotion);
+        void SetApplyRootMotion(bool? aplyRootMotion = null);
 
         void ApplyImpulse(Vector3 force);
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Units;
 using UnityEngine;
 
 namespace FullMetalMonsters.Core

@@ -1,6 +1,5 @@
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Core.Network.Session;
-using InputData;
+using static FullMetalMonsters.Core.InputData;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -89,7 +88,7 @@ namespace FullMetalMonsters.Core
 			{
 				_afterjumped = false;
 				// Only the local player's client pushes the landing sound.
-				if (_player.PlayerId == _gameState.Match.LocalClientId)
+				if (_player.PlayerId == _gameState.Match.GetPlayerControlledId())
 				{
 					StopSoundPlay();
 				}

@@ -5,12 +5,12 @@ using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.GameServer;
 using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Ui;
-using FullMetalMonsters.Networking;
 using FullMetalMonsters.Sounds;
 using FullMetalMonsters.UI;
 using RSG;
 using UnityEngine;
 using Zenject;
+using PostGameScreen = FullMetalMonsters.Meta.Ui.PostGameScreen;
 using Debug = UnityEngine.Debug;
 
 namespace FullMetalMonsters.Core
@@ -82,6 +82,7 @@ namespace FullMetalMonsters.Core
     public override void Begin()
     {
       _gameStateMachine.CurrentState = GameStateMachineService.GameStates.Match;
+      _gameState.Match = this;
       _camera.AttachTarget(_viewPoint);
 
       for (int i = 0; i < _settings.Players.Count; i++)

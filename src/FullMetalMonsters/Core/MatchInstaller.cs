@@ -44,7 +44,7 @@ namespace FullMetalMonsters.Core
                         .FromInstance(FindObjectOfType<SpawnPoints>())
                         .AsSingle();
                 }
-                else if (matchParams.MatchType == MatchType.Offline)
+                else if (matchParams.MatchType == MatchType.Local)
                 {
                     // The offline provider is bound only for GameplayNetwork, so an offline match
                     // reuses the whole network match pipeline over a local transport.

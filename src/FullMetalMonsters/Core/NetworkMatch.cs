@@ -6,6 +6,7 @@ using FullMetalMonsters.Meta.Ui;
 using RSG;
 using UnityEngine;
 using Zenject;
+using PostGameScreen = FullMetalMonsters.Meta.Ui.PostGameScreen;
 
 namespace FullMetalMonsters.Core
 {

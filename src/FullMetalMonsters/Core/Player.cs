@@ -1,7 +1,7 @@
 using System;
 using FullMetalMonsters.Configs;
 using System.Collections.Generic;
-using Core;
+using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Sounds;

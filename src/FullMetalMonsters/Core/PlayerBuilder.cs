@@ -1,5 +1,5 @@
 using System;
-using Core;
+using FullMetalMonsters.Core;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Meta.Shared;

@@ -1,10 +1,8 @@
 using System;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core.Network;
-using FullMetalMonsters.Core.Network.Extensions;
-using FullMetalMonsters.Core.Network.Session;
 using FullMetalMonsters.FX;
-using InputData;
+using static FullMetalMonsters.Core.InputData;
 using Newtonsoft.Json;
 using UnityEngine;
 

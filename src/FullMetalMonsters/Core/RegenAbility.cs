@@ -1,7 +1,6 @@
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Core.Network.Extensions;
-using FullMetalMonsters.Core.Network.Session;
-using InputData;
+using FullMetalMonsters.Core.Network;
+using static FullMetalMonsters.Core.InputData;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -90,7 +89,7 @@ namespace FullMetalMonsters.Core
 
 				if (_timeLeft == 0)
 				{
-					if (_player.PlayerId == _gameState.Match.LocalClientId)
+					if (_player.PlayerId == _gameState.Match.GetPlayerControlledId())
 					{
 						StopSoundPlay();
 					}

@@ -5,12 +5,12 @@ using FullMetalMonsters.Configs;
 using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Network;
 using FullMetalMonsters.Meta.View;
-using PlayerPrefsUtils;
+using static FullMetalMonsters.Core.PlayerPrefsUtils;
 using RSG;
 using UnityEngine;
 using Zenject;
 using Object = UnityEngine.Object;
-using Utils = FullMetalMonsters.Meta.Utils;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.Core
 {
@@ -24,7 +24,7 @@ namespace FullMetalMonsters.Core
         private readonly TutorialStepsFactory _factory;
         private readonly DiContainer _container;
         private readonly ConfigService _configService;
-        private int _currentTutorialStep;
+        public int CurrentStepNumber => _currentStep?.Config.StepIndex ?? -1;
         private TutorialStep _currentStep;
 
         [Inject]
@@ -94,7 +94,7 @@ namespace FullMetalMonsters.Core
             
             _activeSteps.Clear();
 
-            var metaVM = FullMetalMonsters.Meta.Utils.TryToResolve<MetaUIViewModel>();
+            var metaVM = FullMetalMonsters.Core.Utils.TryToResolve<MetaUIViewModel>();
             metaVM?.UpdateMap();
 
             // Steps are created one after another, not in parallel, so _activeSteps keeps
@@ -109,7 +109,7 @@ namespace FullMetalMonsters.Core
         {
             // The stored string starts with ';', e.g. ";A;B" splits to "", "A", "B"; the empty
             // entry matches no real id.
-            return Storage.Get<String>("CompletedTutorials", "").Split(';');
+            return Storage.Get("CompletedTutorials", "").Split(';');
         }
 
         public IPromise StartService()
@@ -137,7 +137,7 @@ namespace FullMetalMonsters.Core
                     if (!step.IsStartConditionReady) continue;
                     if (!step.IsCompleteConditionReady)
                     {
-                        var metaVM = FullMetalMonsters.Meta.Utils.TryToResolve<MetaUIViewModel>();
+                        var metaVM = FullMetalMonsters.Core.Utils.TryToResolve<MetaUIViewModel>();
                         metaVM?.UpdateMap();
 
                         this.Log("Starting step " + step.Config.Id);
@@ -180,7 +180,7 @@ namespace FullMetalMonsters.Core
             {
                 // Appends rather than deduplicates, so an id finished twice is stored twice;
                 // lookups are only by Contains.
-                var oldStates = PlayerPrefsUtils.Storage.Get<string>("CompletedTutorials", "");
+                var oldStates = PlayerPrefsUtils.Storage.Get("CompletedTutorials", "");
                 PlayerPrefsUtils.Storage.Set<string>("CompletedTutorials", oldStates + ";" + step.Config.Id);
                 // Saved right away so progress survives the app being killed.
                 PlayerPrefsUtils.Storage.Save();
@@ -221,7 +221,7 @@ namespace FullMetalMonsters.Core
             if (_tutorialHud == null)
             {
                 if (null == (_tutorialHud = Object.FindObjectOfType<TutorialHUD>()))
-                    return _resourceFactory.Instantiate<TutorialHUD>("TutorialHUD").Then(tut => _tutorialHud = tut);
+                    return _resourceFactory.Instantiate<TutorialHUD>("TutorialHUD").Then(tut => { return _tutorialHud = tut; });
             }
 
             return Promise<TutorialHUD>.Resolved(_tutorialHud);

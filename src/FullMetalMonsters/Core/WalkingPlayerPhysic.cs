@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Core;
+using FullMetalMonsters.Core;
 using UnityEngine;
 using UnityEngine.Rendering;
 using FullMetalMonsters.Meta.Shared;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Core;
+using FullMetalMonsters.Core;
+using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Meta;
 using UnityEngine;
@@ -12,7 +13,7 @@ namespace FullMetalMonsters.Core
     /// Simulation-side weapon: it turns the shooting timer's fire events into projectiles, gates
     /// firing on target and range rules, and forwards sounds and effects to an optional view.
     /// </summary>
-    public class Weapon : IWeapon
+    public class Weapon : IWeapon, IUpdatable
     {
         [Inject] private SimulationUpdateService _updateService;
         [Inject]

@@ -4,14 +4,13 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Configs.Loaders;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Matchmaking.Protocol;
 using FullMetalMonsters.Meta.Shared;
 using Newtonsoft.Json;
-using ReliableUdp;
 using Debug = UnityEngine.Debug;
+using Utils = FullMetalMonsters.Core.Network.Utils;
 
 namespace FullMetalMonsters.GameServer
 {

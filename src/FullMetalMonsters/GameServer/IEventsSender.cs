@@ -5,6 +5,6 @@ namespace FullMetalMonsters.GameServer
         /// <summary>
         /// Queues an event for sending; a null actorId leaves the recipient unspecified.
         /// </summary>
-        void AddToSendQueue(byte eventCode, object data, int? actorId, bool reliable);
+        void AddToSendQueue(byte eventCode, object data = null, int? actorId = null, bool reliable = true);
     }
 }

@@ -42,6 +42,10 @@ namespace FullMetalMonsters.Meta
         private DinoStoreCardView _dinoCard;
         private HangarDinoSpawn _dinoSpawn;
 
+        public BuyWeaponContextTutorialStep(TutorialStepConfig config) : base(config)
+        {
+        }
+
         /// <summary>
         /// Order matters: names are indexed by these values into _states, and _currentState
         /// compares them to decide when the top panel text may change.
@@ -57,7 +61,9 @@ namespace FullMetalMonsters.Meta
             Done
         }
 
-        public override bool IsPreconditionReady()
+        public override bool IsStartConditionReady => IsPreconditionReady();
+
+        private bool IsPreconditionReady()
         {
             // A CurrentStepNumber of -1 passes this check, so only numbers 0 to 2 block the step.
             var levelInvalid = _tutorialService.CurrentStepNumber <= 2 && _tutorialService.CurrentStepNumber != -1;
@@ -69,18 +75,12 @@ namespace FullMetalMonsters.Meta
         }
 
         /// <summary>
-        /// Always false, so the base Start never skips this step and it ends only through SkipStep.
+        /// Always false, so Run never resolves this step early and it ends only through Finish.
         /// </summary>
-        public override bool IsCompleteConditionReady()
-        {
-            return false;
-        }
+        public override bool IsCompleteConditionReady => false;
 
         protected override void OnStart()
         {
-            _hud.OnSkipStep += SkipStep;
-            _hud.IsStepCanBeSkipped = _config.CanBeSkipped;
-            
             // May return null if the view model is not bound yet; ChoseFirstDino resolves it
             // again.
             _metaUiViewModel = Utils.TryToResolve<MetaUIViewModel>();
@@ -89,52 +89,51 @@ namespace FullMetalMonsters.Meta
             _profileEditor.OnCommandStarted += OnCommandStarted;
               
             _states = Enum.GetNames(typeof(SubSteps));
-            _stateFsm = new StateSwitchNotificationsFsm();
-            _stateFsm.OnStateSwitched((oldState, newState) =>
+            StateFsm.OnStateSwitched((oldState, newState) =>
             {
                 // Each sub-step entry is reported as "<config id>_<sub-step name>", for example
                 // "BuyWeapon_EquipWeapon" for a config with Id "BuyWeapon".
-                _analytics.TrackTutorialState($"{_config.Id}_{newState}");
+                Analytics.TrackTutorialState($"{Config.Id}_{newState}");
             });
 
-            _stateFsm.In(_states[(int) SubSteps.GoToMainMenu]).OnEnter((() =>
+            StateFsm.In(_states[(int) SubSteps.GoToMainMenu]).OnEnter((() =>
             {
                 // Panel text is only set while progress has not passed this sub-step, so falling
                 // back here keeps the later, more advanced prompt.
                 if(_currentState<=(int) SubSteps.GoToMainMenu)
                 {
                     _currentState = (int) SubSteps.GoToMainMenu;
-                    _hud.PanelState = TutorialHUD.TopPanelState.BuyWeaponGoToEquipScreen;
-                    _hud.ShowMenuTutorial = true;
+                    TutorialHud.PanelState = TutorialHUD.TopPanelState.BuyWeaponGoToEquipScreen;
+                    TutorialHud.ShowMenuTutorial = true;
                 }
-                _hud.ShowTutorialArrow = false;
+                TutorialHud.ShowTutorialArrow = false;
                 
-                _hud.ApplyChanges();
-                _activeElement = null;
+                TutorialHud.ApplyChanges();
+                ActiveElement = null;
             })).OnUpdate(() =>
             {
               
-                if(_metaUiViewModel.CurrentScreen.ScreenId == "HangarScreen")
+                if(_metaUiViewModel.CurrentScreen.ScreenId == PredefinedConstants.ScreenId.HangarScreen)
                 {
-                    _activeElement = null;
-                    _stateFsm.Switch(_states[(int) SubSteps.ChoseFirstDino]);
+                    ActiveElement = null;
+                    StateFsm.Switch(_states[(int) SubSteps.ChoseFirstDino]);
                     return;
                 }
 
-                if(_activeElement == null)
+                if(ActiveElement == null)
                 {
                     // Keeps retrying each frame until the Back element exists.
-                    _activeElement = TryPointingOn(TutorialElement.ElementType.Back);
+                    ActiveElement = TryPointingOn(TutorialElement.ElementType.Back);
                 }
             });
 
-            _stateFsm.In(_states[(int) SubSteps.ChoseFirstDino]).OnUpdate(() =>
+            StateFsm.In(_states[(int) SubSteps.ChoseFirstDino]).OnUpdate(() =>
             {
                 if (_metaUiViewModel != null)
                 {
-                    if (_metaUiViewModel.CurrentScreen.ScreenId != "HangarScreen")
+                    if (_metaUiViewModel.CurrentScreen.ScreenId != PredefinedConstants.ScreenId.HangarScreen)
                     {
-                        _stateFsm.Switch(_states[(int) SubSteps.GoToMainMenu]);
+                        StateFsm.Switch(_states[(int) SubSteps.GoToMainMenu]);
                         return;
                     }
                 }
@@ -159,17 +158,17 @@ namespace FullMetalMonsters.Meta
 
                             _dinoTemplate = template;
                             _dinoCard = card;
-                            AttachArrow(_hud.ArrowTransform, template.transform, TutorialElement.ArrowAttachType.Top);
-                            _hud.ShowTutorialArrow = true;
-                            _hud.ApplyChanges();
+                            AttachArrow(TutorialHud.ArrowTransform, template.transform, TutorialElement.ArrowAttachType.Top);
+                            TutorialHud.ShowTutorialArrow = true;
+                            TutorialHud.ApplyChanges();
                         }
                     }
                 }
                 else
                 {
-                    AttachArrow(_hud.ArrowTransform, _dinoTemplate.transform, TutorialElement.ArrowAttachType.Top);
-                    _hud.ShowTutorialArrow = true;
-                    _hud.ApplyChanges();
+                    AttachArrow(TutorialHud.ArrowTransform, _dinoTemplate.transform, TutorialElement.ArrowAttachType.Top);
+                    TutorialHud.ShowTutorialArrow = true;
+                    TutorialHud.ApplyChanges();
                 }
                 
                 if (_dinoSpawn == null)
@@ -181,23 +180,23 @@ namespace FullMetalMonsters.Meta
                     // Moves on once the hangar shows the same unit the arrow pointed at.
                     if (_dinoSpawn.DinoPrice.Item.BaseId == _dinoCard.DinoPrice.Item.BaseId)
                     {
-                        _hud.ShowTutorialArrow = false;
-                        _hud.ApplyChanges();
-                        _stateFsm.Switch(_states[(int) SubSteps.OpenEquipScreen]);
+                        TutorialHud.ShowTutorialArrow = false;
+                        TutorialHud.ApplyChanges();
+                        StateFsm.Switch(_states[(int) SubSteps.OpenEquipScreen]);
                     }
                 }
             });
 
-            _stateFsm.In(_states[(int) SubSteps.OpenEquipScreen])
+            StateFsm.In(_states[(int) SubSteps.OpenEquipScreen])
                 .OnEnter((() =>
                 {
-                    _hud.ShowTutorialArrow = false;
+                    TutorialHud.ShowTutorialArrow = false;
                     if (_weaponPrice != null)
                     {
-                        _hud.StringFormatArg1 = _weaponPrice.Item.LidName;
+                        TutorialHud.StringFormatArg1 = _weaponPrice.Item.LidName;
                     }
-                    _hud.ApplyChanges();
-                    _activeElement = null;
+                    TutorialHud.ApplyChanges();
+                    ActiveElement = null;
                 }))
                 .OnUpdate(() =>
                 {
@@ -220,55 +219,55 @@ namespace FullMetalMonsters.Meta
                         }                        
                     }else if (_dinoSpawn.DinoPrice.Item.BaseId != _dinoCard.DinoPrice.Item.BaseId)
                     {
-                        _stateFsm.Switch(_states[(int)SubSteps.GoToMainMenu]);
+                        StateFsm.Switch(_states[(int)SubSteps.GoToMainMenu]);
                         return;
                     }
                     
                     if (_metaUiViewModel != null)
                     {
-                        if (_metaUiViewModel.CurrentScreen.ScreenId == "EquipmentScreen")
+                        if (_metaUiViewModel.CurrentScreen.ScreenId == PredefinedConstants.ScreenId.EquipmentScreen)
                         {
-                            _stateFsm.Switch(_states[(int)SubSteps.ChoseWeapon]);
+                            StateFsm.Switch(_states[(int)SubSteps.ChoseWeapon]);
                             return;
                         }
 
-                        if (_metaUiViewModel.CurrentScreen.ScreenId != "HangarScreen")
+                        if (_metaUiViewModel.CurrentScreen.ScreenId != PredefinedConstants.ScreenId.HangarScreen)
                         {
-                            _stateFsm.Switch(_states[(int) SubSteps.GoToMainMenu]);
+                            StateFsm.Switch(_states[(int) SubSteps.GoToMainMenu]);
                             return;
                         }
                     }
                     
-                    if (_activeElement == null)
+                    if (ActiveElement == null)
                     {
-                        _activeElement = UnityEngine.Object.FindObjectsOfType<TutorialElement>().ToList().Find(el =>
+                        ActiveElement = UnityEngine.Object.FindObjectsOfType<TutorialElement>().ToList().Find(el =>
                             el.TutorialElementType == TutorialElement.ElementType.WeaponViewScreen);
                         // The arrow is attached only when the element is active; an inactive one
                         // stays cached and gets no arrow.
-                        if (_activeElement != null && _activeElement.gameObject.activeInHierarchy)
+                        if (ActiveElement != null && ActiveElement.gameObject.activeInHierarchy)
                         {
-                            _hud.ShowTutorialArrow = true;
-                            _activeElement.AttachArrow(_hud.ArrowTransform);
-                            _hud.ApplyChanges();
+                            TutorialHud.ShowTutorialArrow = true;
+                            ActiveElement.AttachArrow(TutorialHud.ArrowTransform);
+                            TutorialHud.ApplyChanges();
                         }
                     }
                 });
             
-            _stateFsm.In(_states[(int) SubSteps.ChoseWeapon]).OnEnter((() =>
+            StateFsm.In(_states[(int) SubSteps.ChoseWeapon]).OnEnter((() =>
             {
                 if (_currentState<=(int) SubSteps.ChoseWeapon)
                 {
                     _currentState = (int) SubSteps.ChoseWeapon;
-                    _hud.PanelState = TutorialHUD.TopPanelState.BuyWeapon;
-                    _hud.ShowMenuTutorial = true;
+                    TutorialHud.PanelState = TutorialHUD.TopPanelState.BuyWeapon;
+                    TutorialHud.ShowMenuTutorial = true;
                 }
                 if (_weaponPrice != null)
                 {
-                    _hud.StringFormatArg1 = _weaponPrice.Item.LidName;
+                    TutorialHud.StringFormatArg1 = _weaponPrice.Item.LidName;
                 }
-                _hud.ShowTutorialArrow = false;
-                _hud.ApplyChanges();
-                _activeElement = null;
+                TutorialHud.ShowTutorialArrow = false;
+                TutorialHud.ApplyChanges();
+                ActiveElement = null;
                 // Clears the cached weapon so a new card is searched for on every entry, including
                 // when coming back from BuyWeapon.
                 _weaponCard = null;
@@ -278,9 +277,9 @@ namespace FullMetalMonsters.Meta
             }))
             .OnUpdate((() =>
             {
-                if (_metaUiViewModel!=null && _metaUiViewModel.CurrentScreen.ScreenId != "EquipmentScreen")
+                if (_metaUiViewModel!=null && _metaUiViewModel.CurrentScreen.ScreenId != PredefinedConstants.ScreenId.EquipmentScreen)
                 {
-                    _stateFsm.Switch(_states[(int) SubSteps.OpenEquipScreen]);
+                    StateFsm.Switch(_states[(int) SubSteps.OpenEquipScreen]);
                 }
 
                  if (_dinoSpawn == null)
@@ -288,17 +287,17 @@ namespace FullMetalMonsters.Meta
                     _dinoSpawn = Utils.TryToResolve<HangarDinoSpawn>();
                 }else  if (_dinoSpawn.DinoPrice.Item.BaseId != _dinoCard.DinoPrice.Item.BaseId)
                 {
-                    _hud.ShowTutorialArrow = false;
-                    _hud.ApplyChanges();
-                    _stateFsm.Switch(_states[(int)SubSteps.GoToMainMenu]);
+                    TutorialHud.ShowTutorialArrow = false;
+                    TutorialHud.ApplyChanges();
+                    StateFsm.Switch(_states[(int)SubSteps.GoToMainMenu]);
                     return;
                 } 
                 
                 if (_weaponCard != null)
                 {
-                    AttachArrow(_hud.ArrowTransform, _weaponTemplate.transform, TutorialElement.ArrowAttachType.Top);
-                    _hud.ShowTutorialArrow = true;
-                    _hud.ApplyChanges();
+                    AttachArrow(TutorialHud.ArrowTransform, _weaponTemplate.transform, TutorialElement.ArrowAttachType.Top);
+                    TutorialHud.ShowTutorialArrow = true;
+                    TutorialHud.ApplyChanges();
                 }
                 else if (_weaponTemplate == null)
                 {
@@ -316,17 +315,17 @@ namespace FullMetalMonsters.Meta
                             _weaponTemplate = template;
                             _weaponCard = card;
                             _weaponPrice = card.WeaponPrice;
-                            AttachArrow(_hud.ArrowTransform, template.transform, TutorialElement.ArrowAttachType.Top);
-                            _hud.ShowTutorialArrow = true;
-                            _hud.ApplyChanges();
+                            AttachArrow(TutorialHud.ArrowTransform, template.transform, TutorialElement.ArrowAttachType.Top);
+                            TutorialHud.ShowTutorialArrow = true;
+                            TutorialHud.ApplyChanges();
                         }
                     }
                 }
                 else
                 {
-                    AttachArrow(_hud.ArrowTransform, _weaponTemplate.transform, TutorialElement.ArrowAttachType.Top);
-                    _hud.ShowTutorialArrow = true;
-                    _hud.ApplyChanges();
+                    AttachArrow(TutorialHud.ArrowTransform, _weaponTemplate.transform, TutorialElement.ArrowAttachType.Top);
+                    TutorialHud.ShowTutorialArrow = true;
+                    TutorialHud.ApplyChanges();
                 }
 
                 //проверяем выбор оружия
@@ -339,27 +338,27 @@ namespace FullMetalMonsters.Meta
                 {
                     // Advances only when the store selection is the exact card the arrow points
                     // to.
-                    if (_equipmentStoreWeapon.SelectedCard == _weaponCard)
+                    if (Utils.TryToResolve<IHangarModel>().SelectedStoreWeapon == _weaponCard)
                     {
-                        _stateFsm.Switch(_states[(int) SubSteps.BuyWeapon]);
+                        StateFsm.Switch(_states[(int) SubSteps.BuyWeapon]);
                     }
                 }
             }));
-            _stateFsm.In(_states[(int) SubSteps.BuyWeapon]).OnEnter((() =>
+            StateFsm.In(_states[(int) SubSteps.BuyWeapon]).OnEnter((() =>
             {
-                _hud.ShowTutorialArrow = false;
-                _activeElement = null;
+                TutorialHud.ShowTutorialArrow = false;
+                ActiveElement = null;
                 if (_weaponPrice != null)
                 {
-                    _hud.StringFormatArg1 = _weaponPrice.Item.LidName;
+                    TutorialHud.StringFormatArg1 = _weaponPrice.Item.LidName;
                 }
-                _hud.ApplyChanges();
+                TutorialHud.ApplyChanges();
             }))
             .OnUpdate((() =>
             {
-                if (_activeElement == null)
+                if (ActiveElement == null)
                 {
-                    _activeElement = TryPointingOn(TutorialElement.ElementType.WeaponBuyButton);
+                    ActiveElement = TryPointingOn(TutorialElement.ElementType.WeaponBuyButton);
                 }
                 
                 // The flag is written by OnCommandStarted when the tracked weapon is bought, and
@@ -368,7 +367,7 @@ namespace FullMetalMonsters.Meta
                 {
                           
                     PlayerPrefsUtils.Storage.Delete(BuyingItem);
-                    _stateFsm.Switch(_states[(int)SubSteps.EquipWeapon]);
+                    StateFsm.Switch(_states[(int)SubSteps.EquipWeapon]);
                 }
 
                 if (_storeWeaponPanel == null)
@@ -381,38 +380,38 @@ namespace FullMetalMonsters.Meta
                     if (_storeWeaponPanel.Current.Item.BaseId == _weaponPrice.Item.BaseId &&
                         _storeWeaponPanel.WeaponToEquip != null)
                     {
-                        _stateFsm.Switch(_states[(int) SubSteps.EquipWeapon]);
+                        StateFsm.Switch(_states[(int) SubSteps.EquipWeapon]);
                     }
                     // Selecting another weapon returns the player to the weapon choice.
                     if ( _storeWeaponPanel.Current.Item.BaseId != _weaponPrice.Item.BaseId)
                     {
-                        _stateFsm.Switch(_states[(int) SubSteps.ChoseWeapon]);
+                        StateFsm.Switch(_states[(int) SubSteps.ChoseWeapon]);
                     }
                 }
 
             }));
             
-            _stateFsm.In(_states[(int) SubSteps.EquipWeapon]).OnEnter((() =>
+            StateFsm.In(_states[(int) SubSteps.EquipWeapon]).OnEnter((() =>
             {
                 if (_currentState<=(int) SubSteps.EquipWeapon) {
                     _currentState = (int) SubSteps.EquipWeapon;
-                    _hud.PanelState = TutorialHUD.TopPanelState.BuyWeaponEquip;
-                    _hud.ShowMenuTutorial = true;
+                    TutorialHud.PanelState = TutorialHUD.TopPanelState.BuyWeaponEquip;
+                    TutorialHud.ShowMenuTutorial = true;
                 }
             
                 if (_weaponPrice != null)
                 {
-                    _hud.StringFormatArg1 = _weaponPrice.Item.LidName;
+                    TutorialHud.StringFormatArg1 = _weaponPrice.Item.LidName;
                 }
-                _hud.ShowTutorialArrow = false;
-                _hud.ApplyChanges();
-                _activeElement = null;
+                TutorialHud.ShowTutorialArrow = false;
+                TutorialHud.ApplyChanges();
+                ActiveElement = null;
             })).OnUpdate((() =>
             {
-                if (_metaUiViewModel.CurrentScreen.ScreenId != "EquipmentScreen")
+                if (_metaUiViewModel.CurrentScreen.ScreenId != PredefinedConstants.ScreenId.EquipmentScreen)
                 {
-                    _activeElement = null;
-                    _stateFsm.Switch(_states[(int)SubSteps.GoToMainMenu]);
+                    ActiveElement = null;
+                    StateFsm.Switch(_states[(int)SubSteps.GoToMainMenu]);
                     return;
                 }
                 if (_storeWeaponPanel == null)
@@ -425,7 +424,7 @@ namespace FullMetalMonsters.Meta
                     // later entry does not finish at once.
                     if (!string.IsNullOrEmpty(PlayerPrefsUtils.Storage.Get(EquipWeapon,null)))
                     {
-                        _stateFsm.Switch(_states[(int)SubSteps.Done]);
+                        StateFsm.Switch(_states[(int)SubSteps.Done]);
                         PlayerPrefsUtils.Storage.Delete(EquipWeapon);
                         return;
                     }
@@ -435,32 +434,31 @@ namespace FullMetalMonsters.Meta
                     if (_storeWeaponPanel.Current.Item.BaseId != _weaponPrice.Item.BaseId
                         || _storeWeaponPanel.WeaponToEquip== null )
                     {
-                        _stateFsm.Switch(_states[(int)SubSteps.ChoseWeapon]);
+                        StateFsm.Switch(_states[(int)SubSteps.ChoseWeapon]);
                         return;
                     }
                 }
 
-                if (_activeElement == null)
+                if (ActiveElement == null)
                 {
-                    _activeElement = TryPointingOn(TutorialElement.ElementType.EquipButton);
+                    ActiveElement = TryPointingOn(TutorialElement.ElementType.EquipButton);
                 }
             }));
             
             
-            _stateFsm.In(_states[(int) SubSteps.Done]).OnUpdate((() =>
+            StateFsm.In(_states[(int) SubSteps.Done]).OnUpdate((() =>
             {
                 // Clears both flags so a later run of this step starts without stale markers.
                 PlayerPrefsUtils.Storage.Delete(EquipWeapon);
                 PlayerPrefsUtils.Storage.Delete(BuyingItem);
                 
-                _hud.ShowMenuTutorial = false;
-                _hud.ShowTutorialArrow = false;
-                _hud.ApplyChanges();
-                // Completes the whole tutorial step through InvokeCompleteEvent.
-                SkipStep();
+                TutorialHud.ShowMenuTutorial = false;
+                TutorialHud.ShowTutorialArrow = false;
+                TutorialHud.ApplyChanges();
+                Finish(true);
             }));
             
-            _stateFsm.Start(_states[(int) SubSteps.GoToMainMenu]);
+            StateFsm.Start(_states[(int) SubSteps.GoToMainMenu]);
         }
 
         /// <summary>
@@ -483,42 +481,25 @@ namespace FullMetalMonsters.Meta
             if (equipCmd != null)
             {
                 PlayerPrefsUtils.Storage.Set(EquipWeapon, equipCmd.ItemUid);
-                // Null-conditional since commands may arrive before the state machine is built.
-                _stateFsm?.Switch(_states[(int) SubSteps.Done]);
+                StateFsm.Switch(_states[(int) SubSteps.Done]);
             }
         }
 
         /// <summary>
-        /// Unsubscribes and hides the HUD; null checks cover a Stop before injection or Init.
+        /// Unsubscribes; Finish has already hidden the HUD. The null check covers a Finish before
+        /// injection.
         /// </summary>
-        public override void Stop()
+        protected override void OnStop(bool completed)
         {
             if (_profileEditor != null)
             {
                 _profileEditor.OnCommandStarted -= OnCommandStarted;
             }
-            
-            if (_hud != null)
-            {
-                _hud.StringFormatArg1 = "";
-                _hud.OnSkipStep -= SkipStep;
-                _hud.ShowMenuTutorial = false;
-                _hud.ShowTutorialArrow = false;
-                _hud.ApplyChanges();
-            }
         }
 
-        public override void SkipStep()
-        {
-            InvokeCompleteEvent();
-        }
-
-        /// <summary>
-        /// No-op until the state machine exists, for example when the step was skipped on start.
-        /// </summary>
         public override void Update(float delta)
         {
-            _stateFsm?.DoUpdate(delta);
+            StateFsm.DoUpdate(delta);
         }
     }
 }

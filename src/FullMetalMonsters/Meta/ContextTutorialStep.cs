@@ -7,24 +7,12 @@ namespace FullMetalMonsters.Meta
 {
     /// <summary>
     /// Base for steps that can finish on their own: if the completion condition already holds when
-    /// started, the step is skipped and never builds its state machine.
+    /// started, Run resolves the step without calling OnStart, so its states are never built.
     /// </summary>
     public abstract class ContextTutorialStep : TutorialStep
     {
-        public override void Start()
+        protected ContextTutorialStep(TutorialStepConfig config) : base(config)
         {
-            if (IsCompleteConditionReady())
-            {
-                // Returning here leaves _stateFsm unset, so callers that update it must tolerate
-                // null.
-                SkipStep();
-                return;
-            }
-            
-            _stateFsm = new StateSwitchNotificationsFsm();
-            
-            // Runs only when the step was not skipped; subclasses build their states here.
-            OnStart();
         }
     }
 
@@ -34,32 +22,26 @@ namespace FullMetalMonsters.Meta
     public class AcceptPermissionsTutorialStep : TutorialStep
     {
         private GameObject _window;
+        private readonly CoroutineRunner _runner;
 
-        public override bool IsPreconditionReady()
+        public AcceptPermissionsTutorialStep(TutorialStepConfig config, CoroutineRunner runner) : base(config)
         {
-            return true;
-        }
-
-        /// <summary>
-        /// Empty on purpose: skipping does nothing, and completion comes only from the timer.
-        /// </summary>
-        public override void SkipStep()
-        {
+            _runner = runner;
         }
 
         protected override void OnStart()
         {
-            CoroutineRunner.Start(AutoAccept());
+            _runner.Start(AutoAccept());
         }
 
         private System.Collections.IEnumerator AutoAccept()
         {
             yield return new WaitForSeconds(1);
-            InvokeCompleteEvent();
+            Finish(true);
         }
 
 
-        public override void Stop()
+        protected override void OnStop(bool completed)
         {
             if(_window != null)
                 Object.Destroy(_window);

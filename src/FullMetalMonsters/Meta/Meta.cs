@@ -3,7 +3,6 @@ using System.Linq;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
-using FullMetalMonsters.Core.Ui;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.View;
 using FullMetalMonsters.UI;
@@ -11,6 +10,7 @@ using RSG;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Permission = UnityEngine.Android.Permission;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.Meta
 {

@@ -82,7 +82,7 @@ namespace FullMetalMonsters.Meta
         /// Logs and reports only RpcException, recursing through AggregateException; other
         /// exception types and null are ignored.
         /// </summary>
-        public static void CheckGrpcError(AnalyticsDataProvider adp, Exception e, Channel channel)
+        public static void CheckGrpcError(this AnalyticsDataProvider adp, Exception e, Channel channel)
         {
             if (e != null)
             {

@@ -18,6 +18,7 @@ using RSG;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
+using PostGameScreen = FullMetalMonsters.Meta.Ui.PostGameScreen;
 
 namespace FullMetalMonsters.Meta
 {

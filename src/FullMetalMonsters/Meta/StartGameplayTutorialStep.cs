@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using DG.Tweening.Core;
 using FullMetalMonsters.Ai;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
@@ -18,6 +17,7 @@ using UnityEngine.SceneManagement;
 using UnityWeld.Binding;
 using Zenject;
 using Object = UnityEngine.Object;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.Meta {
     public class StartGameplayTutorialStep : TutorialStep {

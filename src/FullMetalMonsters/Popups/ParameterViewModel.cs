@@ -33,7 +33,7 @@ namespace FullMetalMonsters.Popups
 		/// A null value hides the number. The icon is reset to a transparent sprite first, then
 		/// replaced when the load finishes. The change list is rebuilt from scratch.
 		/// </summary>
-		public void Update(string iconPath, int? value, IEnumerable<string> valueChanges)
+		public void Update(string iconPath, int? value, params string[] valueChanges)
 		{
 			SetIcon(iconPath, sprite =>
 			{

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Events;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.View;
 using FullMetalMonsters.Store;

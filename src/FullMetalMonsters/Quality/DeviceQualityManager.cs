@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Renvinix.Notification;
 using Facebook.Unity;
 using FullMetalMonsters.Core;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Scripts.DebugExt;
 using UnityEngine;
 
 namespace FullMetalMonsters.Quality

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Configs.ConfigSource;
+using static FullMetalMonsters.Configs.ConfigSource;
 using FullMetalMonsters.Core;
 using RSG;
 using UnityEngine;

@@ -115,7 +115,7 @@ namespace FullMetalMonsters.Social
         /// </summary>
         private IPromise Validate(Error code)
         {
-            if (code == Error.Valid)
+            if (code == Error.Ok)
             {
               return  _profileEditor.ChangeNickname(Name);
             }

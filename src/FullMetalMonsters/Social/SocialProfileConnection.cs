@@ -1,4 +1,3 @@
-using Renvinix.GpgsWrapper;
 using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Network;
 using FullMetalMonsters.Meta.Protocol;
@@ -12,7 +11,7 @@ using Zenject;
 namespace FullMetalMonsters.Social
 {
     using FullMetalMonsters.Popups;
-    using Meta.Configs;
+    using FullMetalMonsters.Configs;
 
     /// <summary>
     /// Links the local profile to a social identity on the server, and on a conflict lets the

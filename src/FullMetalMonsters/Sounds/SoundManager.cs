@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using AK;
 using AK.Wwise;
 using FullMetalMonsters.Core;
-using Unity.Collections;
 using UnityEngine;
 using Zenject;
 

@@ -23,6 +23,7 @@ namespace FullMetalMonsters.Store
         
         public TInstance Hangar { get; private set; }
         public TInstance Store { get; private set; }
+        public TInstance GetInstance() => Hangar ?? Store;
         private readonly Func<EntityWithPrice, string, int, string, IPromise> _buyPromise;
         private readonly Func<EntityInstance, string, bool, IPromise> _upgradePromise;
         private readonly Func<EntityInstance, string, IPromise> _skipUpgradePromise;

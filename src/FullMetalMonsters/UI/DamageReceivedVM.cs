@@ -1,5 +1,6 @@
 using UnityEngine;
 using FullMetalMonsters.Core;
+using FullMetalMonsters.Core.Network;
 using UnityWeld.Binding;
 using Zenject;
 

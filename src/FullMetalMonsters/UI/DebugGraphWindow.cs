@@ -1,4 +1,3 @@
-using FullMetalMonsters.Debug;
 using UnityEngine;
 
 namespace FullMetalMonsters.UI

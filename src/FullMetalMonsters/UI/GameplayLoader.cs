@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
-using FullMetalMonsters.Effects;
-using FullMetalMonsters.Gameplay.Cards;
 using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Ui;
 using JetBrains.Annotations;
@@ -15,6 +13,7 @@ using UnityWeld.Binding;
 using Zenject;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.UI
 {
@@ -167,9 +166,9 @@ namespace FullMetalMonsters.UI
             // scene is additive on top of it.
             yield return Utils.LoadScene(locationName, LoadSceneMode.Single, (p => ReportProgress(p * 0.45f)));
             yield return new WaitForEndOfFrame();
-            // FirstBlood uses the "_FFA" scene; other objectives use their enum name, e.g. "Arena"
+            // Endless uses the "_FFA" scene; other objectives use their enum name, e.g. "Arena"
             // plus a mode gives "Arena_" plus that name.
-            string objType = objective == MatchObjective.FirstBlood ? locationName + "_FFA" : locationName + "_" + objective;
+            string objType = objective == MatchObjective.Endless ? locationName + "_FFA" : locationName + "_" + objective;
             yield return Utils.LoadScene(objType, LoadSceneMode.Additive, (p => ReportProgress(p * 0.05f + 0.45f)));
             yield return new WaitForEndOfFrame();
             yield return Utils.LoadScene("Gameplay", LoadSceneMode.Additive, (p => ReportProgress(p * 0.05f + 0.5f)));

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityWeld.Binding;
 using Zenject;
 using TimeSpan = System.TimeSpan;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.UI
 {
@@ -157,7 +158,7 @@ namespace FullMetalMonsters.UI
 
             Message = _mmService.UiMessage ?? _mmService.CurrentState.ToString();
             // Start and cancel controls show only in states ordered before Waiting.
-            IsControlsVisible = _mmService.CurrentState < MMService.MMState.Waiting;
+            IsControlsVisible = _mmService.CurrentState < MMService.State.WaitMM;
         }
 
 

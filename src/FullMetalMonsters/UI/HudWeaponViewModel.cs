@@ -1,5 +1,4 @@
-using Core;
-using FullMetalMonsters.Configs.PrefabConfig;
+using FullMetalMonsters.Core;
 using FullMetalMonsters.Core;
 using UnityEngine;
 using UnityWeld.Binding;

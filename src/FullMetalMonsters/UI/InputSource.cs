@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using FullMetalMonsters.Core;
-using FullMetalMonsters.Utils;
 using UnityEngine;
 using FullMetalMonsters.Configs;
-using ScreenJoystick;
 using System;
 
 namespace FullMetalMonsters.UI {

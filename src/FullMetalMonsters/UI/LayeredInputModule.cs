@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core;
+using FullMetalMonsters.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

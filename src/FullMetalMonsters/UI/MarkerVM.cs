@@ -1,7 +1,5 @@
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Configs.PrefabConfig;
 using FullMetalMonsters.Core;
-using FullMetalMonsters.Utils;
 using UnityEngine;
 using UnityWeld.Binding;
 using Zenject;

@@ -1,6 +1,4 @@
 using System;
-using FullMetalMonsters.Configs.PrefabConfig;
-using FullMetalMonsters.Data;
 using FullMetalMonsters.Localization;
 using UnityWeld.Binding;
 

@@ -11,6 +11,7 @@ using FullMetalMonsters.Popups;
 using UnityEngine;
 using Zenject;
 using RSG;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.UI
 {

@@ -4,6 +4,7 @@ using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
 using UnityEngine;
 using Zenject;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.UI
 {

@@ -58,7 +58,7 @@ namespace FullMetalMonsters.UI
         public static void AllProperiesChange<T>(this T obj, string[] except) where T : IViewModel
         {
             var properties = obj.GetType().GetProperties().Where(info =>
-                info.GetAttribute<BindingAttribute>(false) != null
+                info.GetCustomAttribute<BindingAttribute>(false) != null
                 && (!info.PropertyType.IsGenericType ||
                     info.PropertyType.GetGenericTypeDefinition() != typeof(ObservableList<>))
                 && !except.Contains(info.Name));

@@ -10,6 +10,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.AI;
 using Object = UnityEngine.Object;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.Ai.States
 {

@@ -6,6 +6,7 @@ using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Meta.Shared;
 using UnityEngine;
 using UnityEngine.AI;
+using Utils = FullMetalMonsters.Core.Utils;
 // ReSharper disable InconsistentNaming
 
 namespace FullMetalMonsters.Ai.States

@@ -5,7 +5,6 @@ using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Sounds;
-using FullMetalMonsters.Core.Stats;
 using UnityEngine;
 
 namespace FullMetalMonsters.Ai.States

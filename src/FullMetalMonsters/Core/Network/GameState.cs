@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FullMetalMonsters.Character.ScriptableObjects;
 using FullMetalMonsters.Configs;
 using UnityEngine;
 
@@ -29,6 +28,7 @@ namespace FullMetalMonsters.Core.Network
         public Dictionary<byte, List<DamageInstance>> DamageInstances = new Dictionary<byte, List<DamageInstance>>();
         public int CurrentSpawnRequestSlot = -1;
         public List<KeyValuePair<PlayerState, int>> DeadPlayers = new List<KeyValuePair<PlayerState, int>>();
+        public IMatch Match;
     }
 
     public static class GameStateExtensions

@@ -4,10 +4,9 @@ using FullMetalMonsters.Configs;
 using FullMetalMonsters.Meta.Ui.PostGameScreen;
 using FullMetalMonsters.Meta.Shared;
 using Newtonsoft.Json;
-using Stores;
 using UnityEngine;
 using Zenject;
-using Utils = Utils;
+using Utils = FullMetalMonsters.Core.Network.Utils;
 
 namespace FullMetalMonsters.Core.Network
 {

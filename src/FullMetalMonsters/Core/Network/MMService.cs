@@ -4,11 +4,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Configs.ConfigSource;
+using static FullMetalMonsters.Configs.ConfigSource;
 using FullMetalMonsters.GameServer;
 using FullMetalMonsters.Matchmaking.Protocol;
 using FullMetalMonsters.Meta;
@@ -348,9 +349,9 @@ namespace FullMetalMonsters.Core.Network
         private IEnumerator StartOfflineMatch(FindMatchResponseDto.Types.LocalBattleCommandDto dto)
         {
             MatchObjective objective = string.IsNullOrEmpty(dto.Mode)?MatchObjective.DOM:(MatchObjective) Enum.Parse(typeof(MatchObjective),dto.Mode);
-            var maps = Utils.TryToResolve<MapsConfigsProvider>().RawConfigs();
-            var configs = Utils.TryToResolve<ConfigService>().RawConfigs();
-            var profile = Utils.TryToResolve<IProfileProvider>().Profile;
+            var maps = Core.Utils.TryToResolve<MapsConfigsProvider>().RawConfigs();
+            var configs = Core.Utils.TryToResolve<ConfigService>().RawConfigs();
+            var profile = Core.Utils.TryToResolve<IProfileProvider>().Profile;
             var profiles = new Dictionary<byte, PlayerProfile> {{1, profile}, };
             IMatchLogger logger = new UnityLogger();
             var info = new List<CandidateInfoDto>()
@@ -465,7 +466,7 @@ namespace FullMetalMonsters.Core.Network
                             {
                                 PlayerPrefsUtils.Storage.Delete(LastRegionsPingId);
                                 Leave();
-                                Utils.SafeInvoke(OnMMFailed);
+                                Core.Utils.SafeInvoke(OnMMFailed);
                             }, (exception) =>
                             {
                                 
@@ -480,7 +481,7 @@ namespace FullMetalMonsters.Core.Network
                             {
                                 PlayerPrefsUtils.Storage.Delete(LastRegionsPingId);
                                 Leave();
-                                Utils.SafeInvoke(OnMMFailed);
+                                Core.Utils.SafeInvoke(OnMMFailed);
                             }, (exception) =>
                             {
                                 
@@ -866,7 +867,7 @@ namespace FullMetalMonsters.Core.Network
                     {
                         Debug.LogWarning($"Local config {_configService.Hash} is not same as server config {matchParams.ConfigHash}");
                         _analytics.ReportEvent("config_mismatch",new Dictionary<string, object>() {{"local",_configService.Hash},{"server",matchParams.ConfigHash}},true);
-                        Utils.SafeInvoke(OnMMFailed);
+                        Core.Utils.SafeInvoke(OnMMFailed);
                         End();
                         _state = State.Initial;
                         LeaveToBootstrap.Execute().Done();

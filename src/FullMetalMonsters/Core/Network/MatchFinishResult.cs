@@ -7,6 +7,7 @@ namespace FullMetalMonsters.Core.Network
     {
         Finished,
         Error,
-        Left
+        Left,
+        Draw
     }
 }

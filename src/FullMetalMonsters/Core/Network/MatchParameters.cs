@@ -80,7 +80,7 @@ namespace FullMetalMonsters.Core.Network
         {
             MapServerConfig server = mapsConfigProvider.GetMaps().Find(conf => conf.Id == MatchLocation);
             MatchObjectiveConfig objConfig = server.ObjectivesConfig.Find(obj => obj.Mode == MatchConfig.Objective);
-            if (MatchConfig.Objective == MatchObjective.None)
+            if (MatchConfig.Objective == MatchObjective.Endless)
             {
                 objConfig = server.ObjectivesConfig.Find(obj => obj.Mode == MatchObjective.FFA);
             }

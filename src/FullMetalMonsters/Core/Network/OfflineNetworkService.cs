@@ -124,7 +124,7 @@ namespace FullMetalMonsters.Core.Network
 			{
 				_matchLogic = new Game_FFA(config.RawConfigs(), mapsConverted, _matchParameters, _scheduler, this, this, this, matchSettings);
 			}
-			else if (_matchParameters.MatchConfig.Objective == MatchObjective.Default)
+			else if (_matchParameters.MatchConfig.Objective == MatchObjective.Endless)
 			{
 				_matchLogic = new Game_Endless(config.RawConfigs(), mapsConverted, _matchParameters, _scheduler, this, this, this, matchSettings);
 			}

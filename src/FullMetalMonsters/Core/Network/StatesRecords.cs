@@ -1,6 +1,5 @@
 using System;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.States;
 
 namespace FullMetalMonsters.Core.Network
 {

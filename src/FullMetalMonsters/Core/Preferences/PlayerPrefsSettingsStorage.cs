@@ -3,7 +3,6 @@ using UnityEngine;
 using Newtonsoft.Json;
 using FullMetalMonsters.Meta.Network;
 using FullMetalMonsters.Meta.Shared;
-using FullMetalMonsters.Juicer.Common;
 using FullMetalMonsters.Localization;
 using RSG;
 namespace FullMetalMonsters.Core.Preferences
@@ -163,7 +162,7 @@ namespace FullMetalMonsters.Core.Preferences
             return ret;
         }
 
-        protected virtual IPromise<Tuple<string, TimeSpan>> LoadImpl()
+        protected virtual IPromise<System.Tuple<string, TimeSpan>> LoadImpl()
         {
             NamedLogger.Log("SettingsStorage", "Loading local settings");
             var data = PlayerPrefs.GetString(DataSaveKey);
@@ -186,7 +185,7 @@ namespace FullMetalMonsters.Core.Preferences
                 Save();
             }
             NamedLogger.Log("SettingsStorage", "Local settings loaded");
-            return Promise<Tuple<string, TimeSpan>>.Resolved(new Tuple<string, TimeSpan>(data, time));
+            return Promise<System.Tuple<string, TimeSpan>>.Resolved(new System.Tuple<string, TimeSpan>(data, time));
         }
 
         public override void DeleteAll()

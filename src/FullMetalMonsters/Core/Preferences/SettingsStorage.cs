@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using Core;
+using FullMetalMonsters.Core;
 using Newtonsoft.Json;
 using RSG;
 using FullMetalMonsters.Meta.Network;
-using FullMetalMonsters.Meta.Api;
 using Zenject;
 using Object = UnityEngine.Object;
 using System;

@@ -14,23 +14,6 @@ using Zenject;
 
 namespace FullMetalMonsters.Meta.Advertisement
 {
-    enum RewardType
-    {
-        Present, // interstitial ads
-        Future, // rewarded ads
-    }
-
-    interface IAdManager
-    {
-        bool IsInterstitial { get; }
-        IPromise ShowPostMatchReward(CalculatedBattleResultDto battleResult);
-        bool IsAvaialble(Placements placements); 
-        IPromise TakeUpgradeReduce(EntityInstance entityInstance, Placements placements);
-        IPromise TakeFreeCurrency(StoreCurrencyConfigData cfg);
-        DateTime RestoreDateTime(string currencyId);
-        IEnumerable<StoreCurrencyConfigData> GetCurrencyAds(string currencyId);
-    }
-
     class AdManager : IAdManager, IAdsInfo
     {
         private readonly IProfileProvider _profileProvider;

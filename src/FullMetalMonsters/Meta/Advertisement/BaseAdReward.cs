@@ -10,12 +10,6 @@ namespace FullMetalMonsters.Meta.Advertisement
     /// <summary>
     /// A reward shown in the ad popup; Claim applies it to the profile through the given editor.
     /// </summary>
-    internal interface IAdReward : INotifyPropertyChanged
-    {
-        IPromise Claim(IProfileEditor profileEditor); 
-        void SetRewardType(RewardType t);
-    }
-
     abstract class BaseAdReward : ViewModel, IAdReward
     {
         /// <summary>

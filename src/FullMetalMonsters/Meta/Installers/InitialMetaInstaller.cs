@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.Configs.ConfigSource;
+using static FullMetalMonsters.Configs.ConfigSource;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Facebook;
@@ -16,7 +16,6 @@ using FullMetalMonsters.Meta.Protocol;
 using FullMetalMonsters.Meta.Services;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.Shared.Commands;
-using FullMetalMonsters.Provider;
 using FullMetalMonsters.Social;
 using FullMetalMonsters.Store;
 using Grpc.Core;
@@ -84,7 +83,7 @@ namespace FullMetalMonsters.Meta.Installers
                 Container.Bind<BattleCalculationService.BattleCalculationServiceClient>().FromMethod(CreateClientBase<BattleCalculationService.BattleCalculationServiceClient>).AsSingle();
                 Container.Bind<SocialService.SocialServiceClient>().FromMethod(CreateClientBase<SocialService.SocialServiceClient>).AsSingle();
                 Container.Bind<AdsService.AdsServiceClient>().FromMethod(CreateClientBase<AdsService.AdsServiceClient>).AsSingle();
-                Container.Bind<UpdateService.UpdateServiceClient>().FromMethod(CreateClientBase<UpdateService.UpdateServiceClient>).AsSingle();
+                Container.Bind<Protocol.UpdateService.UpdateServiceClient>().FromMethod(CreateClientBase<Protocol.UpdateService.UpdateServiceClient>).AsSingle();
 
                 Container.BindInterfacesAndSelfTo<SocialProfileConnection>().AsSingle();
             }

@@ -15,7 +15,7 @@ namespace FullMetalMonsters.Meta.Services
 {
     public class RuntimeDataUpdaterService : Service, IDataUpdaterService
     {
-        private readonly UpdateService.UpdateServiceClient _client;
+        private readonly Protocol.UpdateService.UpdateServiceClient _client;
         private readonly ConfigService _configService;
         private readonly IQualityManager _qualityManager;
         private readonly IMapsConfigsProvider _mapsConfigs;
@@ -25,7 +25,7 @@ namespace FullMetalMonsters.Meta.Services
         private IProtocolMetaProvider _metaProvider;
 
         [Inject]
-        public RuntimeDataUpdaterService(UpdateService.UpdateServiceClient client, ConfigService configService, IQualityManager qualityManager, IMapsConfigsProvider mapsConfigs, IlocalizationManager localization, Dispatcher dispatcher, IProtocolMetaProvider metaProvider, IResourceFactory resourceFactory)
+        public RuntimeDataUpdaterService(Protocol.UpdateService.UpdateServiceClient client, ConfigService configService, IQualityManager qualityManager, IMapsConfigsProvider mapsConfigs, IlocalizationManager localization, Dispatcher dispatcher, IProtocolMetaProvider metaProvider, IResourceFactory resourceFactory)
         {
             this._metaProvider = metaProvider;
             this._resourceFactory = resourceFactory;

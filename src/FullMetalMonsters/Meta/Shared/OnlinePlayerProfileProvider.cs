@@ -5,7 +5,7 @@ using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.Meta.Network;
 using FullMetalMonsters.Meta.Protocol;
-using FullMetalMonsters.Meta.Protocol.ProfileService;
+using static FullMetalMonsters.Meta.Protocol.ProfileService;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
 using Newtonsoft.Json;

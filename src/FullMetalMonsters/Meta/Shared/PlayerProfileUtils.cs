@@ -157,7 +157,7 @@ namespace FullMetalMonsters.Meta.Shared
         /// Non-EntityInstance entries, including nulls, are skipped by OfType. Weapons inside dinos
         /// are bound recursively.
         /// </summary>
-        public static void SetConfigs(IEnumerable instances, ConfigService configService)
+        public static void SetConfigs(this IEnumerable instances, ConfigService configService)
         {
             foreach (EntityInstance entityInstance in instances.OfType<EntityInstance>())
             {

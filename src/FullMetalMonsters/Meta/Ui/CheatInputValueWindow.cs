@@ -1,10 +1,9 @@
-using FullMetalMonsters.Audio;
 using FullMetalMonsters.Configs;
-using FullMetalMonsters.CrossScene;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.View;
 using FullMetalMonsters.Store;
 using UnityEngine;
+using FullMetalMonsters.UI;
 using UnityEngine.UI;
 using UnityWeld.Binding;
 using Zenject;

@@ -9,7 +9,6 @@ using FullMetalMonsters.Meta.Services;
 using FullMetalMonsters.Meta.StoreActions;
 using FullMetalMonsters.Meta.Ui;
 using FullMetalMonsters.Meta.View;
-using FullMetalMonsters.Meta.View.Advertisements;
 using FullMetalMonsters.UI;
 using UnityEngine;
 using UnityWeld.Binding;

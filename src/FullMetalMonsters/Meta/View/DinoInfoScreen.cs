@@ -20,9 +20,9 @@ namespace FullMetalMonsters.Meta.View
         /// Partial view model for the monster info screen; every stat binding reads the hangar's
         /// selected monster through DinoPrice, so a null selection fails on the first bound read.
         /// </summary>
-        public override PredefinedConstants.ScreenId ScreenId => PredefinedConstants.ScreenId.DinoInfoScreen;
-        public override bool ShowDino => true;
-        public override bool IsBattleAvailable => true;
+        public PredefinedConstants.ScreenId ScreenId => PredefinedConstants.ScreenId.DinoInfoScreen;
+        public bool ShowDino => true;
+        public bool IsBattleAvailable => true;
 
         [Binding]
         public ObservableList<HangarAbilityViewModel> Abilities { get; } = new ObservableList<HangarAbilityViewModel>();

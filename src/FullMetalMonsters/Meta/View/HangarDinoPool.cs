@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Core;
+using FullMetalMonsters.Core;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.Meta.Shared;
 using UnityEngine;

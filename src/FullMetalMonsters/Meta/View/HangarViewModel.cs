@@ -1,4 +1,3 @@
-using FullMetalMonsters.MetaCommands;
 using FullMetalMonsters.Store;
 using FullMetalMonsters.UI;
 using UnityWeld.Binding;

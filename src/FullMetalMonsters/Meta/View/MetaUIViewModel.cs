@@ -1,6 +1,6 @@
 using System;
 using RSG;
-using Configs;
+using FullMetalMonsters.Configs;
 using System.Collections;
 using FullMetalMonsters.Social;
 using FullMetalMonsters.Meta.Ui;
@@ -17,6 +17,7 @@ using FullMetalMonsters.UI;
 using UnityEngine;
 using UnityWeld.Binding;
 using Zenject;
+using Utils = FullMetalMonsters.Core.Utils;
 
 namespace FullMetalMonsters.Meta.View
 {

@@ -1,4 +1,4 @@
-using Configs;
+using FullMetalMonsters.Configs;
 using FullMetalMonsters.Configs;
 using UnityEngine;
 using Zenject;

@@ -42,7 +42,7 @@ namespace FullMetalMonsters.Meta.Shared.Commands
 			// Purchase analytics are sent only for non-level-up buys. A level-up still spends the
 			// currency, but no event is sent.
 			var purchaseSource = IsLvlUp ? "LEVEL" : "CURRENCY";
-			var _reason = IsLvlUp ? AnalyticsDataProvider.CurrencySpentReason.lvl_up : AnalyticsDataProvider.CurrencySpentReason.purchase;
+			var _reason = IsLvlUp ? AnalyticsDataProvider.CurrencySpentReason.lvl_up : AnalyticsDataProvider.CurrencySpentReason.buy;
 			if(_reason != AnalyticsDataProvider.CurrencySpentReason.lvl_up)
 			{
 			    var prLvl = context.Profile.GetLvl();

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using Core.Configs;
+using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.Matchmaking.Protocol;
 using FullMetalMonsters.Meta.Protocol;
-using FullMetalMonsters.Meta.Protocol.ProfileService;
+using static FullMetalMonsters.Meta.Protocol.ProfileService;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.View;
 using FullMetalMonsters.Sounds;

@@ -1,0 +1,7 @@
+namespace FullMetalMonsters.Ai
+{
+    public interface IFsmEventRouter
+    {
+        void Raise(object eventInstance);
+    }
+}

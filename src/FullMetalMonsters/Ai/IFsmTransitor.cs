@@ -1,0 +1,7 @@
+namespace FullMetalMonsters.Ai
+{
+    public interface IFsmTransitor
+    {
+        void Switch(object newState);
+    }
+}

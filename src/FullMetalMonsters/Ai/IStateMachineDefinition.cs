@@ -1,0 +1,9 @@
+namespace FullMetalMonsters.Ai
+{
+    /// <summary>
+    /// A nested state machine registered as a state.
+    /// </summary>
+    public interface IStateMachineDefinition : IStateDefinition
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace FullMetalMonsters.Ai.States
+{
+    interface IBotFsmFactory
+    {
+        BotFsm Create(BotData botData);
+    }
+}

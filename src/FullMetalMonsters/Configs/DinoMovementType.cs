@@ -1,0 +1,8 @@
+namespace FullMetalMonsters.Configs
+{
+    public enum DinoMovementType
+    {
+        Walking,
+        Flying
+    }
+}

@@ -1,0 +1,10 @@
+namespace FullMetalMonsters.Configs
+{
+    public enum DinoSize
+    {
+        Small,
+        Medium,
+        Big,
+        Giant
+    }
+}

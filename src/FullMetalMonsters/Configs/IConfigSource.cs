@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace FullMetalMonsters.Configs
+{
+    public interface IConfigSource
+    {
+        List<EntityWithId> Data();
+    }
+}

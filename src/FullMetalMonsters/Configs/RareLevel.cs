@@ -1,0 +1,10 @@
+namespace FullMetalMonsters.Configs
+{
+    public enum RareLevel
+    {
+        Normal,
+        Rare,
+        Epic,
+        Legendary
+    }
+}

@@ -1,0 +1,8 @@
+namespace FullMetalMonsters.Configs
+{
+    public enum SlotType
+    {
+        Small,
+        Large
+    }
+}

@@ -1,0 +1,6 @@
+namespace FullMetalMonsters.Core
+{
+    public interface ITeamMember
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace FullMetalMonsters.Meta.Shared
+{
+    public static class WeaponInstanceExtension
+    {
+    }
+}

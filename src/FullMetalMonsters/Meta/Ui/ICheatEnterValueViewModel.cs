@@ -1,0 +1,6 @@
+namespace FullMetalMonsters.Meta.Ui
+{
+    public interface ICheatEnterValueViewModel
+    {
+    }
+}

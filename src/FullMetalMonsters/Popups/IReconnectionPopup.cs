@@ -1,0 +1,7 @@
+namespace FullMetalMonsters.Popups
+{
+    public interface IReconnectionPopup
+    {
+        bool IsVisible { get; set; }
+    }
+}

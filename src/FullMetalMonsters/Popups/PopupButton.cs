@@ -1,0 +1,9 @@
+namespace FullMetalMonsters.Popups
+{
+    public enum PopupButton
+    {
+        Ok,
+        Cancel,
+        Close
+    }
+}

@@ -1,0 +1,7 @@
+namespace FullMetalMonsters.Quality
+{
+    public interface IFpsCounter
+    {
+        float Fps { get; }
+    }
+}

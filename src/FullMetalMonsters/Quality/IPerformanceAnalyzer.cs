@@ -1,0 +1,7 @@
+namespace FullMetalMonsters.Quality
+{
+    public interface IPerformanceAnalyzer
+    {
+        void StartSession(string primaryTag, params string[] tags);
+    }
+}

@@ -1,0 +1,6 @@
+namespace FullMetalMonsters.Social
+{
+    public interface IFbService : ISocialService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace FullMetalMonsters.UI
+{
+    public interface IDamageReceivedView
+    {
+        void HitReceived(byte enemyId);
+    }
+}

@@ -1,0 +1,8 @@
+namespace FullMetalMonsters.UI
+{
+    public interface IViewPaneListener
+    {
+        void OnBeginDrag();
+        void OnEndDrag();
+    }
+}

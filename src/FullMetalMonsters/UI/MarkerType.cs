@@ -1,0 +1,8 @@
+namespace FullMetalMonsters.UI
+{
+    public enum MarkerType
+    {
+        Ally,
+        Enemy
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Start
+{
+    /// <summary>
+    /// The player's hand: `press Type.Method [args]` calls a method of the live component or view
+    /// model of that type, `show Type` prints its [Binding] properties, `wait seconds` plays
+    /// frames, `quit` ends.
+    /// </summary>
+    public class Hand
+    {
+        private readonly TextWriter _out;
+
+        public Hand(TextWriter output)
+        {
+            _out = output;
+        }
+
+        /// <summary>Runs one command line; false means quit.</summary>
+        public bool Run(string line)
+        {
+            var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return true;
+            }
+            try
+            {
+                switch (words[0])
+                {
+                    case "quit":
+                        return false;
+                    case "wait":
+                        Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        break;
+                    case "show":
+                        Show(words[1]);
+                        break;
+                    case "press":
+                        Press(words[1], words.Skip(2).ToArray());
+                        break;
+                    default:
+                        _out.WriteLine($"unknown command: {words[0]}");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                _out.WriteLine($"{line}: {(e is TargetInvocationException ? e.InnerException : e)}");
+            }
+            return true;
+        }
+
+        public object Press(string typeAndMethod, params string[] args)
+        {
+            int dot = typeAndMethod.LastIndexOf('.');
+            var target = Find(typeAndMethod.Substring(0, dot));
+            var name = typeAndMethod.Substring(dot + 1);
+            var method = target.GetType()
+                .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            var result = method.Invoke(target, values);
+            _out.WriteLine($"pressed {typeAndMethod}");
+            return result;
+        }
+
+        public void Show(string typeName)
+        {
+            var target = Find(typeName);
+            _out.WriteLine($"{typeName}:");
+            foreach (var property in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (!property.GetCustomAttributes().Any(a => a.GetType().Name == "BindingAttribute") || property.GetIndexParameters().Length > 0)
+                {
+                    continue;
+                }
+                object value;
+                try
+                {
+                    value = property.GetValue(target);
+                }
+                catch (Exception e)
+                {
+                    value = $"<{(e.InnerException ?? e).GetType().Name}>";
+                }
+                if (value is IEnumerable items && !(value is string))
+                {
+                    value = $"[{string.Join(", ", items.Cast<object>())}]";
+                }
+                _out.WriteLine($"  {property.Name} = {value}");
+            }
+        }
+
+        /// <summary>
+        /// The live component of that type, else what a live context's container resolves.
+        /// </summary>
+        public static object Find(string typeName)
+        {
+            var type = AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+                .First(t => t.Name == typeName || t.FullName == typeName);
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                var found = typeof(Object).GetMethod("FindObjectOfType", Type.EmptyTypes).MakeGenericMethod(type).Invoke(null, null);
+                if ((Object)found != null)
+                {
+                    return found;
+                }
+            }
+            foreach (var context in Object.FindObjectsOfType<Context>().Reverse())
+            {
+                var resolved = typeof(DiContainer).GetMethod("TryResolve", Type.EmptyTypes).MakeGenericMethod(type).Invoke(context.Container, null);
+                if (resolved != null)
+                {
+                    return resolved;
+                }
+            }
+            throw new InvalidOperationException($"no live {typeName}");
+        }
+
+        private static object Convert(string text, Type type)
+        {
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, text);
+            }
+            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+    }
+}

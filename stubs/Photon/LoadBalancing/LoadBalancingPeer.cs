@@ -1,0 +1,11 @@
+// Stand-in for Photon's LoadBalancingPeer (ExitGames.Client.Photon.LoadBalancing): the client's peer; it never sends anything.
+namespace ExitGames.Client.Photon.LoadBalancing
+{
+    public class LoadBalancingPeer
+    {
+        public string CommandLogToString()
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Photon's OperationResponse (ExitGames.Client.Photon): a server's answer to an operation; never produced, as no server is reached.
+namespace ExitGames.Client.Photon
+{
+    public class OperationResponse
+    {
+        public byte OperationCode;
+
+        public short ReturnCode;
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's AnimatorUpdateMode (UnityEngine).
+namespace UnityEngine
+{
+    public enum AnimatorUpdateMode
+    {
+        Normal,
+        AnimatePhysics,
+        UnscaledTime
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine's CustomYieldInstruction (UnityEngine): a coroutine wait that lasts while keepWaiting is true, working.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current => null;
+
+        public bool MoveNext()
+        {
+            return keepWaiting;
+        }
+
+        public virtual void Reset()
+        {
+        }
+    }
+}

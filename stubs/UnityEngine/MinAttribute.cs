@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine's Min attribute (UnityEngine): inspector metadata only.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class MinAttribute : Attribute
+    {
+        public readonly float min;
+
+        public MinAttribute(float min)
+        {
+            this.min = min;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's Screen (UnityEngine): a fixed 1920x1080 screen.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width => 1920;
+        public static int height => 1080;
+        public static int sleepTimeout { get; set; }
+    }
+}
