@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
+using System.Threading;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -39,7 +41,7 @@ namespace Start
                     case "quit":
                         return false;
                     case "wait":
-                        Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        Play(float.Parse(words[1], CultureInfo.InvariantCulture));
                         break;
                     case "show":
                         Show(words[1]);
@@ -57,6 +59,20 @@ namespace Start
                 _out.WriteLine($"{line}: {(e is TargetInvocationException ? e.InnerException : e)}");
             }
             return true;
+        }
+
+        /// <summary>
+        /// Plays frames at the pace of the clock, so that the servers' answers arrive in time as
+        /// they would on a device.
+        /// </summary>
+        public static void Play(float seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds && !Engine.QuitRequested)
+            {
+                Engine.Frame();
+                Thread.Sleep((int)(Engine.FrameTime * 1000));
+            }
         }
 
         public object Press(string typeAndMethod, params string[] args)
@@ -116,7 +132,7 @@ namespace Start
                     return found;
                 }
             }
-            foreach (var context in Object.FindObjectsOfType<Context>().Reverse())
+            foreach (var context in Object.FindObjectsOfType<Context>().Where(c => c.Container != null).Reverse())
             {
                 var resolved = typeof(DiContainer).GetMethod("TryResolve", Type.EmptyTypes).MakeGenericMethod(type).Invoke(context.Container, null);
                 if (resolved != null)

@@ -14,6 +14,13 @@ namespace Start
     {
         public static int Main(string[] args)
         {
+            if (Array.IndexOf(args, "--offline") >= 0)
+            {
+                FullMetalMonsters.Core.ApplicationConfig.UseOnlineMode = false;
+            }
+            var servers = Servers.StandInServers.Start();
+            Scenes.ProfileServerPort = servers.ProfilePort;
+            Scenes.MatchmakingPort = servers.MatchmakingPort;
             Scenes.RegisterAll();
             SceneManager.LoadScene("Bootstrap");
 
@@ -48,6 +55,7 @@ namespace Start
                 Engine.Frame();
                 Thread.Sleep((int)(Engine.FrameTime * 1000));
             }
+            servers.Stop();
             return 0;
         }
     }

@@ -1,12 +1,19 @@
+using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using FullMetalMonsters;
+using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
 using FullMetalMonsters.GameNotifications;
 using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Installers;
 using FullMetalMonsters.Meta.Ui;
+using FullMetalMonsters.Meta.StoreActions;
+using FullMetalMonsters.Meta.View;
+using FullMetalMonsters.UI;
 using FullMetalMonsters.Popups;
+using FullMetalMonsters.Social;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -30,6 +37,47 @@ namespace Start
             Resources.Register("ProjectContext", ProjectContextPrefab);
             Resources.Register("UI/Loading", LoadingPrefab);
             SceneManager.Register("Bootstrap", Bootstrap);
+            SceneManager.Register("HangarUI", HangarUI);
+            Resources.Register("Hangar/ProjectileManager", () => Template<ProjectileManager>("ProjectileManager"));
+            Resources.Register("SizeController", () => ScriptableObject.CreateInstance<SizeController>());
+            Resources.Register("TermsOfUsePopup", () => Popup<TermsOfUsePopup>("TermsOfUsePopup", true));
+            Resources.Register("Notifications/Root", NotificationsPrefab);
+            Resources.Register("Notifications/TextNotification", () => Popup<TextNotificationViewModel>("TextNotification", true));
+            Resources.Register("Popups/Root", () => Popup<PopupsService>("PopupsRoot", true));
+            Resources.Register("Popups/ErrorPopup", () => Popup<ErrorPopupViewModel>("ErrorPopup"));
+            Resources.Register("Popups/UpgradeConflictPopup", UpgradeConflictPrefab);
+            Resources.Register("Popups/BadConnection", () => Popup<BadConnectionViewModel>("BadConnection"));
+            Resources.Register("Popups/Reconnect", () => Popup<ReconnectionViewModel>("Reconnect"));
+            Resources.Register("Popups/YouDeadPopup", () => Popup<YouDeadPopup>("YouDeadPopup"));
+            Resources.Register("Popups/SaveSyncConflictPopup", () => Popup<ProfileConnectionConflictPopup>("SaveSyncConflictPopup"));
+            Resources.Register("Popups/OfferPopup", () => Popup<OfferScreenPopup>("OfferPopup"));
+            Resources.Register("Popups/BonusPopup", () => Popup<BonusPopup>("BonusPopup"));
+            Resources.Register("Popups/RateUsPopup", () => Popup<RateUsPopupViewModel>("RateUsPopup"));
+            Resources.Register("Popups/VideoAdsRewardPopup", () => Popup<VideoAdsPopup>("VideoAdsRewardPopup"));
+            Resources.Register("Popups/ConfirmExitPopup", () => Popup<ConfirmExitPopupViewModel>("ConfirmExitPopup"));
+            Resources.Register("Popups/RequestProfileSyncPopup", () => Popup<RequestProfileConnectionPopup>("RequestProfileSyncPopup"));
+            RegisterIcons();
+        }
+
+        /// <summary>
+        /// A blank sprite for the transparency placeholder and for each icon the config names.
+        /// </summary>
+        private static void RegisterIcons()
+        {
+            var config = new ConfigService();
+            config.Load(Resources.Load<TextAsset>("Configs/Config").bytes, "");
+            var paths = new List<string> { config.Get<DesignVariableConfigData>("PathToTransparencySprite").Value };
+            foreach (var entity in config.GetAll<EntityWithId>())
+            {
+                paths.AddRange(entity.GetType().GetFields()
+                    .Where(f => f.FieldType == typeof(string) && f.Name.EndsWith("IconPath"))
+                    .Select(f => (string)f.GetValue(entity))
+                    .Where(path => !string.IsNullOrEmpty(path)));
+            }
+            foreach (var path in paths.Distinct())
+            {
+                Resources.Register(path, () => new Sprite { name = path });
+            }
         }
 
         /// <summary>
@@ -49,9 +97,10 @@ namespace Start
             env.MMPort = MatchmakingPort;
             env.PhotonServerAddress = ServerAddress;
             env.FailoverServers = new List<string>();
-            env.RootCert = new TextAsset("");
-            env.PrivateCert = new TextAsset("");
-            env.PrivateKey = new TextAsset("");
+            env.RootCert = new TextAsset(File.ReadAllText(Servers.StandInServers.CertPath("ca.pem")));
+            env.PrivateCert = new TextAsset(File.ReadAllText(Servers.StandInServers.CertPath("client.pem")));
+            env.PrivateKey = new TextAsset(File.ReadAllText(Servers.StandInServers.CertPath("client-key.pem")));
+            env.AppmetricaConfig = ScriptableObject.CreateInstance<AppmetricaConfig>();
 
             var rootInstaller = root.AddComponent<ProjectRootInstaller>();
             Set(rootInstaller, "_releaseEnv", env);
@@ -75,6 +124,34 @@ namespace Start
             return go;
         }
 
+        /// <summary>A prefab of one view model on its root; popups are saved hidden.</summary>
+        private static Object Popup<T>(string name, bool active = false) where T : Component
+        {
+            var go = new GameObject(name);
+            go.AddComponent<T>();
+            go.SetActive(active);
+            return go;
+        }
+
+        private static Object NotificationsPrefab()
+        {
+            var go = new GameObject("NotificationsRoot");
+            var service = go.AddComponent<NotificationsService>();
+            Set(service, "_hangarNotificationsRoot", Node(go, "Hangar").transform);
+            Set(service, "_gameplayNotificationsRoot", Node(go, "Gameplay").transform);
+            Set(service, "_textPrefab", Resources.Load<GameObject>("Notifications/TextNotification"));
+            return go;
+        }
+
+        private static Object UpgradeConflictPrefab()
+        {
+            var go = (GameObject)Popup<UpgradeConflictPopupViewModel>("UpgradeConflictPopup");
+            var popup = go.GetComponent<UpgradeConflictPopupViewModel>();
+            Set(popup, "_duringUpgradeViewModel", Child<UpgradeConflictInstanceInfo>(go, "DuringUpgrade"));
+            Set(popup, "_newUpgradeViewModel", Child<UpgradeConflictInstanceInfo>(go, "NewUpgrade"));
+            return go;
+        }
+
         private static void Bootstrap()
         {
             new GameObject("SceneContext").AddComponent<SceneContext>();
@@ -82,6 +159,116 @@ namespace Start
             var loader = new GameObject("MetaLoader").AddComponent<MetaLoader>();
             Set(loader, "_loadingResource", Resources.Load<GameObject>("UI/Loading"));
             Set(loader, "_rootTransform", canvas.transform);
+        }
+
+        /// <summary>
+        /// The hangar's interface: the screens, the header, the store and equipment panels, the
+        /// hangar's camera and stand, and its scene context with the hangar's installers.
+        /// </summary>
+        private static void HangarUI()
+        {
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            var views = context.gameObject.AddComponent<HangarViewsInstaller>();
+            var presenters = context.gameObject.AddComponent<MetaPresentersInstaller>();
+            context.Installers = new List<MonoInstaller> { views, presenters };
+
+            var loading = new GameObject("HangarLoading").AddComponent<LoadingViewModel>();
+            var loadingScreen = Node(loading.gameObject, "Screen");
+            loadingScreen.SetActive(false);
+            Set(loading, "_targetGameObject", loadingScreen);
+            Set(loading, "_progress", Child<Slider>(loadingScreen, "Progress"));
+            Set(loading, "_progresstext", Child<Text>(loadingScreen, "ProgressText"));
+
+            var hangarRoom = new GameObject("Hangar");
+            hangarRoom.AddComponent<HangarView>();
+            var camera = Child<CameraController>(hangarRoom, "CameraRig");
+            Set(camera, "_camera", Child<Camera>(camera.gameObject, "Camera").transform);
+            var stand = Child<DinoView>(hangarRoom, "DinoStand");
+            foreach (var point in new[] { "_viewPoint", "_smallCamera", "_mediumCamera", "_bigCamera", "_giantCamera" })
+            {
+                Set(stand, point, Node(stand.gameObject, point.TrimStart('_')).transform);
+            }
+            Child<MetaUpdateService>(hangarRoom, "MetaUpdate");
+
+            var ui = new GameObject("MetaUI");
+            ui.AddComponent<Canvas>();
+            ui.AddComponent<RootMonoBehaviour>();
+            var pane = Child<HangarViewPane>(ui, "ViewPane");
+            var header = Child<HeaderViewModel>(ui, "Header");
+            Child<HeaderPlayerInfoViewModel>(header.gameObject, "PlayerInfo");
+            Child<HeaderBackButtonViewModel>(header.gameObject, "BackButton");
+            Child<PilotButtonViewModel>(header.gameObject, "PilotButton");
+            var hangar = Screen<HangarViewModel>(ui, "HangarScreen", true);
+            Child<HangarActiveButtonViewModel>(hangar.gameObject, "ActiveButton");
+            Child<HangarUpgradeViewModel>(hangar.gameObject, "Upgrade");
+            Child<HangarBattleViewModel>(hangar.gameObject, "BattleButton");
+            Child<OfferNotificationViewModel>(hangar.gameObject, "OfferNotification");
+            var store = Child<HangarStoreViewModel>(hangar.gameObject, "Store");
+            store.AllTab = Tab(store.gameObject, "AllTab", true);
+            store.ShopTab = Tab(store.gameObject, "ShopTab", false);
+            store.GarageTab = Tab(store.gameObject, "GarageTab", false);
+            var equipment = Screen<EquipmentViewModel>(ui, "EquipmentScreen", false);
+            Child<EquipmentSwitchPanel>(equipment.gameObject, "SwitchPanel").gameObject.SetActive(false);
+            var dinoWeapons = Child<EquipmentDinoWeaponViewModel>(equipment.gameObject, "DinoWeapons");
+            var dinoWeaponPanel = Child<EquipmentWeaponPanelViewModel>(dinoWeapons.gameObject, "Panel");
+            var storeWeapons = Child<EquipmentStoreWeaponViewModel>(equipment.gameObject, "StoreWeapons");
+            var storeWeaponPanel = Child<EquipmentStoreWeaponPanelViewModel>(storeWeapons.gameObject, "Panel");
+            var weaponInfo = Child<WeaponInfoScreen>(ui, "WeaponInfoScreen");
+            var weaponCanvas = weaponInfo.gameObject.AddComponent<Canvas>();
+            weaponCanvas.enabled = false;
+            Set(weaponInfo, "_canvas", weaponCanvas);
+            var dinoInfo = Screen<DinoInfoScreen>(ui, "DinoInfoScreen", false);
+            Screen<BankScreen>(ui, "BankScreen", false);
+            var profile = Screen<ProfileWindowViewModel>(ui, "ProfileScreen", false);
+            Child<VKButtonViewModel>(profile.gameObject, "VKButton");
+            Child<MatchSettingsViewModel>(ui, "SettingsScreen");
+            Child<BuyingPilotPopup>(ui, "BuyingPilotPopup").gameObject.SetActive(false);
+            Child<LevelUpPopupViewModel>(ui, "LevelUpPopup").gameObject.SetActive(false);
+            var meta = Child<MetaUIViewModel>(ui, "MetaUIViewModel");
+            meta.gameObject.SetActive(false);
+
+            Set(views, "_loadingViewModel", loading);
+            Set(views, "_cameraController", camera);
+            Set(views, "_projectileManager", Resources.Load<ProjectileManager>("Hangar/ProjectileManager"));
+            Set(views, "_viewPane", pane);
+            Set(views, "_dinoWeaponPanel", dinoWeaponPanel);
+            Set(views, "_storeWeaponPanel", storeWeaponPanel);
+            Set(views, "_weaponInfo", weaponInfo);
+            Set(views, "_dinoInfo", dinoInfo);
+        }
+
+        /// <summary>A screen: its canvas, raycaster and view model, shown or hidden at start.</summary>
+        private static T Screen<T>(GameObject parent, string name, bool startEnabled) where T : Component
+        {
+            var canvas = Child<Canvas>(parent, name);
+            canvas.gameObject.AddComponent<GraphicRaycaster>();
+            var screen = canvas.gameObject.AddComponent<T>();
+            Set(screen, "_canvas", canvas);
+            Set(screen, "_startEnabled", startEnabled);
+            return screen;
+        }
+
+        private static DinoStoreTab Tab(GameObject parent, string name, bool on)
+        {
+            var tab = Child<DinoStoreTab>(parent, name);
+            tab.Normal = Node(tab.gameObject, "Normal");
+            tab.Select = Node(tab.gameObject, "Select");
+            tab.On = on;
+            return tab;
+        }
+
+        /// <summary>A prefab of one component on its root.</summary>
+        private static T Template<T>(string name) where T : Component
+        {
+            return new GameObject(name).AddComponent<T>();
+        }
+
+        /// <summary>An empty child object.</summary>
+        private static GameObject Node(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child;
         }
 
         /// <summary>A child object holding one component.</summary>

@@ -9,6 +9,7 @@ namespace Zenject
     {
         private object _instance;
         private bool _hasInstance;
+        private Action _injectPrefab;
 
         internal Binding(DiContainer container, IEnumerable<Type> contracts, Type concrete)
         {
@@ -52,6 +53,12 @@ namespace Zenject
                 _instance = instance;
                 _hasInstance = true;
             }
+            if (_injectPrefab != null)
+            {
+                var inject = _injectPrefab;
+                _injectPrefab = null;
+                inject();
+            }
             if (Provider == null)
             {
                 Container.Inject(instance, extraArgs);
@@ -65,7 +72,16 @@ namespace Zenject
 
         internal void FromNewPrefab(Func<UnityEngine.Object> prefab)
         {
-            Provider = ctx => Container.InstantiatePrefabForComponent(Concrete, prefab(), Parent?.Invoke(ctx));
+            Provider = ctx =>
+            {
+                var template = prefab();
+                var component = DiContainer.FindComponent(Container.InstantiatePrefabUninjected(template, Parent?.Invoke(ctx), out _injectPrefab), Concrete);
+                if (component == null)
+                {
+                    throw new InvalidOperationException($"Zenject: the prefab '{template.name}' has no component '{Concrete}'");
+                }
+                return component;
+            };
         }
     }
 }

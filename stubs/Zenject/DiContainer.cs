@@ -132,14 +132,28 @@ namespace Zenject
 
         public GameObject InstantiatePrefab(UnityEngine.Object prefab, Transform parentTransform)
         {
+            var clone = InstantiatePrefabUninjected(prefab, parentTransform, out var inject);
+            inject();
+            return clone;
+        }
+
+        /// <summary>
+        /// Clones the prefab switched off; inject fills its components and switches it on, so a
+        /// singleton can be stored before its own dependencies are resolved.
+        /// </summary>
+        internal GameObject InstantiatePrefabUninjected(UnityEngine.Object prefab, Transform parentTransform, out Action inject)
+        {
             var template = prefab as GameObject ?? ((Component)prefab).gameObject;
             var wasActive = template.activeSelf;
             var clone = CloneInactive(template, parentTransform != null ? parentTransform : DefaultParent);
-            foreach (var component in InjectableComponentsUnder(clone))
+            inject = () =>
             {
-                Inject(component);
-            }
-            clone.SetActive(wasActive);
+                foreach (var component in InjectableComponentsUnder(clone))
+                {
+                    Inject(component);
+                }
+                clone.SetActive(wasActive);
+            };
             return clone;
         }
 
@@ -200,7 +214,7 @@ namespace Zenject
             throw new InvalidOperationException($"Zenject: no component '{componentType}' in the hierarchy of {Context.name}");
         }
 
-        private static Component FindComponent(GameObject root, Type componentType)
+        internal static Component FindComponent(GameObject root, Type componentType)
         {
             return root.GetComponentsInChildren<Component>(true).FirstOrDefault(componentType.IsInstanceOfType);
         }

@@ -1,0 +1,275 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FullMetalMonsters;
+using FullMetalMonsters.Configs;
+using FullMetalMonsters.Core;
+using FullMetalMonsters.Core.Network;
+using FullMetalMonsters.Meta;
+using FullMetalMonsters.Meta.Services;
+using FullMetalMonsters.Pilot;
+using FullMetalMonsters.Sounds;
+using FullMetalMonsters.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+using static Start.Scenes;
+
+namespace Start
+{
+    /// <summary>
+    /// The match's scenes and prefabs: the location (and its objective variants), GameplayTutorial,
+    /// Gameplay, Match and BattleHudUI, each scene's context a sub-container of the one before, and
+    /// the prefabs the match instantiates, named as the config data names them.
+    /// </summary>
+    public static class MatchScenes
+    {
+        public const string DefaultLocation = "Tutorial";
+
+        public static void RegisterAll()
+        {
+            var config = new ConfigService();
+            var asset = Resources.Load<TextAsset>("Configs/Config");
+            if (asset != null)
+            {
+                config.Load(asset.bytes, "");
+            }
+            var maps = new MapsConfigsProvider(null);
+            var mapsAsset = Resources.Load<TextAsset>("Configs/MapsConfig");
+            if (mapsAsset != null)
+            {
+                maps.Load(mapsAsset.bytes, "");
+            }
+            var locations = new HashSet<string> { DefaultLocation };
+            locations.UnionWith(config.GetAll<StartGameplayTutorialConfig>().Select(c => c.Location));
+            locations.UnionWith(maps.GetMaps().Select(c => c.Id));
+            foreach (var location in locations.Where(l => !string.IsNullOrEmpty(l)))
+            {
+                SceneManager.Register(location, () => Location(location));
+                foreach (var objective in System.Enum.GetNames(typeof(MatchObjective)).Append("FFA"))
+                {
+                    SceneManager.Register(location + "_" + objective, () => Objective(location));
+                }
+            }
+            SceneManager.Register("GameplayTutorial", GameplayTutorial);
+            SceneManager.Register("Gameplay", Gameplay);
+            SceneManager.Register("Match", Match);
+            SceneManager.Register("BattleHudUI", BattleHud);
+
+            foreach (var dino in config.GetAll<DinoConfigData>())
+            {
+                RegisterDino(dino.ViewPrefab, dino.PhysicPrefab);
+            }
+            foreach (var weapon in config.GetAll<WeaponConfigData>())
+            {
+                RegisterWeapon(weapon.ViewPrefab, weapon.PhysicPrefab);
+            }
+            foreach (var pilot in config.GetAll<PilotConfigData>().Where(p => !string.IsNullOrEmpty(p.ViewPrefab)))
+            {
+                Resources.Register(pilot.ViewPrefab, () => Template<PilotView>(pilot.ViewPrefab).gameObject);
+            }
+            Resources.Register("SizeController", () => ScriptableObject.CreateInstance<SizeController>());
+            Resources.Register("Match/ProjectileManager", () => Template<ProjectileManager>("ProjectileManager").gameObject);
+            Resources.Register("Match/Marker", MarkerPrefab);
+            Resources.Register("Match/HudWeapon", () => Template<HudWeaponViewModel>("HudWeapon").gameObject);
+            Resources.Register("AbilityDefaultElement", () => Template<HudAbilityButtonViewModel>("AbilityDefaultElement").gameObject);
+            Resources.Register("FlightAbilityDefaultElement", FlightAbilityElement);
+            Resources.Register("TutorialHUD", TutorialHud);
+            Resources.Register("GameplayLoadingUi", GameplayLoadingUi);
+        }
+
+        /// <summary>The monster's body (Generated/PlayerPhysic/...) and its view.</summary>
+        public static void RegisterDino(string viewPrefab, string physicPrefab)
+        {
+            if (string.IsNullOrEmpty(viewPrefab))
+            {
+                return;
+            }
+            Resources.Register(PlayerBuilder.GetPlayerPhysicPrefab(physicPrefab ?? viewPrefab), DinoPhysic);
+            Resources.Register(viewPrefab, () => DinoView(viewPrefab));
+        }
+
+        /// <summary>The weapon's physic (Generated/WeaponPhysic/...) and its view.</summary>
+        public static void RegisterWeapon(string viewPrefab, string physicPrefab)
+        {
+            if (string.IsNullOrEmpty(viewPrefab))
+            {
+                return;
+            }
+            Resources.Register(PlayerBuilder.GetWeaponPhysicPrefabPath(physicPrefab ?? viewPrefab), () =>
+            {
+                var physic = Template<WeaponPhysic>("WeaponPhysic");
+                physic._turret = physic.transform;
+                physic._shootingDummy = Point(physic.gameObject, "ShootingDummy", Vector3.zero);
+                return physic.gameObject;
+            });
+            Resources.Register(viewPrefab, () =>
+            {
+                var view = Template<WeaponView>(viewPrefab);
+                view.gameObject.AddComponent<SoundPlayer>();
+                view._turret = view.transform;
+                view._shootingDummy = Point(view.gameObject, "ShootingDummy", Vector3.zero);
+                return view.gameObject;
+            });
+        }
+
+        private static SceneContext Context(string contract, string parent, params MonoInstaller[] installers)
+        {
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            context.ContractNames = new[] { contract };
+            context.ParentContractNames = parent == null ? new string[0] : new[] { parent };
+            context.Installers = installers;
+            return context;
+        }
+
+        private static void Location(string name)
+        {
+            Context("Location", null);
+            new GameObject("ViewPoint") { transform = { position = Vector3.up * 400f } }.AddComponent<LocationViewPoint>();
+            var corners = new GameObject("MapCorners").AddComponent<MapCornersProvider>();
+            Set(corners, "_leftBot", Point(corners.gameObject, "LeftBot", new Vector3(-100, 0, -100)));
+            Set(corners, "_rightTop", Point(corners.gameObject, "RightTop", new Vector3(100, 0, 100)));
+            var points = new GameObject("TutorialSpawnPoints").AddComponent<TutorialSpawnPoints>();
+            Set(points, "_playerSpawnPoint", Point(points.gameObject, "Player", new Vector3(0, 0, -20)));
+            Set(points, "_enemySpawnPoint", Point(points.gameObject, "Enemy", new Vector3(0, 0, 20)));
+            points.LookAtPoint = Point(points.gameObject, "LookAt", new Vector3(0, 0, 40));
+            points.MoveToPoint = Point(points.gameObject, "MoveTo", new Vector3(0, 0, 0));
+            points.FlyToPoint = Point(points.gameObject, "FlyTo", new Vector3(0, 20, 20));
+        }
+
+        private static void Objective(string location)
+        {
+            Context("Location", "Location");
+            var points = new GameObject("SpawnPoints").AddComponent<SpawnPoints>();
+            var roots = new List<Transform>();
+            for (var team = 0; team < 3; team++)
+            {
+                var root = Point(points.gameObject, "Team" + team, Vector3.zero);
+                Point(root.gameObject, "Spawn", new Vector3(team * 30 - 30, 0, team * 30 - 30));
+                roots.Add(root);
+            }
+            Set(points, "_teamsRoots", roots);
+            new GameObject("Beacons").AddComponent<BeaconsProvider>();
+        }
+
+        private static void GameplayTutorial()
+        {
+            Context("Location", "Location");
+        }
+
+        private static void Gameplay()
+        {
+            var installer = new GameObject("GameplayInstaller").AddComponent<GameplayInstaller>();
+            Set(installer, "_projectileManager", Resources.Load<ProjectileManager>("Match/ProjectileManager"));
+            Context("Gameplay", "Location", installer);
+            var camera = new GameObject("Main Camera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<ThirdPersonCamera>();
+        }
+
+        private static void Match()
+        {
+            Context("Match", "Gameplay", new GameObject("MatchInstaller").AddComponent<MatchInstaller>());
+        }
+
+        private static void BattleHud()
+        {
+            var canvas = new GameObject("BattleHud");
+            var touch = Child<TouchInputView>(canvas, "TouchInput");
+            Set(touch, "_moveJoystick", Child<Joystick2Axis>(touch.gameObject, "MoveJoystick"));
+            Set(touch, "_viewPane", Child<ViewPane>(touch.gameObject, "ViewPane"));
+            Child<HudAbilitesViewModel>(touch.gameObject, "Abilities");
+            var ui = canvas.AddComponent<UIInstaller>();
+            Set(ui, "_touchInputView", touch);
+            var matchUi = Child<MatchUIViewModel>(canvas, "MatchUI");
+            Set(matchUi, "_allyPlayerMarkTopPanelColorSettings", new MatchUIViewModel.PlayerTopMarkSettings { ActiveColor = Color.green });
+            Set(matchUi, "_enemyPlayerMarkTopPanelColorSettings", new MatchUIViewModel.PlayerTopMarkSettings { ActiveColor = Color.red });
+            Set(ui, "_uiRoot", matchUi);
+            Set(ui, "_markerPrefab", Resources.Load<MarkerVM>("Match/Marker"));
+            Set(ui, "_hudWeaponPrefab", Resources.Load<HudWeaponViewModel>("Match/HudWeapon"));
+            Set(ui, "_crosshair", Child<CrosshairVM>(canvas, "Crosshair"));
+            Set(ui, "_hpBar", Child<HPBarVM>(canvas, "HPBar"));
+            Set(ui, "_damageReceived", Child<DamageReceivedVM>(canvas, "DamageReceived"));
+            Set(ui, "_dominationViewModel", Child<DominationViewModel>(canvas, "Domination"));
+            Set(ui, "_hudTargetPanelViewModel", Child<HudTargetPanelViewModel>(canvas, "TargetPanel"));
+            Set(ui, "_weaponsMarkersRoot", Child<RectTransform>(canvas, "WeaponsMarkers"));
+            Set(ui, "_playerMarkersRoot", Child<RectTransform>(canvas, "PlayerMarkers"));
+            Set(Child<MatchSettingsViewModel>(canvas, "MatchSettings"), "_isGameplay", true);
+            Child<SpawnPanelVM>(canvas, "SpawnPanel");
+            var map = Child<ConquestMatchSpawnMapUI>(canvas, "SpawnMap");
+            Set(map, "_updatableTransform", Child<RectTransform>(map.gameObject, "Map"));
+            Set(map, "_mapImage", Child<RectTransform>(map.gameObject, "MapImage"));
+            var hud = canvas.AddComponent<PlayerHUDUIInstaller>();
+            Context("BattleHudUI", "Match", ui, hud);
+        }
+
+        private static Object DinoPhysic()
+        {
+            var player = Template<Player>("Player");
+            var go = player.gameObject;
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<CapsuleCollider>();
+            go.AddComponent<Animator>();
+            var slots = go.AddComponent<PhysicDummiesHolder>();
+            slots.WeaponSlots = new List<Transform> { Point(go, "Slot0", Vector3.up), Point(go, "Slot1", Vector3.up) };
+            var receiver = Child<DamageReceiver>(go, "DamageReceiver");
+            receiver.gameObject.AddComponent<SphereCollider>();
+            return go;
+        }
+
+        private static Object DinoView(string name)
+        {
+            var view = Template<PlayerView>(name);
+            var go = view.gameObject;
+            go.AddComponent<Animator>();
+            go.AddComponent<SoundPlayer>();
+            Set(view, "_attachCameraTransform", Point(go, "Camera", Vector3.up * 3));
+            Set(view, "_riderDummy", Point(go, "Rider", Vector3.up * 2));
+            Set(view, "_slots", new List<Transform> { Point(go, "Slot0", Vector3.up), Point(go, "Slot1", Vector3.up) });
+            return go;
+        }
+
+        private static Object MarkerPrefab()
+        {
+            var marker = Template<MarkerVM>("Marker");
+            Set(marker, "_arrow", Child<RectTransform>(marker.gameObject, "Arrow"));
+            return marker.gameObject;
+        }
+
+        private static Object FlightAbilityElement()
+        {
+            var flight = Template<HudAbilityFlightViewModel>("FlightAbilityDefaultElement");
+            Set(flight, "_oneButtonVM", Child<HudAbilityButtonViewModel>(flight.gameObject, "OneButton"));
+            return flight.gameObject;
+        }
+
+        private static Object TutorialHud()
+        {
+            var hud = Template<TutorialHUD>("TutorialHUD");
+            Set(hud, "_arrowTransform", Point(hud.gameObject, "Arrow", Vector3.zero));
+            return hud.gameObject;
+        }
+
+        private static Object GameplayLoadingUi()
+        {
+            var vm = Template<GameplayLoadingViewModel>("GameplayLoadingUi");
+            Set(vm, "_rootGameObject", vm.gameObject);
+            Set(vm, "_modes", Child<DropdownVM>(vm.gameObject, "Modes"));
+            Set(vm, "_maps", Child<DropdownVM>(vm.gameObject, "Maps"));
+            return vm.gameObject;
+        }
+
+        private static T Template<T>(string name) where T : Component
+        {
+            return new GameObject(Path.GetFileName(name)).AddComponent<T>();
+        }
+
+        private static Transform Point(GameObject parent, string name, Vector3 position)
+        {
+            var point = new GameObject(name).transform;
+            point.SetParent(parent.transform);
+            point.position = position;
+            return point;
+        }
+    }
+}

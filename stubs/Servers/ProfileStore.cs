@@ -1,0 +1,119 @@
+// Stand-in for the profile server's storage: one profile per secret key, kept as JSON files in the game's data folder and changed by the game's own shared profile commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using FullMetalMonsters.Configs;
+using FullMetalMonsters.Matchmaking.Protocol;
+using FullMetalMonsters.Meta.Protocol;
+using FullMetalMonsters.Meta.Services;
+using FullMetalMonsters.Meta.Shared;
+using FullMetalMonsters.Meta.Shared.Commands;
+using Grpc.Core;
+using UnityEngine;
+
+namespace Servers
+{
+    internal class ProfileStore
+    {
+        private readonly Dictionary<string, StoredProfile> _profiles = new Dictionary<string, StoredProfile>();
+        private readonly string _folder = Path.Combine(Application.persistentDataPath, "ProfileServer");
+
+        public ProfileStore(ConfigService config)
+        {
+            Config = config;
+            Directory.CreateDirectory(_folder);
+        }
+
+        public ConfigService Config { get; }
+
+        public ITimeProvider Time { get; } = new LocalTimeProvider();
+
+        public long Now => Time.GetNow().ToLongTime();
+
+        public Dictionary<string, CalculatedBattleResultDto> Battles { get; } = new Dictionary<string, CalculatedBattleResultDto>();
+
+        public StoredProfile Create()
+        {
+            lock (_profiles)
+            {
+                var stored = new StoredProfile(Guid.NewGuid().ToString("N"), Config);
+                stored.UpdateProfile(Config.Get<DesignVariableConfigData>(PlayerProfileUtils.DefaultPlayerProfileId).Value,
+                    Config.Get<DesignVariableConfigData>(PlayerProfileUtils.DefaultPlayerProfileVersionId).GetInt(0));
+                stored.Profile.PlayerId = Guid.NewGuid().ToString();
+                stored.Profile.RegDate = Now;
+                _profiles.Add(stored.Secret, stored);
+                Save(stored);
+                return stored;
+            }
+        }
+
+        /// <summary>
+        /// Runs a call on the caller's profile (found by its rpc-secret-id header) and saves it; a
+        /// failure goes back as the error trailers the client reads.
+        /// </summary>
+        public T Run<T>(ServerCallContext context, Func<StoredProfile, T> call)
+        {
+            lock (_profiles)
+            {
+                var stored = Find(context.RequestHeaders.FirstOrDefault(e => e.Key == PlayerProfileUtils.SecretKeyId)?.Value);
+                try
+                {
+                    var result = call(stored);
+                    Save(stored);
+                    return result;
+                }
+                catch (Exception e) when (!(e is RpcException))
+                {
+                    Debug.LogWarning("[ProfileServer] refused: " + e.GetBaseException().Message);
+                    throw Refuse(StatusCode.FailedPrecondition, ErrorCode.Unknown, e.GetBaseException().Message);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Answers a command call the way the client replays it: the same shared command, run on
+        /// the stored profile.
+        /// </summary>
+        public Task<TResponse> Apply<TRequest, TResponse>(BaseProfileCommand command, TRequest request, ServerCallContext context)
+        {
+            return Task.FromResult(Run(context,
+                stored => command.Apply<TRequest, TResponse>(request, new ExecutionContext(stored, Config, Time))));
+        }
+
+        public static RpcException Refuse(StatusCode status, ErrorCode code, string message)
+        {
+            return new RpcException(new Status(status, message), new Metadata
+            {
+                { PlayerProfileUtils.ErrorCodeKeyId, BitConverter.GetBytes((int)code) },
+                { PlayerProfileUtils.ErrorMsgKeyId, message }
+            });
+        }
+
+        private StoredProfile Find(string secret)
+        {
+            if (string.IsNullOrEmpty(secret))
+            {
+                throw Refuse(StatusCode.Unauthenticated, ErrorCode.Restricted, "No secret key");
+            }
+            if (!_profiles.TryGetValue(secret, out var stored))
+            {
+                var path = Path.Combine(_folder, Path.GetFileName(secret) + ".json");
+                if (!File.Exists(path))
+                {
+                    throw Refuse(StatusCode.NotFound, ErrorCode.NotFound, "No profile for this key");
+                }
+                stored = new StoredProfile(secret, Config);
+                stored.UpdateProfile(File.ReadAllText(path));
+                _profiles.Add(secret, stored);
+            }
+            return stored;
+        }
+
+        private void Save(StoredProfile stored)
+        {
+            File.WriteAllText(Path.Combine(_folder, stored.Secret + ".json"), stored.Json);
+        }
+    }
+}
