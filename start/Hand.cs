@@ -78,20 +78,40 @@ namespace Start
         public object Press(string typeAndMethod, params string[] args)
         {
             int dot = typeAndMethod.LastIndexOf('.');
-            var target = Find(typeAndMethod.Substring(0, dot));
+            var target = Resolve(typeAndMethod.Substring(0, dot));
             var name = typeAndMethod.Substring(dot + 1);
-            var method = target.GetType()
+            // Of the overloads, the first whose parameters take the arguments given.
+            var methods = target.GetType()
                 .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
-            var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
-            var result = method.Invoke(target, values);
-            _out.WriteLine($"pressed {typeAndMethod}");
-            return result;
+                .Where(m => m.Name == name && m.GetParameters().Length == args.Length)
+                .ToList();
+            Exception refused = null;
+            foreach (var method in methods)
+            {
+                object[] values;
+                try
+                {
+                    values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+                }
+                catch (Exception e)
+                {
+                    refused = e;
+                    continue;
+                }
+                if (method.GetParameters().Where((p, i) => values[i] != null && !p.ParameterType.IsInstanceOfType(values[i])).Any())
+                {
+                    continue;
+                }
+                var result = method.Invoke(target, values);
+                _out.WriteLine($"pressed {typeAndMethod}");
+                return result;
+            }
+            throw refused ?? new MissingMethodException(target.GetType().Name, name);
         }
 
         public void Show(string typeName)
         {
-            var target = Find(typeName);
+            var target = Resolve(typeName);
             _out.WriteLine($"{typeName}:");
             foreach (var property in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
             {
@@ -114,6 +134,30 @@ namespace Start
                 }
                 _out.WriteLine($"  {property.Name} = {value}");
             }
+        }
+
+        /// <summary>
+        /// A live object, or an item on its screen: `Type.Property[index]...`, e.g. a card in a list.
+        /// </summary>
+        public static object Resolve(string path)
+        {
+            var parts = path.Split('.');
+            if (parts.Length == 1 || !parts.Any(p => p.Contains('[')))
+            {
+                return Find(path);
+            }
+            var target = Find(parts[0]);
+            foreach (var part in parts.Skip(1))
+            {
+                var bracket = part.IndexOf('[');
+                var name = bracket < 0 ? part : part.Substring(0, bracket);
+                target = target.GetType().GetProperty(name).GetValue(target);
+                if (bracket >= 0)
+                {
+                    target = ((IEnumerable)target).Cast<object>().ElementAt(int.Parse(part.Substring(bracket + 1).TrimEnd(']')));
+                }
+            }
+            return target;
         }
 
         /// <summary>
@@ -149,7 +193,14 @@ namespace Start
             {
                 return Enum.Parse(type, text);
             }
-            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            if (type.IsPrimitive || type == typeof(string))
+            {
+                return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            }
+            // Another argument names the live object to pass (e.g. a screen), else a new event.
+            return type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null || typeof(Object).IsAssignableFrom(type)
+                ? Resolve(text)
+                : Activator.CreateInstance(type);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Start
     /// </summary>
     public static class MatchScenes
     {
-        public const string DefaultLocation = "Tutorial";
+        private const string DefaultLocation = "Tutorial";
 
         public static void RegisterAll()
         {
@@ -45,10 +45,10 @@ namespace Start
             locations.UnionWith(maps.GetMaps().Select(c => c.Id));
             foreach (var location in locations.Where(l => !string.IsNullOrEmpty(l)))
             {
-                SceneManager.Register(location, () => Location(location));
-                foreach (var objective in System.Enum.GetNames(typeof(MatchObjective)).Append("FFA"))
+                SceneManager.Register(location, Location);
+                foreach (var objective in System.Enum.GetNames(typeof(MatchObjective)))
                 {
-                    SceneManager.Register(location + "_" + objective, () => Objective(location));
+                    SceneManager.Register(location + "_" + objective, () => Objective(objective == nameof(MatchObjective.DOM)));
                 }
             }
             SceneManager.Register("GameplayTutorial", GameplayTutorial);
@@ -68,18 +68,35 @@ namespace Start
             {
                 Resources.Register(pilot.ViewPrefab, () => Template<PilotView>(pilot.ViewPrefab).gameObject);
             }
-            Resources.Register("SizeController", () => ScriptableObject.CreateInstance<SizeController>());
+            foreach (var tutorial in config.GetAll<StartGameplayTutorialConfig>())
+            {
+                foreach (var marker in new[] { tutorial.LookAtPointPrefab, tutorial.MoveToPointPrefab, tutorial.FlyToPointPrefab, tutorial.PreloaderPrefabPath })
+                {
+                    if (!string.IsNullOrEmpty(marker))
+                    {
+                        Resources.Register(marker, () => new GameObject(Path.GetFileName(marker)));
+                    }
+                }
+            }
+            Resources.Register("SizeController", () =>
+            {
+                var size = ScriptableObject.CreateInstance<SizeController>();
+                size.sizeCurve = new AnimationCurve();
+                size.sizeCurve.AddKey(0, 1);
+                size.sizeCurve.AddKey(1, 1);
+                return size;
+            });
             Resources.Register("Match/ProjectileManager", () => Template<ProjectileManager>("ProjectileManager").gameObject);
             Resources.Register("Match/Marker", MarkerPrefab);
-            Resources.Register("Match/HudWeapon", () => Template<HudWeaponViewModel>("HudWeapon").gameObject);
-            Resources.Register("AbilityDefaultElement", () => Template<HudAbilityButtonViewModel>("AbilityDefaultElement").gameObject);
+            Resources.Register("Match/HudWeapon", () => UiTemplate<HudWeaponViewModel>("HudWeapon").gameObject);
+            Resources.Register("AbilityDefaultElement", () => UiTemplate<HudAbilityButtonViewModel>("AbilityDefaultElement").gameObject);
             Resources.Register("FlightAbilityDefaultElement", FlightAbilityElement);
             Resources.Register("TutorialHUD", TutorialHud);
             Resources.Register("GameplayLoadingUi", GameplayLoadingUi);
         }
 
         /// <summary>The monster's body (Generated/PlayerPhysic/...) and its view.</summary>
-        public static void RegisterDino(string viewPrefab, string physicPrefab)
+        private static void RegisterDino(string viewPrefab, string physicPrefab)
         {
             if (string.IsNullOrEmpty(viewPrefab))
             {
@@ -90,7 +107,7 @@ namespace Start
         }
 
         /// <summary>The weapon's physic (Generated/WeaponPhysic/...) and its view.</summary>
-        public static void RegisterWeapon(string viewPrefab, string physicPrefab)
+        private static void RegisterWeapon(string viewPrefab, string physicPrefab)
         {
             if (string.IsNullOrEmpty(viewPrefab))
             {
@@ -122,9 +139,12 @@ namespace Start
             return context;
         }
 
-        private static void Location(string name)
+        private static void Location()
         {
             Context("Location", null);
+            var ground = new GameObject("Ground").AddComponent<BoxCollider>();
+            ground.center = new Vector3(0, -5, 0);
+            ground.size = new Vector3(1000, 10, 1000);
             new GameObject("ViewPoint") { transform = { position = Vector3.up * 400f } }.AddComponent<LocationViewPoint>();
             var corners = new GameObject("MapCorners").AddComponent<MapCornersProvider>();
             Set(corners, "_leftBot", Point(corners.gameObject, "LeftBot", new Vector3(-100, 0, -100)));
@@ -137,7 +157,7 @@ namespace Start
             points.FlyToPoint = Point(points.gameObject, "FlyTo", new Vector3(0, 20, 20));
         }
 
-        private static void Objective(string location)
+        private static void Objective(bool beacons)
         {
             Context("Location", "Location");
             var points = new GameObject("SpawnPoints").AddComponent<SpawnPoints>();
@@ -149,7 +169,11 @@ namespace Start
                 roots.Add(root);
             }
             Set(points, "_teamsRoots", roots);
-            new GameObject("Beacons").AddComponent<BeaconsProvider>();
+            if (beacons)
+            {
+                var provider = new GameObject("Beacons").AddComponent<BeaconsProvider>();
+                Set(provider, "_beaconsRoot", provider.transform);
+            }
         }
 
         private static void GameplayTutorial()
@@ -175,28 +199,30 @@ namespace Start
         private static void BattleHud()
         {
             var canvas = new GameObject("BattleHud");
-            var touch = Child<TouchInputView>(canvas, "TouchInput");
-            Set(touch, "_moveJoystick", Child<Joystick2Axis>(touch.gameObject, "MoveJoystick"));
-            Set(touch, "_viewPane", Child<ViewPane>(touch.gameObject, "ViewPane"));
-            Child<HudAbilitesViewModel>(touch.gameObject, "Abilities");
+            canvas.AddComponent<RectTransform>();
+            var touch = Ui<TouchInputView>(canvas, "TouchInput");
+            Set(touch, "_moveJoystick", Ui<Joystick2Axis>(touch.gameObject, "MoveJoystick"));
+            Set(touch, "_viewPane", Ui<ViewPane>(touch.gameObject, "ViewPane"));
+            var abilities = Ui<HudAbilitesViewModel>(touch.gameObject, "Abilities");
+            Set(abilities, "_abilitiesParentTransform", abilities.transform);
             var ui = canvas.AddComponent<UIInstaller>();
             Set(ui, "_touchInputView", touch);
-            var matchUi = Child<MatchUIViewModel>(canvas, "MatchUI");
+            var matchUi = Ui<MatchUIViewModel>(canvas, "MatchUI");
             Set(matchUi, "_allyPlayerMarkTopPanelColorSettings", new MatchUIViewModel.PlayerTopMarkSettings { ActiveColor = Color.green });
             Set(matchUi, "_enemyPlayerMarkTopPanelColorSettings", new MatchUIViewModel.PlayerTopMarkSettings { ActiveColor = Color.red });
             Set(ui, "_uiRoot", matchUi);
             Set(ui, "_markerPrefab", Resources.Load<MarkerVM>("Match/Marker"));
             Set(ui, "_hudWeaponPrefab", Resources.Load<HudWeaponViewModel>("Match/HudWeapon"));
-            Set(ui, "_crosshair", Child<CrosshairVM>(canvas, "Crosshair"));
-            Set(ui, "_hpBar", Child<HPBarVM>(canvas, "HPBar"));
-            Set(ui, "_damageReceived", Child<DamageReceivedVM>(canvas, "DamageReceived"));
-            Set(ui, "_dominationViewModel", Child<DominationViewModel>(canvas, "Domination"));
-            Set(ui, "_hudTargetPanelViewModel", Child<HudTargetPanelViewModel>(canvas, "TargetPanel"));
+            Set(ui, "_crosshair", Ui<CrosshairVM>(canvas, "Crosshair"));
+            Set(ui, "_hpBar", Ui<HPBarVM>(canvas, "HPBar"));
+            Set(ui, "_damageReceived", Ui<DamageReceivedVM>(canvas, "DamageReceived"));
+            Set(ui, "_dominationViewModel", Ui<DominationViewModel>(canvas, "Domination"));
+            Set(ui, "_hudTargetPanelViewModel", Ui<HudTargetPanelViewModel>(canvas, "TargetPanel"));
             Set(ui, "_weaponsMarkersRoot", Child<RectTransform>(canvas, "WeaponsMarkers"));
             Set(ui, "_playerMarkersRoot", Child<RectTransform>(canvas, "PlayerMarkers"));
-            Set(Child<MatchSettingsViewModel>(canvas, "MatchSettings"), "_isGameplay", true);
-            Child<SpawnPanelVM>(canvas, "SpawnPanel");
-            var map = Child<ConquestMatchSpawnMapUI>(canvas, "SpawnMap");
+            Set(Ui<MatchSettingsViewModel>(canvas, "MatchSettings"), "_isGameplay", true);
+            Ui<SpawnPanelVM>(canvas, "SpawnPanel");
+            var map = Ui<ConquestMatchSpawnMapUI>(canvas, "SpawnMap");
             Set(map, "_updatableTransform", Child<RectTransform>(map.gameObject, "Map"));
             Set(map, "_mapImage", Child<RectTransform>(map.gameObject, "MapImage"));
             var hud = canvas.AddComponent<PlayerHUDUIInstaller>();
@@ -213,7 +239,7 @@ namespace Start
             var slots = go.AddComponent<PhysicDummiesHolder>();
             slots.WeaponSlots = new List<Transform> { Point(go, "Slot0", Vector3.up), Point(go, "Slot1", Vector3.up) };
             var receiver = Child<DamageReceiver>(go, "DamageReceiver");
-            receiver.gameObject.AddComponent<SphereCollider>();
+            receiver.gameObject.AddComponent<SphereCollider>().radius = 2f;
             return go;
         }
 
@@ -231,37 +257,52 @@ namespace Start
 
         private static Object MarkerPrefab()
         {
-            var marker = Template<MarkerVM>("Marker");
+            var marker = UiTemplate<MarkerVM>("Marker");
             Set(marker, "_arrow", Child<RectTransform>(marker.gameObject, "Arrow"));
             return marker.gameObject;
         }
 
         private static Object FlightAbilityElement()
         {
-            var flight = Template<HudAbilityFlightViewModel>("FlightAbilityDefaultElement");
-            Set(flight, "_oneButtonVM", Child<HudAbilityButtonViewModel>(flight.gameObject, "OneButton"));
+            var flight = UiTemplate<HudAbilityFlightViewModel>("FlightAbilityDefaultElement");
+            Set(flight, "_oneButtonVM", Ui<HudAbilityButtonViewModel>(flight.gameObject, "OneButton"));
             return flight.gameObject;
         }
 
         private static Object TutorialHud()
         {
-            var hud = Template<TutorialHUD>("TutorialHUD");
+            var hud = UiTemplate<TutorialHUD>("TutorialHUD");
             Set(hud, "_arrowTransform", Point(hud.gameObject, "Arrow", Vector3.zero));
             return hud.gameObject;
         }
 
         private static Object GameplayLoadingUi()
         {
-            var vm = Template<GameplayLoadingViewModel>("GameplayLoadingUi");
+            var vm = UiTemplate<GameplayLoadingViewModel>("GameplayLoadingUi");
             Set(vm, "_rootGameObject", vm.gameObject);
-            Set(vm, "_modes", Child<DropdownVM>(vm.gameObject, "Modes"));
-            Set(vm, "_maps", Child<DropdownVM>(vm.gameObject, "Maps"));
+            Set(vm, "_modes", Ui<DropdownVM>(vm.gameObject, "Modes"));
+            Set(vm, "_maps", Ui<DropdownVM>(vm.gameObject, "Maps"));
             return vm.gameObject;
         }
 
         private static T Template<T>(string name) where T : Component
         {
             return new GameObject(Path.GetFileName(name)).AddComponent<T>();
+        }
+
+        /// <summary>A HUD object: a rect transform and the component.</summary>
+        private static T UiTemplate<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>A HUD child: a rect transform and the component.</summary>
+        private static T Ui<T>(GameObject parent, string name) where T : Component
+        {
+            var rect = Child<RectTransform>(parent, name);
+            return rect.gameObject.AddComponent<T>();
         }
 
         private static Transform Point(GameObject parent, string name, Vector3 position)

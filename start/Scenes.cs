@@ -57,16 +57,22 @@ namespace Start
             Resources.Register("Popups/ConfirmExitPopup", () => Popup<ConfirmExitPopupViewModel>("ConfirmExitPopup"));
             Resources.Register("Popups/RequestProfileSyncPopup", () => Popup<RequestProfileConnectionPopup>("RequestProfileSyncPopup"));
             RegisterIcons();
+            // The hangar's stand shows the monsters and weapons with the match's prefabs.
+            MatchScenes.RegisterAll();
+            CheatScenes.RegisterAll();
         }
 
         /// <summary>
-        /// A blank sprite for the transparency placeholder and for each icon the config names.
+        /// A blank sprite for the transparency placeholder, for each icon the config names and for
+        /// the icons the code names.
         /// </summary>
         private static void RegisterIcons()
         {
             var config = new ConfigService();
             config.Load(Resources.Load<TextAsset>("Configs/Config").bytes, "");
             var paths = new List<string> { config.Get<DesignVariableConfigData>("PathToTransparencySprite").Value };
+            // The upgrade conflict popup's parameter icons.
+            paths.AddRange(new[] { "hp", "bite_damage", "bite_range", "speed" }.Select(p => $"Ui/Icons/icn_dino_{p}_40x40"));
             foreach (var entity in config.GetAll<EntityWithId>())
             {
                 paths.AddRange(entity.GetType().GetFields()

@@ -59,6 +59,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AReturningPlayerOnlineGetsTheProfileFromTheServerAndReachesTheHangar()
+        {
+            Engine.Reset();
+            var servers = Servers.StandInServers.Start();
+            var storage = PlayerPrefsUtils.Storage;
+            try
+            {
+                Start.Scenes.ProfileServerPort = servers.ProfilePort;
+                Start.Scenes.MatchmakingPort = servers.MatchmakingPort;
+                storage.Delete("ApplicationConfig.Mode");
+                storage.Set("TermsAccepted", "yes");
+                storage.Set("CompletedTutorials", ";Tutorial_gameplay;" + string.Join(";", ShippedConfig().GetAll<TutorialStepConfig>().Select(t => t.Id)));
+
+                Start.Scenes.RegisterAll();
+                SceneManager.LoadScene("Bootstrap");
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                HeaderPlayerInfoViewModel header = null;
+                while (clock.Elapsed.TotalSeconds < 30 && (header == null || !header.gameObject.activeInHierarchy))
+                {
+                    Engine.Frame();
+                    System.Threading.Thread.Sleep(5);
+                    header = Object.FindObjectOfType<HeaderPlayerInfoViewModel>();
+                }
+
+                var profile = JsonConvert.DeserializeObject<PlayerProfile>(ShippedConfig().GetDesignString("ID_DEFAULT_PLAYER_PROFILE"));
+                Assert.NotNull(header);
+                Assert.Equal(profile.Nickname, header.Nickname);
+                Assert.Equal(1, header.Level);
+                Assert.Equal(1000, header.Soft);
+                Assert.Equal(20, header.Hard);
+            }
+            finally
+            {
+                Engine.Reset();
+                servers.Stop();
+                storage = PlayerPrefsUtils.Storage;
+                storage.Delete("CompletedTutorials");
+                storage.Delete("TermsAccepted");
+            }
+        }
+
+        [Fact]
         public void TheStoredModeChoosesOnlineUnlessItSaysOffline()
         {
             var storage = PlayerPrefsUtils.Storage;

@@ -1,8 +1,12 @@
-// Stand-in for Unity IAP's ConfigurationBuilder (UnityEngine.Purchasing): the products to ask the store for; plain.
+// Stand-in for Unity IAP's ConfigurationBuilder (UnityEngine.Purchasing): the products to ask the store for.
+using System.Collections.Generic;
+
 namespace UnityEngine.Purchasing
 {
     public class ConfigurationBuilder
     {
+        internal readonly List<string> ProductIds = new List<string>();
+
         public static ConfigurationBuilder Instance(StandardPurchasingModule module)
         {
             return new ConfigurationBuilder();
@@ -10,6 +14,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
+            ProductIds.Add(id);
             return this;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's IStoreController (UnityEngine.Purchasing): the initialized store; never given out, as the store never initializes.
+// Stand-in for Unity IAP's IStoreController (UnityEngine.Purchasing): the initialized store.
 namespace UnityEngine.Purchasing
 {
     public interface IStoreController

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's Product (UnityEngine.Purchasing): a store product, never paid, so it has no receipt.
+// Stand-in for Unity IAP's Product (UnityEngine.Purchasing): a store product on sale, never paid, so it has no receipt.
 namespace UnityEngine.Purchasing
 {
     public class Product
@@ -7,7 +7,7 @@ namespace UnityEngine.Purchasing
 
         public bool availableToPurchase
         {
-            get { return false; }
+            get { return true; }
         }
 
         public string receipt

@@ -3,6 +3,6 @@ namespace UnityEngine.Purchasing
 {
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable
+        PaymentDeclined
     }
 }

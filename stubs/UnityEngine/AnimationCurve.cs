@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public int AddKey(float time, float value)
         {
-            return Insert(new Keyframe(time, value));
+            return Insert(new Keyframe(time, value, 0f, 0f));
         }
 
         public int MoveKey(int index, Keyframe key)

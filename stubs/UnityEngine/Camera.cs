@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public Matrix4x4 projectionMatrix { get; set; }
@@ -49,7 +48,7 @@ namespace UnityEngine
             return transform.position + transform.TransformDirection(new Vector3(x, y, position.z));
         }
 
-        private float HalfHeight => (float)Math.Tan(fieldOfView * 0.5f * Math.PI / 180.0);
+        private float HalfHeight => (float)Math.Tan(30.0 * Math.PI / 180.0);
 
         private float HalfWidth => HalfHeight * Screen.width / Screen.height;
 

@@ -9,7 +9,8 @@ namespace UnityEngine
     {
         private static readonly List<string> Names = new List<string>
         {
-            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null
+            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+            "Collision", "EnemyDamage", "AllyDamage", "EnemyShield", "AllyShield", "Targeting", "Corpse", "HangarInvisible"
         };
 
         private int m_Mask;

@@ -6,11 +6,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class MinAttribute : Attribute
     {
-        public readonly float min;
-
         public MinAttribute(float min)
         {
-            this.min = min;
         }
     }
 }

@@ -109,6 +109,12 @@ namespace FullMetalMonsters.Social
             }
         }
 
+        [Binding]
+        public void ChangeName()
+        {
+            _profileEditor.CheckNickname(Name).Then(Validate).Done();
+        }
+
         /// <summary>
         /// A valid code submits the name; any other code shows the mapped error and resolves at
         /// once, so callers cannot tell the two outcomes apart from the promise.

@@ -4,6 +4,5 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public bool hit { get; set; }
     }
 }

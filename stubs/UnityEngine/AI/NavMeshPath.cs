@@ -5,8 +5,6 @@ namespace UnityEngine.AI
     {
         private Vector3[] _corners = new Vector3[0];
 
-        public Vector3[] corners => (Vector3[])_corners.Clone();
-
         public int GetCornersNonAlloc(Vector3[] results)
         {
             var count = System.Math.Min(results.Length, _corners.Length);

@@ -1,0 +1,452 @@
+using System;
+using System.Linq;
+using FullMetalMonsters.Configs;
+using FullMetalMonsters.Core;
+using FullMetalMonsters.GameNotifications;
+using FullMetalMonsters.Localization;
+using FullMetalMonsters.Meta;
+using FullMetalMonsters.Meta.Shared;
+using FullMetalMonsters.Meta.StoreActions;
+using FullMetalMonsters.Meta.View;
+using FullMetalMonsters.Popups;
+using FullMetalMonsters.Quality;
+using FullMetalMonsters.Social;
+using FullMetalMonsters.UI;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The hangar's jobs as a returning player runs them offline: the start builds the hangar, the
+    /// test presses the view models' buttons and reads the profile and the screens.
+    /// </summary>
+    public class HangarJobsTests : IDisposable
+    {
+        private const string Wallet = @"[{""Key"":""ID_SOFT_CURRENCY"",""Value"":1234},{""Key"":""ID_HARD_CURRENCY"",""Value"":56},{""Key"":""ID_PRIMARY_LVL"",""Value"":3},{""Key"":""ID_PRIMARY_EXP"",""Value"":0},{""Key"":""ID_PILOTS_COUNT"",""Value"":1},{""Key"":""ADS_TOKEN"",""Value"":5}]";
+
+        private const string Profile = @"{""PlayerId"":""offline-1"",""Nickname"":""Rex"",""BattlesCount"":12,
+""Hangar"":[{""Uid"":""DEFAULT_DINO_1"",""DataId"":""ID_DINO_RAPTOR_1"",""PurchaseType"":""CURRENCY"",""Weapons"":[{""Uid"":""DEFAULT_WEAPON_1"",""DataId"":""ID_WEAPON_MACHINEGUN_1"",""PurchaseType"":""CURRENCY""},null]}PTERO],
+""Storage"":{""Dinos"":[],""Weapons"":[]},""Wallet"":WALLET,""UpgradesTimers"":[],""CurrencyRegenerationTS"":[]}";
+
+        private IProfileProvider _profile;
+
+        private const string Ptero = @",{""Uid"":""DINO_2"",""DataId"":""ID_DINO_PTERO_1"",""PurchaseType"":""CURRENCY"",""Weapons"":[null]}";
+
+        private const string LevelOneWithExperience = @"""ID_PRIMARY_LVL"",""Value"":1},{""Key"":""ID_PRIMARY_EXP"",""Value"":120";
+
+        /// <summary>
+        /// Starts the program offline for a returning player (terms accepted, tutorials done, the
+        /// cached profile with this wallet and maybe a second monster) and plays until the hangar
+        /// shows.
+        /// </summary>
+        private void ReachHangar(string wallet = Wallet, string ptero = "")
+        {
+            Engine.Reset();
+            ApplicationConfig.UseOnlineMode = false;
+            var storage = PlayerPrefsUtils.Storage;
+            storage.Set("TermsAccepted", "yes");
+            var config = new ConfigService();
+            config.Load(Resources.Load<TextAsset>("Configs/Config").bytes, "");
+            storage.Set("CompletedTutorials", ";Tutorial_gameplay;" + string.Join(";", config.GetAll<TutorialStepConfig>().Select(t => t.Id)));
+            storage.Set(new PlayerProfileProviderBase.CachedProfile { Version = 2, Profile = JsonConvert.DeserializeObject<PlayerProfile>(Profile.Replace("WALLET", wallet).Replace("PTERO", ptero)) });
+
+            Start.Scenes.RegisterAll();
+            SceneManager.LoadScene("Bootstrap");
+            for (var i = 0; i < 300 && !(Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false); i++)
+            {
+                Engine.Frame();
+            }
+            Engine.Run(0.5f);
+            _profile = Live<IProfileProvider>();
+        }
+
+        private static T Live<T>()
+        {
+            return (T)Start.Hand.Find(typeof(T).FullName);
+        }
+
+        private static T Press<T>(Action<T> button)
+        {
+            var target = Live<T>();
+            button(target);
+            Engine.Run(0.5f);
+            return target;
+        }
+
+        private long Currency(string id)
+        {
+            return _profile.Profile.GetCurrency(id);
+        }
+
+        /// <summary>The address the button opens, as the engine logs it.</summary>
+        private static string OpenedUrl(Action press)
+        {
+            string url = null;
+            Application.LogCallback listen = (message, stack, type) => url = message.StartsWith("Application.OpenURL: ") ? message.Substring(21) : url;
+            Application.logMessageReceived += listen;
+            press();
+            Application.logMessageReceived -= listen;
+            return url;
+        }
+
+        private void SelectDino(string dataId)
+        {
+            var store = Live<HangarStoreViewModel>();
+            store.OnAllButtonClick();
+            store.DinoCards.First(c => c.DinoPrice.GetInstance().DataId == dataId).OnCardClick();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            var storage = PlayerPrefsUtils.Storage;
+            foreach (var key in new[] { "ApplicationConfig.Mode", "CompletedTutorials", "TermsAccepted", "RateUsConfirm", "RateUsTime" })
+            {
+                storage.Delete(key);
+            }
+            storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+        }
+
+        [Fact]
+        public void Job02_ScreensOpenAndGoBackAndTheBackKeyOnTheHangarAsksToQuit()
+        {
+            ReachHangar();
+            var meta = Press<MetaUIViewModel>(m => m.OpenScreen(Live<EquipmentViewModel>()));
+            Assert.True(Live<EquipmentViewModel>().IsVisible);
+            Assert.False(Live<HangarViewModel>().IsVisible);
+            Assert.True(Live<HeaderBackButtonViewModel>().IsShow);
+
+            Press<ISignalBus>(bus => bus.RaiseEvent(new KeyPressedEvent { Button = KeyCode.Escape }));
+            Assert.True(Live<HangarViewModel>().IsVisible);
+            Assert.False(Live<HeaderBackButtonViewModel>().IsShow);
+
+            Press<ISignalBus>(bus => bus.RaiseEvent(new KeyPressedEvent { Button = KeyCode.Escape }));
+            var quit = Object.FindObjectOfType<ConfirmExitPopupViewModel>();
+            Assert.True(quit.gameObject.activeInHierarchy);
+            Press<ConfirmExitPopupViewModel>(p => p.Cancel());
+            Assert.False(quit.gameObject.activeInHierarchy);
+            Assert.Same(Live<HangarViewModel>(), meta.CurrentScreen);
+        }
+
+        [Fact]
+        public void Job03_TheStoreTabsSplitOwnedAndForSaleAndTheEquipmentStepsThroughTheOwnedMonsters()
+        {
+            ReachHangar(ptero: Ptero);
+            var store = Press<HangarStoreViewModel>(s => s.OnShopButtonClick());
+            Assert.Empty(store.DinoCards);
+            Press<HangarStoreViewModel>(s => s.OnGarageButtonClick());
+            Assert.Equal(new[] { "ID_DINO_RAPTOR_1", "ID_DINO_PTERO_1" }, store.DinoCards.Select(c => c.DinoPrice.GetInstance().DataId));
+            Assert.True(store.GarageTab.On && !store.ShopTab.On);
+            var model = Live<IHangarModel>();
+            Assert.Equal(new[] { "ID_WEAPON_MACHINEGUN_1", null }, model.DinoWeapons.Select(w => w.Instance?.DataId));
+            Assert.Contains(model.Weapons, w => w.Instance.DataId == "ID_WEAPON_ROCKET_1" && w.IsForBuying && w.Price == "15");
+
+            var equipment = Press<MetaUIViewModel>(m => m.OpenScreen(Live<EquipmentViewModel>())).CurrentScreen as EquipmentViewModel;
+            Assert.Equal("ID_DINO_RAPTOR", equipment.Name);
+            Assert.True(equipment.HaveRightButton && !equipment.HaveLeftButton);
+            Press<EquipmentViewModel>(e => e.ClickNext());
+            Assert.Equal("ID_DINO_PTERO", equipment.Name);
+            Assert.True(equipment.HaveLeftButton && !equipment.HaveRightButton);
+            Assert.Equal(new string[] { null }, model.DinoWeapons.Select(w => w.Instance?.DataId));
+        }
+
+        [Fact]
+        public void Job04_TheInfoScreensShowTheMonsterAndTheWeaponParameters()
+        {
+            ReachHangar();
+            SelectDino("ID_DINO_PTERO_1");
+            Press<MetaUIViewModel>(m => m.OpenScreen(Live<DinoInfoScreen>()));
+            var dino = Live<DinoInfoScreen>();
+            Assert.True(dino.IsVisible);
+            Assert.Equal("ID_DINO_PTERO", dino.DinoName);
+            Assert.Equal(700, dino.DinoHealth);
+            Assert.True(dino.IsHardBuyButtonNeeded);
+            Assert.Equal("30", dino.PriceValue);
+
+            var rocket = Live<IHangarModel>().Weapons.First(w => w.Instance.DataId == "ID_WEAPON_ROCKET_1");
+            Press<MetaUIViewModel>(m => m.OpenInfoScreen(rocket.WeaponPrice));
+            var weapon = Live<WeaponInfoScreen>();
+            Assert.True(weapon.IsVisible);
+            Assert.Equal("ID_WEAPON_ROCKET", weapon.Name);
+            Assert.Equal(1, weapon.Level);
+            Assert.Equal(SlotType.Large, weapon.Slot);
+        }
+
+        [Fact]
+        public void Job05_BuyingAMonsterPaysForItAndPutsItInTheHangar()
+        {
+            ReachHangar();
+            SelectDino("ID_DINO_PTERO_1");
+            Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
+            Assert.Equal(26, Currency("ID_HARD_CURRENCY"));
+            Assert.Contains(_profile.Profile.GetDinos(), d => d.DataId == "ID_DINO_PTERO_1");
+            Assert.False(Live<DinoInfoScreen>().IsForBuying);
+        }
+
+        [Fact]
+        public void Job06_AnUpgradeRunsOnItsTimerAndASecondOneMeetsTheConflictPopup()
+        {
+            ReachHangar();
+            SelectDino("ID_DINO_RAPTOR_1");
+            Press<MetaUIViewModel>(m => m.OpenScreen(Live<DinoInfoScreen>()));
+            var info = Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
+            Assert.Equal(834, Currency("ID_SOFT_CURRENCY"));
+            Assert.True(info.IsDuringUpgrade);
+
+            var gun = Live<IHangarModel>().Weapons.First(w => w.Instance.Uid == "DEFAULT_WEAPON_1");
+            Press<MetaUIViewModel>(m => m.ExecuteBuy(gun.WeaponPrice, () => { }));
+            var conflict = Object.FindObjectOfType<UpgradeConflictPopupViewModel>();
+            Assert.True(conflict.gameObject.activeInHierarchy);
+            Assert.True(conflict.IsSpeedupButtonVisible);
+            Assert.Equal("8", conflict.SpeedUpCost);
+
+            Engine.Run(61f);
+            Assert.Empty(_profile.Profile.UpgradesTimers);
+            Assert.Equal("ID_DINO_RAPTOR_2", _profile.Profile.GetDinos().Single().DataId);
+        }
+
+        [Fact]
+        public void Job08_AWeaponBoughtForAnEmptySlotIsEquippedThere()
+        {
+            ReachHangar();
+            var model = Live<IHangarModel>();
+            Press<MetaUIViewModel>(m => m.OpenScreen(Live<EquipmentViewModel>()));
+            model.DinoWeapons[1].OnCardClick();
+            model.Weapons.First(w => w.Instance.DataId == "ID_WEAPON_ROCKET_1" && w.WeaponPrice.Hangar == null).OnCardClick();
+            Press<EquipmentStoreWeaponPanelViewModel>(p => p.OnBuyButtonClick());
+            Assert.Equal(41, Currency("ID_HARD_CURRENCY"));
+            Assert.True(Live<EquipmentViewModel>().IsEquipButtonEnabled);
+
+            Press<EquipmentViewModel>(e => e.EquipWeapon());
+            Assert.Equal("ID_WEAPON_ROCKET_1", _profile.Profile.GetDinos().Single().Weapons[1]?.DataId);
+            Assert.Empty(_profile.Profile.Storage.Weapons);
+        }
+
+        [Fact]
+        public void Job09_ThePilotButtonOpensThePopupThatBuysTheNextPilot()
+        {
+            ReachHangar();
+            Assert.Equal(500, Live<PilotButtonViewModel>().Price);
+            Press<PilotButtonViewModel>(p => p.OnPilotButtonClick());
+            var popup = Object.FindObjectOfType<BuyingPilotPopup>();
+            Assert.True(popup.gameObject.activeInHierarchy);
+            Press<BuyingPilotPopup>(p => p.Buy());
+            Assert.Equal(2, Currency("ID_PILOTS_COUNT"));
+            Assert.Equal(734, Currency("ID_SOFT_CURRENCY"));
+            Assert.Equal(20, Live<PilotButtonViewModel>().Price);
+            Assert.False(popup.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void Job10_EnoughExperienceShowsTheLevelUpWithItsRewards()
+        {
+            ReachHangar(Wallet.Replace(@"""ID_PRIMARY_LVL"",""Value"":3},{""Key"":""ID_PRIMARY_EXP"",""Value"":0", LevelOneWithExperience));
+            var popup = Object.FindObjectOfType<LevelUpPopupViewModel>();
+            Assert.True(popup.gameObject.activeInHierarchy);
+            Assert.Equal(2, popup.Level);
+            Assert.Equal(2, popup.RewardList.Count);
+            Assert.Equal(1534, Currency("ID_SOFT_CURRENCY"));
+            Press<LevelUpPopupViewModel>(p => p.Close());
+            Assert.False(popup.gameObject.activeInHierarchy);
+            Assert.Equal(2, Live<HeaderPlayerInfoViewModel>().Level);
+        }
+
+        [Fact]
+        public void Job11_TheBankShowsTheTabsAndOfflineSellsNoPacks()
+        {
+            ReachHangar();
+            Press<HeaderPlayerInfoViewModel>(h => h.OnHardClick());
+            var bank = Live<BankScreen>();
+            Assert.True(bank.IsVisible && bank.IsGoldTab);
+            Assert.IsType<VideoAdBankCard>(Assert.Single(bank.Cards));
+            Press<BankScreen>(b => b.SwitchSilver());
+            Assert.True(bank.IsSilverTab);
+            Assert.Single(bank.Cards);
+        }
+
+        [Fact]
+        public void Job12_OfflineTheStoreIsNotRunningSoNoOfferIsShown()
+        {
+            ReachHangar();
+            Assert.Null(Object.FindObjectOfType<OfferScreenPopup>());
+            Assert.False(Live<OfferNotificationViewModel>().IsVisible);
+            Assert.Empty(Live<IOffersService>().GetActiveOffers());
+            Press<OfferNotificationViewModel>(n => n.Click());
+            Assert.True(Live<BankScreen>().IsOfferTab);
+            Assert.Empty(Live<BankScreen>().Cards);
+        }
+
+        [Fact]
+        public void Job13_NoAdIsEverReadySoNeitherFreeCurrencyNorAShorterUpgradeIsGiven()
+        {
+            ReachHangar();
+            Press<MetaUIViewModel>(m => m.ShowBank(BankTab.Soft));
+            var card = Assert.IsType<VideoAdBankCard>(Live<BankScreen>().Cards.First());
+            card.BuyIt();
+            Engine.Run(0.5f);
+            Assert.Equal(1234, Currency("ID_SOFT_CURRENCY"));
+            Assert.Equal(5, Currency("ADS_TOKEN"));
+
+            SelectDino("ID_DINO_RAPTOR_1");
+            var info = Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
+            Assert.True(info.IsVideoAdVisible);
+            Assert.False(info.IsVideoAdSkipAvailable);
+            var ends = _profile.Profile.UpgradesTimers.Single().untilStamp;
+            Press<DinoInfoScreen>(s => s.VideoAdSkipUpgrade());
+            Assert.Equal(ends, _profile.Profile.UpgradesTimers.Single().untilStamp);
+            Assert.Equal(5, Currency("ADS_TOKEN"));
+        }
+
+        [Fact]
+        public void Job14_ANewNicknameIsCheckedAndSaved()
+        {
+            ReachHangar();
+            Press<HeaderPlayerInfoViewModel>(h => h.ChangeNickname());
+            var window = Live<ProfileWindowViewModel>();
+            Assert.True(window.IsVisible);
+            window.Name = "Tyranno";
+            Press<ProfileWindowViewModel>(w => w.ChangeName());
+            Assert.Equal("Tyranno", _profile.Profile.Nickname);
+            Assert.Equal("Tyranno", Live<HeaderPlayerInfoViewModel>().Nickname);
+            Assert.Equal("", window.LidError);
+        }
+
+        [Fact]
+        public void Job15_AfterALevelUpTheGameAsksToLinkAnAccountAndNotSignedInTheProfileStaysLocal()
+        {
+            ReachHangar(Wallet.Replace(@"""ID_PRIMARY_LVL"",""Value"":3},{""Key"":""ID_PRIMARY_EXP"",""Value"":0", LevelOneWithExperience));
+            Press<LevelUpPopupViewModel>(p => p.Close());
+            var request = Object.FindObjectOfType<RequestProfileConnectionPopup>();
+            Assert.True(request.gameObject.activeInHierarchy);
+            Press<RequestProfileConnectionPopup>(r => r.ConnectGoogle());
+            Assert.False(request.IsGoogleAuthorized);
+            Press<RequestProfileConnectionPopup>(r => r.Close());
+            Assert.False(request.gameObject.activeInHierarchy);
+
+            var window = Press<ProfileWindowViewModel>(w => w.AuthrorizeInGoogle());
+            Assert.False(window.IsGoogleAuthorized);
+            Assert.False(window.IsSocialConnected);
+            Assert.False(Live<ISocialConnection>().IsConnected);
+            Assert.Equal("offline-1", _profile.Profile.PlayerId);
+        }
+
+        [Fact]
+        public void Job16_TheCommunityLinkOpensAndAfterEnoughWinsAFiveStarRatingOpensTheStoreOnce()
+        {
+            ReachHangar();
+            Assert.Equal("https://vk.com/", OpenedUrl(() => Press<VKButtonViewModel>(v => v.OnVKButtonClick())));
+
+            _profile.TemporaryData.WinCount = 3;
+            Press<PilotButtonViewModel>(p => p.OnPilotButtonClick());
+            Press<BuyingPilotPopup>(p => p.Buy());
+            var rateUs = Object.FindObjectOfType<RateUsPopupViewModel>();
+            Assert.True(rateUs.gameObject.activeInHierarchy);
+            Press<RateUsPopupViewModel>(r => r.ClickStar5());
+            Assert.Equal("market://details?id=com.example.arena", OpenedUrl(() => Press<RateUsPopupViewModel>(r => r.Ok())));
+            Assert.True(PlayerPrefsUtils.Storage.Has("RateUsConfirm"));
+
+            Press<PilotButtonViewModel>(p => p.OnPilotButtonClick());
+            Press<BuyingPilotPopup>(p => p.Buy());
+            Assert.Equal(3, Currency("ID_PILOTS_COUNT"));
+            Assert.False(rateUs.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void Job17_ChoosingALanguageSwitchesTheTexts()
+        {
+            ReachHangar();
+            var settings = Live<MatchSettingsViewModel>();
+            var russian = settings.Languages.First(l => l.LidText.EndsWith("Russian"));
+            russian.Click();
+            Engine.Run(0.2f);
+            Assert.True(russian.IsSelected);
+            Assert.Equal("Russian", Live<IlocalizationManager>().Locale);
+            Assert.Equal("Ошибка", Live<IlocalizationManager>().Converter.GetString("popup_error_loading_title"));
+        }
+
+        [Fact]
+        public void Job18_TheFrameRateSettingIsSavedAndTheDeviceQualityRisesWhileFramesAreFast()
+        {
+            ReachHangar();
+            var settings = Press<MatchSettingsViewModel>(s => s.OnHighQualityClick());
+            Assert.False(settings.IsLowFps);
+            Assert.False(PlayerPrefsUtils.Storage.Get<MatchSettings>().IsLowFps);
+            Press<MatchSettingsViewModel>(s => s.OnLowQualityClick());
+            Assert.True(PlayerPrefsUtils.Storage.Get<MatchSettings>().IsLowFps);
+
+            var quality = Live<DeviceQualityManager>();
+            var level = quality.CurrentLevel;
+            Engine.Run(2f);
+            Assert.True(quality.CurrentLevel > level);
+        }
+
+        [Fact]
+        public void Job19_BuyingShowsABoughtNotificationInTheHangar()
+        {
+            ReachHangar();
+            SelectDino("ID_DINO_PTERO_1");
+            Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
+            var notification = Assert.Single(Live<NotificationsService>().Notifications);
+            Assert.Equal(NotificationsExtension.DinoBoughtLid, ((TextNotificationViewModel)notification).Text);
+        }
+
+        [Fact]
+        public void OpeningTheShownScreenAgainAddsNoBackStepAndAShownPopupTakesTheBackKeyFirst()
+        {
+            ReachHangar();
+            var equipment = Live<EquipmentViewModel>();
+            Press<MetaUIViewModel>(m => m.OpenScreen(equipment));
+            var meta = Press<MetaUIViewModel>(m => m.OpenScreen(equipment));
+            Press<MetaUIViewModel>(m => m.OpenPreviousScreen());
+            Assert.Same(Live<HangarViewModel>(), meta.CurrentScreen);
+            Assert.False(Live<HeaderBackButtonViewModel>().IsShow);
+
+            Press<ISignalBus>(bus => bus.RaiseEvent(new KeyPressedEvent { Button = KeyCode.Escape }));
+            Assert.False(Engine.QuitRequested);
+            Press<ISignalBus>(bus => bus.RaiseEvent(new KeyPressedEvent { Button = KeyCode.Escape }));
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void BuyingWithoutEnoughCurrencyOpensTheBankOnThatCurrencysTab()
+        {
+            ReachHangar(Wallet.Replace("56", "5"));
+            SelectDino("ID_DINO_PTERO_1");
+            Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
+            Assert.Equal(5, Currency("ID_HARD_CURRENCY"));
+            Assert.DoesNotContain(_profile.Profile.GetDinos(), d => d.DataId == "ID_DINO_PTERO_1");
+            Assert.Same(Live<BankScreen>(), Live<MetaUIViewModel>().CurrentScreen);
+            Assert.True(Live<BankScreen>().IsGoldTab);
+        }
+
+        [Fact]
+        public void AnInstantUpgradeFromTheConflictPopupWithoutEnoughCurrencyOpensTheBank()
+        {
+            ReachHangar(Wallet.Replace("56", "3"));
+            SelectDino("ID_DINO_RAPTOR_1");
+            Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
+            var gun = Live<IHangarModel>().Weapons.First(w => w.Instance.Uid == "DEFAULT_WEAPON_1");
+            Press<MetaUIViewModel>(m => m.ExecuteBuy(gun.WeaponPrice, () => { }));
+
+            var conflict = Press<UpgradeConflictPopupViewModel>(c => c.InstantClicked());
+            Assert.False(conflict.gameObject.activeInHierarchy);
+            Assert.True(Live<BankScreen>().IsVisible && Live<BankScreen>().IsGoldTab);
+            Assert.Equal("ID_WEAPON_MACHINEGUN_1", gun.Instance.DataId);
+            Assert.Single(_profile.Profile.UpgradesTimers);
+        }
+
+        [Fact]
+        public void AWeaponAboveThePlayersLevelAsksForTheLevelInsteadOfAPrice()
+        {
+            ReachHangar(Wallet.Replace(@"""ID_PRIMARY_LVL"",""Value"":3", @"""ID_PRIMARY_LVL"",""Value"":1"));
+            var rocket = Live<IHangarModel>().Weapons.First(w => w.Instance.DataId == "ID_WEAPON_ROCKET_1");
+            Assert.True(rocket.IsLevelNeeded);
+            Assert.False(rocket.IsForBuying);
+            Assert.Equal(2, rocket.LevelForBuying);
+        }
+    }
+}
