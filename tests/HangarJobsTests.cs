@@ -34,9 +34,12 @@ namespace Game.Tests
 
         private IProfileProvider _profile;
 
-        private const string Ptero = @",{""Uid"":""DINO_2"",""DataId"":""ID_DINO_PTERO_1"",""PurchaseType"":""CURRENCY"",""Weapons"":[null]}";
+        private static string Experienced(int level, int experience)
+        {
+            return Wallet.Replace(@"""ID_PRIMARY_LVL"",""Value"":3},{""Key"":""ID_PRIMARY_EXP"",""Value"":0", $@"""ID_PRIMARY_LVL"",""Value"":{level}}},{{""Key"":""ID_PRIMARY_EXP"",""Value"":{experience}");
+        }
 
-        private const string LevelOneWithExperience = @"""ID_PRIMARY_LVL"",""Value"":1},{""Key"":""ID_PRIMARY_EXP"",""Value"":120";
+        private const string Ptero = @",{""Uid"":""DINO_2"",""DataId"":""ID_DINO_PTERO_1"",""PurchaseType"":""CURRENCY"",""Weapons"":[null]}";
 
         /// <summary>
         /// Starts the program offline for a returning player (terms accepted, tutorials done, the
@@ -109,6 +112,8 @@ namespace Game.Tests
                 storage.Delete(key);
             }
             storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+            storage.Delete<SavedLanguage>();
+            storage.Delete<MatchSettings>();
         }
 
         [Fact]
@@ -244,7 +249,7 @@ namespace Game.Tests
         [Fact]
         public void Job10_EnoughExperienceShowsTheLevelUpWithItsRewards()
         {
-            ReachHangar(Wallet.Replace(@"""ID_PRIMARY_LVL"",""Value"":3},{""Key"":""ID_PRIMARY_EXP"",""Value"":0", LevelOneWithExperience));
+            ReachHangar(Experienced(1, 120));
             var popup = Object.FindObjectOfType<LevelUpPopupViewModel>();
             Assert.True(popup.gameObject.activeInHierarchy);
             Assert.Equal(2, popup.Level);
@@ -318,7 +323,7 @@ namespace Game.Tests
         [Fact]
         public void Job15_AfterALevelUpTheGameAsksToLinkAnAccountAndNotSignedInTheProfileStaysLocal()
         {
-            ReachHangar(Wallet.Replace(@"""ID_PRIMARY_LVL"",""Value"":3},{""Key"":""ID_PRIMARY_EXP"",""Value"":0", LevelOneWithExperience));
+            ReachHangar(Experienced(1, 120));
             Press<LevelUpPopupViewModel>(p => p.Close());
             var request = Object.FindObjectOfType<RequestProfileConnectionPopup>();
             Assert.True(request.gameObject.activeInHierarchy);
@@ -442,11 +447,28 @@ namespace Game.Tests
         [Fact]
         public void AWeaponAboveThePlayersLevelAsksForTheLevelInsteadOfAPrice()
         {
-            ReachHangar(Wallet.Replace(@"""ID_PRIMARY_LVL"",""Value"":3", @"""ID_PRIMARY_LVL"",""Value"":1"));
+            ReachHangar(Experienced(1, 0));
             var rocket = Live<IHangarModel>().Weapons.First(w => w.Instance.DataId == "ID_WEAPON_ROCKET_1");
             Assert.True(rocket.IsLevelNeeded);
             Assert.False(rocket.IsForBuying);
             Assert.Equal(2, rocket.LevelForBuying);
+        }
+    
+        [Fact]
+        public void ExperienceForTwoLevelsShowsTwoLevelUpsAndAsksToLinkTheAccountOnlyOnce()
+        {
+            ReachHangar(Experienced(1, 400));
+            var levelUp = Object.FindObjectOfType<LevelUpPopupViewModel>();
+            Assert.Equal(2, levelUp.Level);
+            Press<LevelUpPopupViewModel>(p => p.Close());
+            Press<RequestProfileConnectionPopup>(r => r.Close());
+
+            Assert.True(levelUp.gameObject.activeInHierarchy);
+            Assert.Equal(3, levelUp.Level);
+            Press<LevelUpPopupViewModel>(p => p.Close());
+            Assert.Null(Object.FindObjectOfType<RequestProfileConnectionPopup>());
+            Assert.Equal(50, Currency("ID_PRIMARY_EXP"));
+            Assert.Equal(3, Live<HeaderPlayerInfoViewModel>().Level);
         }
     }
 }

@@ -48,13 +48,6 @@ namespace Game.Tests
             ProjectContext.Instance.Container.Resolve<IlocalizationManager>().Load(Resources.Load<TextAsset>("Localization/localizationSource").bytes, "test");
             ProjectContext.Instance.Container.Resolve<MapsConfigsProvider>().Load(Resources.Load<TextAsset>("Configs/MapsConfig").bytes, "test");
 
-            // Until the config data names the weapons' damage layers: the local side's shots hit
-            // enemy receivers and shields, the enemies' shots hit the local side's.
-            foreach (var weapon in config.GetAll<WeaponConfigData>().Where(w => w.DamageLayerMaskAlly == 0))
-            {
-                weapon.DamageLayerMaskAlly = LayerMask.GetMask("EnemyDamage", "EnemyShield");
-                weapon.DamageLayerMaskEnemy = LayerMask.GetMask("AllyDamage", "AllyShield");
-            }
             var parameters = new MatchParameters
             {
                 MatchLocation = Location,
