@@ -18,7 +18,7 @@ public class UpdateManagerMonobehaviour : MonoBehaviour
     void Start()
     {
         _isActive = true;
-        _networkThread = new Thread(FastUpdate);
+        _networkThread = new Thread(FastUpdate) { IsBackground = true };
         _networkThread.Start();
     }
 

@@ -197,6 +197,21 @@ namespace Start
             {
                 return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
             }
+            if (type == typeof(Vector2))
+            {
+                var xy = text.Split(',');
+                return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+            }
+            // A new event with its properties, e.g. `position=0,100`.
+            if (text.Contains('='))
+            {
+                var ctor = type.GetConstructors()[0];
+                var value = ctor.Invoke(new object[ctor.GetParameters().Length]);
+                var pair = text.Split('=', 2);
+                var property = type.GetProperty(pair[0]);
+                property.SetValue(value, Convert(pair[1], property.PropertyType));
+                return value;
+            }
             // Another argument names the live object to pass (e.g. a screen), else a new event.
             return type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null || typeof(Object).IsAssignableFrom(type)
                 ? Resolve(text)

@@ -93,6 +93,9 @@ namespace Start
             Resources.Register("FlightAbilityDefaultElement", FlightAbilityElement);
             Resources.Register("TutorialHUD", TutorialHud);
             Resources.Register("GameplayLoadingUi", GameplayLoadingUi);
+            // The post-match screen, over the plain "Meta" backdrop scene that MatchResultVM loads.
+            Resources.Register("ResultScreenUI", () => UiTemplate<FullMetalMonsters.Meta.Ui.PostGameScreen.MatchResultVM>("ResultScreenUI").gameObject);
+            SceneManager.Register("Meta", () => new GameObject("MetaBackdrop"));
         }
 
         /// <summary>The monster's body (Generated/PlayerPhysic/...) and its view.</summary>
@@ -173,6 +176,10 @@ namespace Start
             {
                 var provider = new GameObject("Beacons").AddComponent<BeaconsProvider>();
                 Set(provider, "_beaconsRoot", provider.transform);
+                // The map's one beacon (MapsConfig's DOM preset): its capture sphere and spawn point.
+                var beacon = Point(provider.gameObject, "Beacon1", new Vector3(15, 0, 0)).gameObject;
+                beacon.AddComponent<SphereCollider>().radius = 8f;
+                Set(beacon.AddComponent<Beacon>(), "_spawnPointsRoot", Point(beacon, "Spawn", new Vector3(15, 0, 5)));
             }
         }
 
@@ -202,7 +209,12 @@ namespace Start
             canvas.AddComponent<RectTransform>();
             var touch = Ui<TouchInputView>(canvas, "TouchInput");
             Set(touch, "_moveJoystick", Ui<Joystick2Axis>(touch.gameObject, "MoveJoystick"));
-            Set(touch, "_viewPane", Ui<ViewPane>(touch.gameObject, "ViewPane"));
+            var viewPane = Ui<ViewPane>(touch.gameObject, "ViewPane");
+            var sensitivity = new AnimationCurve();
+            sensitivity.AddKey(0, 1);
+            sensitivity.AddKey(1, 1);
+            Set(viewPane, "_sensitivityCurve", sensitivity);
+            Set(touch, "_viewPane", viewPane);
             var abilities = Ui<HudAbilitesViewModel>(touch.gameObject, "Abilities");
             Set(abilities, "_abilitiesParentTransform", abilities.transform);
             var ui = canvas.AddComponent<UIInstaller>();
@@ -235,11 +247,13 @@ namespace Start
             var go = player.gameObject;
             go.AddComponent<Rigidbody>();
             go.AddComponent<CapsuleCollider>();
-            go.AddComponent<Animator>();
+            go.AddComponent<Animator>().applyRootMotion = true;
             var slots = go.AddComponent<PhysicDummiesHolder>();
             slots.WeaponSlots = new List<Transform> { Point(go, "Slot0", Vector3.up), Point(go, "Slot1", Vector3.up) };
             var receiver = Child<DamageReceiver>(go, "DamageReceiver");
-            receiver.gameObject.AddComponent<SphereCollider>().radius = 2f;
+            // The body: the crosshair, three metres beside the camera, must be able to rest on it.
+            receiver.transform.localPosition = Vector3.up * 2f;
+            receiver.gameObject.AddComponent<SphereCollider>().radius = 3.5f;
             return go;
         }
 
@@ -280,8 +294,8 @@ namespace Start
         {
             var vm = UiTemplate<GameplayLoadingViewModel>("GameplayLoadingUi");
             Set(vm, "_rootGameObject", vm.gameObject);
-            Set(vm, "_modes", Ui<DropdownVM>(vm.gameObject, "Modes"));
-            Set(vm, "_maps", Ui<DropdownVM>(vm.gameObject, "Maps"));
+            Set(vm, "_modes", Ui<UnityEngine.UI.Dropdown>(vm.gameObject, "Modes").gameObject.AddComponent<DropdownVM>());
+            Set(vm, "_maps", Ui<UnityEngine.UI.Dropdown>(vm.gameObject, "Maps").gameObject.AddComponent<DropdownVM>());
             return vm.gameObject;
         }
 

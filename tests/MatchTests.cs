@@ -6,7 +6,10 @@ using FullMetalMonsters.Core;
 using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.GameServer;
 using FullMetalMonsters.Localization;
+using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Services;
+using FullMetalMonsters.Meta.View;
+using FullMetalMonsters.Popups;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.UI;
 using Newtonsoft.Json;
@@ -32,6 +35,9 @@ namespace Game.Tests
         {
             Engine.Reset();
             PlayerPrefsUtils.Storage.Delete("ApplicationConfig.Mode");
+            PlayerPrefsUtils.Storage.Delete("CompletedTutorials");
+            PlayerPrefsUtils.Storage.Delete("TermsAccepted");
+            PlayerPrefsUtils.Storage.Delete<PlayerProfileProviderBase.CachedProfile>();
         }
 
         /// <summary>
@@ -86,6 +92,89 @@ namespace Game.Tests
                 Id = id, PlayerType = type, Team = team, PilotsCount = 3,
                 Config = new List<DinoInstance> { new DinoInstance("d" + id) { Data = dino, DataId = dino.Id, Weapons = weapons } }
             };
+        }
+
+        /// <summary>
+        /// A fresh profile meets the gameplay tutorial at the start: the hand does what each
+        /// panel asks (move, fire, walk up and bite, fly, fire; the spawn panel brings in the next
+        /// monster) until the tutorial ends and the hangar shows.
+        /// </summary>
+        [Fact]
+        public void AFreshProfilePlaysTheGameplayTutorialToTheHangar()
+        {
+            var storage = PlayerPrefsUtils.Storage;
+            storage.Delete("CompletedTutorials");
+            storage.Delete("TermsAccepted");
+            storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+            ApplicationConfig.UseOnlineMode = false;
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("Bootstrap");
+            Engine.Run(1f);
+            UnityEngine.Object.FindObjectOfType<TermsOfUsePopup>().Ok();
+
+            var panels = new List<TutorialHUD.TopPanelState>();
+            for (var frame = 0; frame < 30 * 120 && !TutorialService.IsGameplayTutorialCompleted(); frame++)
+            {
+                Engine.Frame();
+                var hud = UnityEngine.Object.FindObjectOfType<TutorialHUD>();
+                if (hud == null || !hud.ShowGameplayHUD)
+                {
+                    continue;
+                }
+                if (panels.LastOrDefault() != hud.PanelState)
+                {
+                    panels.Add(hud.PanelState);
+                }
+                Hand(hud.PanelState);
+            }
+
+            // Looking around is done at the spawn: the camera faces the marker.
+            Assert.Equal(new[]
+            {
+                "LookAroundNicelyDone", "MoveToPoint", "MoveToPointNicelyDone", "ShootAtTarget", "ShootAtTargetNicelyDone",
+                "MoveToTargetAndBite", "MoveToTargetAndBiteNicelyDone", "SpawnOtherDinoNicelyDone", "StartFlying", "StartFlyingNicelyDone",
+                "FlyToLocation", "FlyToLocationNicelyDone", "SpawnBurstDino", "SpawnBurstDinoNicelyDone", "ShotDinoFromBurst", "Completed"
+            }, panels.Select(p => p.ToString()));
+            Assert.True(TutorialService.IsGameplayTutorialCompleted());
+            Engine.Run(3f);
+            Assert.True(UnityEngine.Object.FindObjectOfType<MetaUIViewModel>().gameObject.activeInHierarchy);
+        }
+
+        /// <summary>What the player does for the panel the tutorial shows.</summary>
+        private static void Hand(TutorialHUD.TopPanelState panel)
+        {
+            var touch = UnityEngine.Object.FindObjectOfType<TouchInputView>();
+            var joystick = UnityEngine.Object.FindObjectOfType<Joystick2Axis>();
+            switch (panel)
+            {
+                case TutorialHUD.TopPanelState.MoveToPoint:
+                    joystick.OnPointerDown(new PointerEventData(null) { position = new Vector2(0, 100) });
+                    break;
+                case TutorialHUD.TopPanelState.FlyToLocation:
+                    // Up to the marker's height, and forward.
+                    var flyer = FullMetalMonsters.Core.Utils.TryToResolve<IMatch>().GetPlayerControlled();
+                    UnityEngine.Object.FindObjectOfType<HudAbilityFlightViewModel>().IsUpButtonClick = flyer != null && ((Vector3)flyer.Position).y < 18f;
+                    joystick.OnPointerDown(new PointerEventData(null) { position = new Vector2(0, 100) });
+                    break;
+                case TutorialHUD.TopPanelState.MoveToTargetAndBite:
+                    // Up to the bot, then stand and bite.
+                    var player = FullMetalMonsters.Core.Utils.TryToResolve<IMatch>().GetPlayerControlled();
+                    var bot = FullMetalMonsters.Core.Utils.TryToResolve<GameState>().PlayerStates.FirstOrDefault(p => p != player);
+                    var near = player == null || bot == null || Vector3.Distance(bot.Position, player.Position) < 2.5f;
+                    joystick.OnPointerDown(new PointerEventData(null) { position = near ? Vector2.zero : new Vector2(0, 100) });
+                    break;
+                case TutorialHUD.TopPanelState.ShootAtTarget:
+                case TutorialHUD.TopPanelState.ShotDinoFromBurst:
+                    joystick.OnPointerUp(null);
+                    touch.FireWeaponPressed = true;
+                    break;
+                case TutorialHUD.TopPanelState.StartFlying:
+                    UnityEngine.Object.FindObjectOfType<HudAbilityFlightViewModel>().IsUpButtonClick = true;
+                    break;
+                default:
+                    joystick?.OnPointerUp(null);
+                    break;
+            }
         }
 
         [Fact]
@@ -168,6 +257,91 @@ namespace Game.Tests
             Engine.Run(5f);
             Assert.Equal(0, Cooldown());
             Assert.False(button.IsCooldownTimerActive);
+        }
+
+        [Fact]
+        public void TheLockButtonLocksOntoTheBotInView()
+        {
+            var match = (TutorialMatch)StartMatch();
+            match.RequestPlayerSpawn(0, 0, 0).Done();
+            Engine.Run(1f);
+            match.SpawnBrainlessBot(0);
+            Engine.Run(1f);
+            var input = FullMetalMonsters.Core.Utils.TryToResolve<PlayerInputService>().Input;
+            Assert.False(input.IsTargetLocked);
+
+            UnityEngine.Object.FindObjectOfType<TouchInputView>().LockTarget = true;
+            Engine.Run(0.2f);
+
+            Assert.True(input.IsTargetLocked);
+            Assert.True(UnityEngine.Object.FindObjectOfType<TouchInputView>().IsTargetLocked);
+        }
+
+        [Fact]
+        public void RespawnOtherDestroysThePlayersMonsterAndItsSlot()
+        {
+            var match = StartMatch();
+            match.RequestPlayerSpawn(0, 0, 0).Done();
+            Engine.Run(1f);
+            var state = FullMetalMonsters.Core.Utils.TryToResolve<GameState>();
+
+            UnityEngine.Object.FindObjectOfType<MatchUIViewModel>().RespawnOtherClicked();
+            Engine.Run(1f);
+
+            // The monster is lost: its slot counts as dead.
+            Assert.Null(match.GetPlayerControlled());
+            Assert.Contains((byte)0, state.MatchState.PlayerScore.Find(u => u.Key == 0).Value.DeadSlots);
+        }
+
+        [Fact]
+        public void TheHudCountsTheMatchDownAndMarksTheBot()
+        {
+            var match = (TutorialMatch)StartMatch();
+            var ui = UnityEngine.Object.FindObjectOfType<MatchUIViewModel>();
+            match.RequestPlayerSpawn(0, 0, 0).Done();
+            match.SpawnBrainlessBot(0);
+            Engine.Run(0.5f);
+            var first = ui.TimePassed;
+            // Offline, the match clock is the wall clock.
+            System.Threading.Thread.Sleep(1100);
+            Engine.Run(0.2f);
+
+            Assert.Matches("^09:5[0-9]$", first);
+            Assert.True(string.CompareOrdinal(ui.TimePassed, first) < 0, ui.TimePassed + " after " + first);
+            var marker = UnityEngine.Object.FindObjectsOfType<MarkerVM>().Single(m => m.IsHpEnabled);
+            Assert.Equal(1f, marker.HPPercentage);
+            Assert.Equal("40m", marker.Distance);
+        }
+
+        [Fact]
+        public void FullAutofireShootsTheBotUnderTheCrosshairAndLeavingEndsTheMatch()
+        {
+            var match = (TutorialMatch)StartMatch();
+            var settings = UnityEngine.Object.FindObjectOfType<MatchSettingsViewModel>();
+            settings.SetAutofireAll();
+            Assert.True(settings.IsAutofireAll);
+            match.RequestPlayerSpawn(0, 0, 0).Done();
+            Engine.Run(1f);
+            match.SpawnBrainlessBot(0);
+            Engine.Run(1f);
+            var state = FullMetalMonsters.Core.Utils.TryToResolve<GameState>();
+            var input = FullMetalMonsters.Core.Utils.TryToResolve<PlayerInputService>().Input;
+
+            // The hand drags the view down until the crosshair is on the bot, no fire button.
+            var pane = UnityEngine.Object.FindObjectOfType<ViewPane>();
+            for (var frame = 0; frame < 30 * 10 && state.PlayerStates.Count > 1; frame++)
+            {
+                if (!input.IsTargetAimed)
+                {
+                    pane.OnDrag(new PointerEventData(null) { delta = new Vector2(0, -2) });
+                }
+                Engine.Frame();
+            }
+            Assert.Single(state.PlayerStates);
+
+            UnityEngine.Object.FindObjectOfType<MatchUIViewModel>().LeaveMatchClicked();
+            Engine.Run(0.5f);
+            Assert.Equal(MatchFinishReason.Left, state.MatchState.Result.FinishReason);
         }
 
         [Fact]

@@ -104,7 +104,7 @@ namespace Game.Tests
             Assert.Equal(20, Profile.GetCurrency(Hard));
             Assert.Equal("ID_DINO_RAPTOR_1", Raptor.DataId);
             Assert.Equal("ID_WEAPON_MACHINEGUN_1", Raptor.Weapons[0].GetData().Id);
-            Assert.Null(Raptor.Weapons[1]);
+            Assert.Equal("ID_WEAPON_ROCKET_1", Raptor.Weapons[1].GetData().Id);
         }
 
         [Fact]
@@ -209,7 +209,7 @@ namespace Game.Tests
             Settle(_editor.EquipWeapon(Raptor, 1, rocket));
 
             Assert.Equal(rocket.Uid, Raptor.Weapons[1].Uid);
-            Assert.Empty(Profile.Storage.Weapons);
+            Assert.Equal(new[] { "DEFAULT_WEAPON_2" }, Profile.Storage.Weapons.Select(w => w.Uid));
         }
 
         [Fact]

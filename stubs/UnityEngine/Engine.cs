@@ -29,6 +29,7 @@ namespace UnityEngine
             Time.frameDelta = FrameTime * Time.timeScale;
             Time.now += Time.frameDelta;
             Time.realNow += FrameTime;
+            UnitySynchronizationContext.ExecuteTasks();
             SceneManager.ApplyPending();
             RunStarts();
             fixedAccumulator += Time.frameDelta;
@@ -40,6 +41,7 @@ namespace UnityEngine
                 try
                 {
                     SendAll(MonoBehaviour.Message.FixedUpdate);
+                    Animator.ApplyRootMotion(Time.fixedDeltaTime);
                 }
                 finally
                 {

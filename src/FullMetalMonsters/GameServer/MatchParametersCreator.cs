@@ -81,8 +81,8 @@ namespace FullMetalMonsters.GameServer
 			matchParameters.MatchLocation = map.Id;
 			matchParameters.MatchType = MatchType.Network;
 
-			// Next free player slot id; bots continue numbering from here after the real players.
-			int playerIDStart = 0;
+			// Next free player slot id (actor numbers start at 1); bots continue numbering from here after the real players.
+			int playerIDStart = 1;
 			foreach (var player in playerProfiles)
 			{
 				var mmPlayer = mmUsers.Find((pl) => pl.PlayerId == player.Value.PlayerId);
@@ -207,8 +207,9 @@ namespace FullMetalMonsters.GameServer
 					}
 					else
 					{
-						// Other modes give every unassigned player its own new team number.
-						currentTeam++;
+						// Other modes give every unassigned player its own new team number, past the
+						// teams matchmaking already gave.
+						do currentTeam++; while (matchParameters.Players.Exists(pl => pl.Team == currentTeam));
 					}
 
 					player.Team = currentTeam;

@@ -30,7 +30,7 @@ namespace FullMetalMonsters.Core.Network
 		/// <summary>
 		/// Zero until MatchStarted starts the timer, and reset to zero again on MatchFinished.
 		/// </summary>
-		public long LocalTicks => _localTimer.ElapsedTicks;
+		public long LocalTicks => _localTimer.Elapsed.Ticks;
 
 		public ClientState PeerState
 		{

@@ -51,7 +51,7 @@ namespace FullMetalMonsters.Core.Network
 
 		private int _playerIdToAdd = 1;
 		
-		public long LocalTicks => _timer.ElapsedTicks;
+		public long LocalTicks => _timer.Elapsed.Ticks;
 
 		public event Action OnDisconnectError;
 		
@@ -146,15 +146,15 @@ namespace FullMetalMonsters.Core.Network
 		}
 
 		[Inject] private Dispatcher _disp; 
-		[Inject] private BattleCalculationService.BattleCalculationServiceClient _battleCalculationService;
+		[Inject(Optional = true)] private BattleCalculationService.BattleCalculationServiceClient _battleCalculationService;
 		private CalculatedBattleResultDto _battleResultDto;
 		[Inject] private IProtocolMetaProvider _metaProvider;
 
 		private void OnMatchResultReceived(BattleResultDto result)
 		{
-			// Battles with an empty id are not sent for server calculation. The ready message is
-			// logged either way.
-			if (result.BattleId != "")
+			// Battles with an empty id, or without a profile server (offline mode), are not sent
+			// for server calculation. The ready message is logged either way.
+			if (result.BattleId != "" && _battleCalculationService != null)
 			{
 				_battleCalculationService.BattleFinishedAsync(result, _metaProvider.GetMetadata())
                     .Handle(_disp, _battleCalculationService, (CalculatedBattleResultDto resp, Metadata meta) =>

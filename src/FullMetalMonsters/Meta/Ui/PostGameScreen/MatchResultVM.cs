@@ -218,7 +218,7 @@ namespace FullMetalMonsters.Meta.Ui.PostGameScreen
 		}
 		
 		[Inject]
-		public void InjectParameters(ProfileServiceClient profileservice, IProfileProvider profileProvider,IProtocolMetaProvider metaProvider , Dispatcher dispatcher, AnalyticsDataProvider analyticsDataProvider)
+		public void InjectParameters([Inject(Optional = true)] ProfileServiceClient profileservice, IProfileProvider profileProvider,IProtocolMetaProvider metaProvider , Dispatcher dispatcher, AnalyticsDataProvider analyticsDataProvider)
 		{
 			_dispatcher = dispatcher;
 			_profileService = profileservice;
