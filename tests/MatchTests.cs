@@ -45,7 +45,7 @@ namespace Game.Tests
         /// StartGameplayTutorialStep does: the location, Gameplay, then Match with its parameters
         /// (the local player and a bot) and BattleHudUI.
         /// </summary>
-        private static IMatch StartMatch()
+        private static IMatch StartMatch(Action<MatchPlayer> local = null)
         {
             Scenes.RegisterAll();
             ApplicationConfig.UseOnlineMode = false;
@@ -62,6 +62,7 @@ namespace Game.Tests
             };
             parameters.Players.Add(Side(config, 0, PlayerType.Local, 1));
             parameters.Players.Add(Side(config, 1, PlayerType.Bot, 2));
+            local?.Invoke(parameters.Players[0]);
 
             SceneManager.LoadScene(Location);
             SceneManager.LoadScene("GameplayTutorial", LoadSceneMode.Additive);
@@ -291,6 +292,58 @@ namespace Game.Tests
             // The monster is lost: its slot counts as dead.
             Assert.Null(match.GetPlayerControlled());
             Assert.Contains((byte)0, state.MatchState.PlayerScore.Find(u => u.Key == 0).Value.DeadSlots);
+        }
+
+        /// <summary>
+        /// Three monsters, two pilots: the spawn panel brings in a monster, a killing hit through
+        /// DamageSystem brings the panel back with one pilot left, the second death uses the
+        /// pilots up and the panel stays shut.
+        /// </summary>
+        [Fact]
+        public void AfterADeathTheSpawnPanelRespawnsWhilePilotsLast()
+        {
+            var match = StartMatch(local =>
+            {
+                local.PilotsCount = 2;
+                local.Config.Add(local.Config[0]);
+                local.Config.Add(local.Config[0]);
+            });
+            var state = FullMetalMonsters.Core.Utils.TryToResolve<GameState>();
+            var ui = UnityEngine.Object.FindObjectOfType<MatchUIViewModel>();
+            var panel = UnityEngine.Object.FindObjectOfType<SpawnPanelVM>();
+
+            void Kill()
+            {
+                var player = match.GetPlayerControlled();
+                var hit = new DamageInfo { SenderInstanceId = 99, SenderPlayerId = 1 };
+                state.DamageInstances[player.InstanceId] = new List<DamageInstance> { new DamageInstance(DamageType.Bite, hit, 5000f) };
+                Engine.Run(5f);
+            }
+
+            Engine.Run(1f);
+            Assert.True(ui.SpawnPanelEnabled);
+            Assert.Equal(2, panel.PilotsCount);
+            panel.GoToBattleClicked();
+            Engine.Run(1f);
+            Assert.Equal(0, match.GetPlayerControlled().HangarId);
+            Assert.False(ui.SpawnPanelEnabled);
+
+            Kill();
+            Assert.Null(match.GetPlayerControlled());
+            Assert.True(ui.SpawnPanelEnabled);
+            Assert.Equal(1, panel.PilotsCount);
+            Assert.True(panel.DinoCards[0].IsDestroyed);
+            panel.GoToBattleClicked();
+            Engine.Run(1f);
+            Assert.Equal(1, match.GetPlayerControlled().HangarId);
+
+            Kill();
+            Assert.False(ui.SpawnPanelEnabled);
+            Assert.True(panel.ShowPilotPopup);
+            panel.GoToBattleClicked();
+            Engine.Run(1f);
+            Assert.Null(match.GetPlayerControlled());
+            Assert.Equal(new byte[] { 0, 1 }, state.MatchState.PlayerScore.Find(u => u.Key == 0).Value.DeadSlots);
         }
 
         [Fact]

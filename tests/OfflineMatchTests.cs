@@ -204,6 +204,71 @@ namespace Game.Tests
             Assert.Equal(1000, state.MatchState.TeamScores.Single(t => t.Key == 2).Value.Score);
         }
 
+        /// <summary>Plays until the bot has spawned, then spawns the player's only dino.</summary>
+        private static (GameState state, MatchPlayer bot) SpawnBotAndPlayer(IMatch match)
+        {
+            var bot = FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>().Players.Single(p => p.PlayerType == PlayerType.Bot);
+            var state = FullMetalMonsters.Core.Utils.TryToResolve<GameState>();
+            Assert.True(PlayUntil(() => state.PlayerStates.Any(p => p.PlayerId == bot.Id), 8), "bot spawned");
+            match.RequestPlayerSpawn(match.GetPlayerControlledId(), 0).Done();
+            Assert.True(PlayUntil(() => match.GetPlayerControlled() != null, 3), "player spawned");
+            return (state, bot);
+        }
+
+        [Fact]
+        public void ATeamWithNoPilotsLeftLosesByKillsToTheTeamStillAlive()
+        {
+            var match = StartFromHangar(false, MatchObjective.TDM, 60);
+            var (state, _) = SpawnBotAndPlayer(match);
+            FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>().MatchConfig.TimeToWinByAllEnemiesDead = 0;
+
+            // One dino for two pilots: once it is destroyed, team 1 has no usable slot left.
+            match.DestroySelf();
+
+            Assert.True(PlayUntil(() => state.MatchState.Result?.FinishReason == MatchFinishReason.Kills, 5), "finished by kills");
+            Assert.Equal(2, state.MatchState.Result.WinnerTeam);
+            Assert.True(PlayUntil(() => Live<MatchResultVM>()?.EndTip != null, 3), "result screen");
+            Assert.Equal("battleend_type_1", Live<MatchResultVM>().EndTip);
+            Assert.True(Live<MatchResultVM>().IsLose);
+        }
+
+        [Fact]
+        public void TheBotGoesForABeaconUnlessAggressiveThenForAnEnemyElseWaits()
+        {
+            var match = StartFromHangar(false, MatchObjective.DOM, 60);
+            var state = FullMetalMonsters.Core.Utils.TryToResolve<GameState>();
+            var bot = FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>().Players.Single(p => p.PlayerType == PlayerType.Bot);
+            Assert.True(PlayUntil(() => state.PlayerStates.Any(p => p.PlayerId == bot.Id) && state.Beacons.Count == 1, 8), "bot and beacon");
+            var factory = FullMetalMonsters.Core.Utils.TryToResolve<FullMetalMonsters.Ai.States.IBotFsmFactory>();
+
+            // A fresh brain for the live bot, past its wait, choosing once.
+            object Goal(float aggression)
+            {
+                var fsm = factory.Create(new FullMetalMonsters.Ai.States.BotData { GameState = state, PlayerState = state.PlayerStates.Single(p => p.PlayerId == bot.Id) });
+                fsm.Data.Config = new BotSettingsConfigData { Aggression = aggression };
+                fsm.DoUpdate(10);
+                fsm.DoUpdate(0.03f);
+                return fsm.State;
+            }
+
+            Assert.IsType<FullMetalMonsters.Ai.States.CatchBeaconState>(Goal(0));
+            Assert.IsType<FullMetalMonsters.Ai.States.DoNothingState>(Goal(1));
+            match.RequestPlayerSpawn(match.GetPlayerControlledId(), 0).Done();
+            Assert.True(PlayUntil(() => match.GetPlayerControlled() != null && state.Players.Count == 2, 3), "player spawned");
+            Assert.IsType<FullMetalMonsters.Ai.States.AttackTargetState>(Goal(1));
+        }
+
+        [Fact]
+        public void AnEndlessMatchRunsFromTheBattleButton()
+        {
+            var match = StartFromHangar(false, MatchObjective.Endless, 60);
+            Assert.Equal(MatchObjective.Endless, FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>().MatchConfig.Objective);
+            var (state, bot) = SpawnBotAndPlayer(match);
+            // It plays on the map's FFA points, in spawn order.
+            Assert.Equal(-20f, state.PlayerStates.Single(p => p.PlayerId == bot.Id).Position.X);
+            Assert.Equal(20f, match.GetPlayerControlled().Position.X);
+        }
+
         [Fact]
         public void OnTimeUpTheResultScreenShowsTheRewardsAndTheHangarsProfileHoldsThem()
         {

@@ -102,7 +102,7 @@ namespace FullMetalMonsters.Ai.States
             var mr = Player.Weapons.MaxRange;
             var position = Position;
             var sq = this.FindEnemy(u => u.DistToPoint(position) < mr && CanAimAt(u));
-            return sq == null ? (byte)0 : sq.PlayerId;
+            return sq == null ? (byte)0 : sq.InstanceId;
         }
     }
 }
