@@ -207,7 +207,8 @@ namespace Start
             var hangar = Screen<HangarViewModel>(ui, "HangarScreen", true);
             Child<HangarActiveButtonViewModel>(hangar.gameObject, "ActiveButton");
             Child<HangarUpgradeViewModel>(hangar.gameObject, "Upgrade");
-            Child<HangarBattleViewModel>(hangar.gameObject, "BattleButton");
+            var battle = Child<HangarBattleViewModel>(hangar.gameObject, "BattleButton");
+            Navigation(battle.gameObject, PredefinedConstants.ScreenId.HangarScreen, PredefinedConstants.ScreenId.HangarScreen, "battle");
             Child<OfferNotificationViewModel>(hangar.gameObject, "OfferNotification");
             var store = Child<HangarStoreViewModel>(hangar.gameObject, "Store");
             store.AllTab = Tab(store.gameObject, "AllTab", true);
@@ -230,8 +231,9 @@ namespace Start
             Child<MatchSettingsViewModel>(ui, "SettingsScreen");
             Child<BuyingPilotPopup>(ui, "BuyingPilotPopup").gameObject.SetActive(false);
             Child<LevelUpPopupViewModel>(ui, "LevelUpPopup").gameObject.SetActive(false);
-            var meta = Child<MetaUIViewModel>(ui, "MetaUIViewModel");
-            meta.gameObject.SetActive(false);
+            // The root view model: the tutorial's navigation searches the interface under it.
+            ui.AddComponent<MetaUIViewModel>();
+            ui.SetActive(false);
 
             Set(views, "_loadingViewModel", loading);
             Set(views, "_cameraController", camera);
@@ -252,6 +254,12 @@ namespace Start
             Set(screen, "_canvas", canvas);
             Set(screen, "_startEnabled", startEnabled);
             return screen;
+        }
+
+        /// <summary>A tutorial element: where pressing this control leads, from which screen.</summary>
+        private static void Navigation(GameObject control, PredefinedConstants.ScreenId source, PredefinedConstants.ScreenId target, string targetInfo)
+        {
+            control.AddComponent<TutorialElement>().Navigation.Add(new TutorialElement.NavigationInfo { SourceScreen = source, TargetScreen = target, TargetInfo = targetInfo });
         }
 
         private static DinoStoreTab Tab(GameObject parent, string name, bool on)
