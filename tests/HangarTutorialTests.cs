@@ -55,5 +55,49 @@ namespace Game.Tests
                 storage.Delete<PlayerProfileProviderBase.CachedProfile>();
             }
         }
-    }
+    
+
+        [Fact]
+        public void TheUpgradeMonsterStepPointsThroughTheHangarToTheInfoScreensUpgradeAndSkipButtons()
+        {
+            Engine.Reset();
+            var storage = PlayerPrefsUtils.Storage;
+            try
+            {
+                ApplicationConfig.UseOnlineMode = false;
+                storage.Set("TermsAccepted", "yes");
+                storage.Set("CompletedTutorials", ";Tutorial_gameplay;Tutorial_play_match;");
+                Start.Scenes.RegisterAll();
+                SceneManager.LoadScene("Bootstrap");
+                for (var i = 0; i < 300 && !(Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false); i++)
+                {
+                    Engine.Frame();
+                }
+                Engine.Run(0.5f);
+
+                var hud = Object.FindObjectOfType<TutorialHUD>();
+                var metaUi = Object.FindObjectOfType<MetaUIViewModel>();
+                Assert.Equal(TutorialHUD.TopPanelState.UpgradeDino, hud.PanelState);
+                var navigation = (HangarNavigation)Start.Hand.Find(typeof(HangarNavigation).FullName);
+                Assert.Equal("Upgrade", navigation.Find(metaUi, PredefinedConstants.ScreenId.DinoInfoScreen, "upgradeDino").name);
+
+                metaUi.OpenInfoScreen(((IHangarModel)Start.Hand.Find(typeof(IHangarModel).FullName)).SelectedDino.DinoPrice);
+                Engine.Run(0.5f);
+                var upgrade = navigation.Find(metaUi, PredefinedConstants.ScreenId.DinoInfoScreen, "upgradeDino");
+                Assert.Equal("UpgradeButton", upgrade.name);
+                upgrade.OnPointerDown(null);
+                Engine.Run(0.5f);
+                Assert.Equal(TutorialHUD.TopPanelState.SkipDinoUpgrade, hud.PanelState);
+            }
+            finally
+            {
+                Engine.Reset();
+                storage = PlayerPrefsUtils.Storage;
+                storage.Delete("ApplicationConfig.Mode");
+                storage.Delete("CompletedTutorials");
+                storage.Delete("TermsAccepted");
+                storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+            }
+        }
+}
 }
