@@ -15,21 +15,8 @@ namespace Game.Tests
         [Fact]
         public void AfterTheGameplayTutorialThePlayMatchStepPointsAtTheBattleButtonUntilAMatchStarts()
         {
-            Engine.Reset();
-            var storage = PlayerPrefsUtils.Storage;
-            try
+            InTheHangarWithCompletedTutorials(";Tutorial_gameplay;", () =>
             {
-                ApplicationConfig.UseOnlineMode = false;
-                storage.Set("TermsAccepted", "yes");
-                storage.Set("CompletedTutorials", ";Tutorial_gameplay;");
-                Start.Scenes.RegisterAll();
-                SceneManager.LoadScene("Bootstrap");
-                for (var i = 0; i < 300 && !(Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false); i++)
-                {
-                    Engine.Frame();
-                }
-                Engine.Run(0.5f);
-
                 var hud = Object.FindObjectOfType<TutorialHUD>();
                 Assert.Equal(TutorialHUD.TopPanelState.PlayMatch, hud.PanelState);
                 Assert.True(hud.ShowMenuTutorial && hud.ShowTutorialArrow);
@@ -44,37 +31,14 @@ namespace Game.Tests
                     System.Threading.Thread.Sleep(5);
                 }
                 Assert.Contains("Tutorial_play_match", PlayerPrefsUtils.Storage.Get("CompletedTutorials", "").Split(';'));
-            }
-            finally
-            {
-                Engine.Reset();
-                storage = PlayerPrefsUtils.Storage;
-                storage.Delete("ApplicationConfig.Mode");
-                storage.Delete("CompletedTutorials");
-                storage.Delete("TermsAccepted");
-                storage.Delete<PlayerProfileProviderBase.CachedProfile>();
-            }
+            });
         }
-    
 
         [Fact]
         public void TheUpgradeMonsterStepPointsThroughTheHangarToTheInfoScreensUpgradeAndSkipButtons()
         {
-            Engine.Reset();
-            var storage = PlayerPrefsUtils.Storage;
-            try
+            InTheHangarWithCompletedTutorials(";Tutorial_gameplay;Tutorial_play_match;", () =>
             {
-                ApplicationConfig.UseOnlineMode = false;
-                storage.Set("TermsAccepted", "yes");
-                storage.Set("CompletedTutorials", ";Tutorial_gameplay;Tutorial_play_match;");
-                Start.Scenes.RegisterAll();
-                SceneManager.LoadScene("Bootstrap");
-                for (var i = 0; i < 300 && !(Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false); i++)
-                {
-                    Engine.Frame();
-                }
-                Engine.Run(0.5f);
-
                 var hud = Object.FindObjectOfType<TutorialHUD>();
                 var metaUi = Object.FindObjectOfType<MetaUIViewModel>();
                 Assert.Equal(TutorialHUD.TopPanelState.UpgradeDino, hud.PanelState);
@@ -88,6 +52,30 @@ namespace Game.Tests
                 upgrade.OnPointerDown(null);
                 Engine.Run(0.5f);
                 Assert.Equal(TutorialHUD.TopPanelState.SkipDinoUpgrade, hud.PanelState);
+            });
+        }
+
+        /// <summary>
+        /// Starts offline with the terms accepted and those tutorials completed, plays until the
+        /// hangar shows, runs the checks, and clears the settings again.
+        /// </summary>
+        private static void InTheHangarWithCompletedTutorials(string completed, System.Action checks)
+        {
+            Engine.Reset();
+            var storage = PlayerPrefsUtils.Storage;
+            try
+            {
+                ApplicationConfig.UseOnlineMode = false;
+                storage.Set("TermsAccepted", "yes");
+                storage.Set("CompletedTutorials", completed);
+                Start.Scenes.RegisterAll();
+                SceneManager.LoadScene("Bootstrap");
+                for (var i = 0; i < 300 && !(Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false); i++)
+                {
+                    Engine.Frame();
+                }
+                Engine.Run(0.5f);
+                checks();
             }
             finally
             {
@@ -99,5 +87,5 @@ namespace Game.Tests
                 storage.Delete<PlayerProfileProviderBase.CachedProfile>();
             }
         }
-}
+    }
 }
