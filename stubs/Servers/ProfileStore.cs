@@ -11,6 +11,7 @@ using FullMetalMonsters.Meta.Services;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.Shared.Commands;
 using Grpc.Core;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Servers
@@ -82,6 +83,32 @@ namespace Servers
                 stored => command.Apply<TRequest, TResponse>(request, new ExecutionContext(stored, Config, Time))));
         }
 
+        /// <summary>
+        /// The profile that a social identity (service name and user id) is linked to, or null.
+        /// </summary>
+        public StoredProfile Linked(IdentityInfoDto identity)
+        {
+            lock (_profiles)
+            {
+                return Links().TryGetValue(identity.Name + ":" + identity.Id, out var secret) ? Find(secret) : null;
+            }
+        }
+
+        /// <summary>
+        /// Links a social identity to the caller's profile; the links are kept in a file beside the
+        /// profiles.
+        /// </summary>
+        public void Link(IdentityInfoDto identity, ServerCallContext context)
+        {
+            Run(context, stored =>
+            {
+                var links = Links();
+                links[identity.Name + ":" + identity.Id] = stored.Secret;
+                File.WriteAllText(LinksPath, JsonConvert.SerializeObject(links));
+                return links;
+            });
+        }
+
         public static RpcException Refuse(StatusCode status, ErrorCode code, string message)
         {
             return new RpcException(new Status(status, message), new Metadata
@@ -109,6 +136,15 @@ namespace Servers
                 _profiles.Add(secret, stored);
             }
             return stored;
+        }
+
+        private string LinksPath => Path.Combine(_folder, "SocialLinks.json");
+
+        private Dictionary<string, string> Links()
+        {
+            return File.Exists(LinksPath)
+                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(LinksPath))
+                : new Dictionary<string, string>();
         }
 
         private void Save(StoredProfile stored)

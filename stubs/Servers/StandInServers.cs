@@ -30,7 +30,7 @@ namespace Servers
                     ProfileCreateService.BindService(new ProfileCreateServiceStandIn(store)),
                     FullMetalMonsters.Meta.Protocol.UpdateService.BindService(new UpdateServiceStandIn()),
                     InAppService.BindService(new InAppServiceStandIn()),
-                    SocialService.BindService(new SocialServiceStandIn()),
+                    SocialService.BindService(new SocialServiceStandIn(store)),
                     CheatsProfileService.BindService(new CheatsProfileServiceStandIn(store)),
                     AdsService.BindService(new AdsServiceStandIn(store)),
                     BattleCalculationService.BindService(new BattleCalculationServiceStandIn(store))
