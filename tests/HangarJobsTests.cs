@@ -67,6 +67,44 @@ namespace Game.Tests
             _profile = Live<IProfileProvider>();
         }
 
+        private Servers.RunningServers _servers;
+
+        /// <summary>
+        /// Starts the stand-in servers and the program online for a player whose settings hold no
+        /// key (a fresh server profile), the terms accepted and the tutorials done, and plays on the
+        /// real clock until the hangar shows.
+        /// </summary>
+        private void ReachHangarOnline()
+        {
+            Engine.Reset();
+            _servers = Servers.StandInServers.Start();
+            Start.Scenes.ProfileServerPort = _servers.ProfilePort;
+            Start.Scenes.MatchmakingPort = _servers.MatchmakingPort;
+            var storage = PlayerPrefsUtils.Storage;
+            storage.Delete("ApplicationConfig.Mode");
+            storage.Delete<PlayerProfileProviderBase.CachedSecretKey>();
+            storage.Set("TermsAccepted", "yes");
+            var config = new ConfigService();
+            config.Load(Resources.Load<TextAsset>("Configs/Config").bytes, "");
+            storage.Set("CompletedTutorials", ";Tutorial_gameplay;" + string.Join(";", config.GetAll<TutorialStepConfig>().Select(t => t.Id)));
+
+            Start.Scenes.RegisterAll();
+            SceneManager.LoadScene("Bootstrap");
+            PlayUntil(() => Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false);
+            _profile = Live<IProfileProvider>();
+        }
+
+        /// <summary>Plays frames on the real clock, so that the servers' answers arrive, until done (30 s at most).</summary>
+        private static void PlayUntil(Func<bool> done)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < 30 && !done())
+            {
+                Engine.Frame();
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
         private static T Live<T>()
         {
             return (T)Start.Hand.Find(typeof(T).FullName);
@@ -106,8 +144,9 @@ namespace Game.Tests
         public void Dispose()
         {
             Engine.Reset();
+            _servers?.Stop();
             var storage = PlayerPrefsUtils.Storage;
-            foreach (var key in new[] { "ApplicationConfig.Mode", "CompletedTutorials", "TermsAccepted", "RateUsConfirm", "RateUsTime" })
+            foreach (var key in new[] { "ApplicationConfig.Mode", "CompletedTutorials", "TermsAccepted", "RateUsConfirm", "RateUsTime", "allow_GP_login" })
             {
                 storage.Delete(key);
             }
@@ -321,22 +360,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job15_AfterALevelUpTheGameAsksToLinkAnAccountAndNotSignedInTheProfileStaysLocal()
+        public void Job15_SigningInLinksTheProfileAndAFreshProfileSigningInToThatAccountLoadsItFromTheCloud()
         {
-            ReachHangar(Experienced(1, 120));
-            Press<LevelUpPopupViewModel>(p => p.Close());
-            var request = Object.FindObjectOfType<RequestProfileConnectionPopup>();
-            Assert.True(request.gameObject.activeInHierarchy);
-            Press<RequestProfileConnectionPopup>(r => r.ConnectGoogle());
-            Assert.False(request.IsGoogleAuthorized);
-            Press<RequestProfileConnectionPopup>(r => r.Close());
-            Assert.False(request.gameObject.activeInHierarchy);
+            ReachHangarOnline();
+            Environment.SetEnvironmentVariable(GooglePlayGames.PlayGamesPlatform.AccountVariable, "rex");
+            try
+            {
+                var linked = _profile.Profile.PlayerId;
+                var window = Live<ProfileWindowViewModel>();
+                window.AuthrorizeInGoogle();
+                PlayUntil(() => window.IsSocialConnected);
+                Assert.Equal("rex", window.DisplayName);
+                window.SignOutGoogle();
+                Assert.False(window.IsSocialConnected);
 
-            var window = Press<ProfileWindowViewModel>(w => w.AuthrorizeInGoogle());
-            Assert.False(window.IsGoogleAuthorized);
-            Assert.False(window.IsSocialConnected);
-            Assert.False(Live<ISocialConnection>().IsConnected);
-            Assert.Equal("offline-1", _profile.Profile.PlayerId);
+                _servers.Stop();
+                ReachHangarOnline();
+                Assert.NotEqual(linked, _profile.Profile.PlayerId);
+                window = Live<ProfileWindowViewModel>();
+                window.AuthrorizeInGoogle();
+                PlayUntil(() => Object.FindObjectOfType<ProfileConnectionConflictPopup>()?.gameObject.activeInHierarchy ?? false);
+                var conflict = Live<ProfileConnectionConflictPopup>();
+                Assert.True(conflict.gameObject.activeInHierarchy);
+                conflict.LoadCloud();
+                PlayUntil(() => window.UserId == linked);
+                Assert.Equal(linked, window.UserId);
+                Assert.True(window.IsSocialConnected);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(GooglePlayGames.PlayGamesPlatform.AccountVariable, null);
+                GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+            }
         }
 
         [Fact]
