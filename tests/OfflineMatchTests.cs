@@ -73,10 +73,10 @@ namespace Game.Tests
 
         /// <summary>
         /// Reaches the hangar (offline with an armed cached profile, or online with the server's
-        /// default one), shortens the mode's match through the live config, presses the battle
-        /// button and plays until the match's scenes are up.
+        /// default one), shortens the mode's match (every mode's when none is named) through the
+        /// live config, presses the battle button and plays until the match's scenes are up.
         /// </summary>
-        private static IMatch StartFromHangar(bool online, MatchObjective objective, int duration, Action<DominationConfigData> domination = null)
+        private static IMatch StartFromHangar(bool online, MatchObjective? objective, int duration, Action<DominationConfigData> domination = null)
         {
             var storage = PlayerPrefsUtils.Storage;
             if (online)
@@ -98,8 +98,7 @@ namespace Game.Tests
             Assert.True(PlayUntil(() => Live<HangarBattleViewModel>() != null && states.CurrentState == GameStateMachineService.GameStates.Menu, 20), "hangar");
 
             var project = ProjectContext.Instance.Container;
-            var mode = project.Resolve<ConfigService>().GetAll<MatchConfigData>().FirstOrDefault(c => c.Objective == objective);
-            if (mode != null)
+            foreach (var mode in project.Resolve<ConfigService>().GetAll<MatchConfigData>().Where(c => objective == null || c.Objective == objective))
             {
                 mode.MatchDuration = duration;
                 mode.Countdown = 0;
@@ -267,6 +266,19 @@ namespace Game.Tests
             // It plays on the map's FFA points, in spawn order.
             Assert.Equal(-20f, state.PlayerStates.Single(p => p.PlayerId == bot.Id).Position.X);
             Assert.Equal(20f, match.GetPlayerControlled().Position.X);
+        }
+
+        [Fact]
+        public void NamingNoModeTheBattleButtonPlaysTheMapsModesInTurn()
+        {
+            StartFromHangar(false, null, 2);
+            Assert.Equal(MatchObjective.TDM, FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>().MatchConfig.Objective);
+            Assert.True(PlayUntil(() => Live<MatchResultVM>()?.EndTip != null, 12), "result screen");
+            Live<MatchResultVM>().LeaveToBoot();
+            Assert.True(PlayUntil(() => Live<HangarBattleViewModel>() != null && Live<MatchResultVM>() == null, 10), "back in the hangar");
+
+            Live<HangarBattleViewModel>().StartMatch();
+            Assert.True(PlayUntil(() => FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>()?.MatchConfig.Objective == MatchObjective.FFA, 10), "FFA next");
         }
 
         [Fact]

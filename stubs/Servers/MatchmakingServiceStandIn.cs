@@ -1,7 +1,8 @@
-// Stand-in for the matchmaking server's ClientMatchmakingService: every search is answered with a local battle against bots, on a map of the shipped maps config.
+// Stand-in for the matchmaking server's ClientMatchmakingService: every search is answered with a local battle against bots, on a map of the shipped maps config, taking turns through its modes.
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Matchmaking.Protocol;
@@ -12,9 +13,12 @@ namespace Servers
 {
     internal class MatchmakingServiceStandIn : ClientMatchmakingService.ClientMatchmakingServiceBase
     {
+        private int _searches;
+
         /// <summary>
-        /// The asked location and objective when the client names them (else the first map and
-        /// its first objective), and the asked player count (else one per spawn point).
+        /// The asked location and objective when the client names them (else the first map, and
+        /// its objectives in turn: each search that names none gets the next), and the asked
+        /// player count (else one per spawn point).
         /// </summary>
         public override Task FindMatch(FindMatchRequestDto request, IServerStreamWriter<FindMatchResponseDto> responseStream, ServerCallContext context)
         {
@@ -23,7 +27,7 @@ namespace Servers
             var maps = ConfigSource.Load(new StreamReader(new MemoryStream(Resources.Load<TextAsset>("Configs/MapsConfig").bytes)))
                 .Data().OfType<MapServerConfig>().ToList();
             var map = maps.Find(m => m.Id == Attribute("Location")) ?? maps[0];
-            var mode = Attribute("Objective") ?? map.ObjectivesConfig[0].Mode.ToString();
+            var mode = Attribute("Objective") ?? map.ObjectivesConfig[(Interlocked.Increment(ref _searches) - 1) % map.ObjectivesConfig.Count].Mode.ToString();
             var objective = map.ObjectivesConfig.Find(o => o.Mode.ToString() == mode) ?? map.ObjectivesConfig[0];
             var players = Attribute("RequiredPlayers");
             return responseStream.WriteAsync(new FindMatchResponseDto
