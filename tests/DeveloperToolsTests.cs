@@ -5,9 +5,7 @@ using System.Linq;
 using FullMetalMonsters.Benchmark;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
-using FullMetalMonsters.Localization;
 using FullMetalMonsters.Meta;
-using FullMetalMonsters.Meta.Services;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.View;
 using Newtonsoft.Json;
@@ -69,8 +67,7 @@ namespace Game.Tests
         [Fact]
         public void TheBenchmarkSamplesTheMapSavesItsSnapshotsAndTheViewerListsThem()
         {
-            LoadGameplay();
-            SceneManager.LoadScene("FPSBenchmark", LoadSceneMode.Additive);
+            LoadGameplay("FPSBenchmark");
             var frames = RunUntilBootstrap();
 
             Assert.True(frames >= 10 * 10 * 2, "frames " + frames);
@@ -85,14 +82,14 @@ namespace Game.Tests
             Engine.Run(0.2f);
             var viewer = Object.FindObjectOfType<FPSBenchmarkViewer>();
             Assert.Equal(files, viewer._filenames.options.Select(o => o.text).OrderBy(f => f));
+            viewer.OnSidesChanged(0);
         }
 
         [Fact]
         public void ParametersSetBeforehandReplaceTheConfigForOneRun()
         {
-            LoadGameplay();
             FPSBenchmarkService.Params = new FPSBenchmarkService.ExternalParams { Resolution = 1, FramesSkip = 0, Detail = true };
-            SceneManager.LoadScene("FPSBenchmark", LoadSceneMode.Additive);
+            LoadGameplay("FPSBenchmark");
             var frames = RunUntilBootstrap();
 
             Assert.True(frames < 10, "frames " + frames);
@@ -103,7 +100,6 @@ namespace Game.Tests
         [Fact]
         public void WithoutACollisionBorderTheBenchmarkGoesBackToBootstrapWithoutSnapshots()
         {
-            LoadGameplay();
             SceneManager.Register("NoBorder", () =>
             {
                 var installer = new GameObject("FPSBenchmarkInstaller").AddComponent<FPSBenchmarkInstaller>();
@@ -112,24 +108,18 @@ namespace Game.Tests
                 context.ParentContractNames = new[] { "Gameplay" };
                 context.Installers = new List<MonoInstaller> { installer };
             });
-            SceneManager.LoadScene("NoBorder", LoadSceneMode.Additive);
+            LoadGameplay("NoBorder");
 
             Assert.True(RunUntilBootstrap() <= 3);
             Assert.False(Directory.Exists(Snapshots) && Directory.GetFiles(Snapshots).Any());
         }
 
-        /// <summary>The offline project with its data loaded, then the Arena location and Gameplay.</summary>
-        private static void LoadGameplay()
+        /// <summary>The offline project opened as the start's `--scene Arena --scene Gameplay --scene ...` does.</summary>
+        private static void LoadGameplay(string benchmark)
         {
             Scenes.RegisterAll();
             ApplicationConfig.UseOnlineMode = false;
-            var container = ProjectContext.Instance.Container;
-            container.Resolve<ConfigService>().Load(Resources.Load<TextAsset>("Configs/Config").bytes, "test");
-            container.Resolve<IlocalizationManager>().Load(Resources.Load<TextAsset>("Localization/localizationSource").bytes, "test");
-            container.Resolve<MapsConfigsProvider>().Load(Resources.Load<TextAsset>("Configs/MapsConfig").bytes, "test");
-            SceneManager.LoadScene("Arena");
-            SceneManager.LoadScene("Gameplay", LoadSceneMode.Additive);
-            Engine.Frame();
+            Program.Open("Arena", "Gameplay", benchmark);
         }
 
         private static int RunUntilBootstrap()

@@ -15,6 +15,7 @@ namespace FullMetalMonsters.Benchmark
             Container.Bind<ICameraController>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ITouchInputView>().To<TouchInputView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<IInputSource>().To<TouchInputSource>().FromNew().AsSingle();
+            Container.BindMemoryPool<HudWeaponViewModel, HudWeaponViewModel.Pool>();
             // The viewer is found in the scene, not created, so its serialized UI references are
             // kept.
             Container.Bind<FPSBenchmarkViewer>().FromComponentInHierarchy().AsSingle();
