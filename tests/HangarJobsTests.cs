@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
@@ -67,6 +68,37 @@ namespace Game.Tests
             _profile = Live<IProfileProvider>();
         }
 
+        private Servers.RunningServers _servers;
+
+        /// <summary>
+        /// Starts the stand-in servers and the program online for a returning player (terms
+        /// accepted, tutorials done) and plays on the real clock until the hangar shows.
+        /// </summary>
+        private void ReachHangarOnline()
+        {
+            Engine.Reset();
+            _servers = Servers.StandInServers.Start();
+            Start.Scenes.ProfileServerPort = _servers.ProfilePort;
+            Start.Scenes.MatchmakingPort = _servers.MatchmakingPort;
+            var storage = PlayerPrefsUtils.Storage;
+            storage.Delete("ApplicationConfig.Mode");
+            storage.Set("TermsAccepted", "yes");
+            var config = new ConfigService();
+            config.Load(Resources.Load<TextAsset>("Configs/Config").bytes, "");
+            storage.Set("CompletedTutorials", ";Tutorial_gameplay;" + string.Join(";", config.GetAll<TutorialStepConfig>().Select(t => t.Id)));
+
+            Start.Scenes.RegisterAll();
+            SceneManager.LoadScene("Bootstrap");
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < 30 && !(Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false))
+            {
+                Engine.Frame();
+                System.Threading.Thread.Sleep(5);
+            }
+            Start.Hand.Play(0.5f);
+            _profile = Live<IProfileProvider>();
+        }
+
         private static T Live<T>()
         {
             return (T)Start.Hand.Find(typeof(T).FullName);
@@ -106,12 +138,14 @@ namespace Game.Tests
         public void Dispose()
         {
             Engine.Reset();
+            _servers?.Stop();
             var storage = PlayerPrefsUtils.Storage;
             foreach (var key in new[] { "ApplicationConfig.Mode", "CompletedTutorials", "TermsAccepted", "RateUsConfirm", "RateUsTime" })
             {
                 storage.Delete(key);
             }
             storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+            storage.Delete<PlayerProfileProviderBase.CachedSecretKey>();
             storage.Delete<SavedLanguage>();
             storage.Delete<MatchSettings>();
         }
@@ -307,17 +341,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job14_ANewNicknameIsCheckedAndSaved()
+        public void Job14_TheServerChecksANewNicknameAndOnlyAGoodOneIsSaved()
         {
-            ReachHangar();
+            ReachHangarOnline();
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "ProfileServer", "other.json"), @"{""Nickname"":""Taken""}");
+            var old = _profile.Profile.Nickname;
             Press<HeaderPlayerInfoViewModel>(h => h.ChangeNickname());
             var window = Live<ProfileWindowViewModel>();
             Assert.True(window.IsVisible);
-            window.Name = "Tyranno";
-            Press<ProfileWindowViewModel>(w => w.ChangeName());
+            void Submit(string name)
+            {
+                window.Name = name;
+                window.ChangeName();
+                Start.Hand.Play(0.5f);
+            }
+            foreach (var (name, error) in new[] { ("", "shortname"), ("Tyrannosaurus Rex1", "longname"), ("Rex!", "symbols"), ("taken", "used") })
+            {
+                Submit(name);
+                Assert.Equal("popup_change_name_" + error, window.LidError);
+                Assert.Equal(old, _profile.Profile.Nickname);
+            }
+            Submit("Tyranno");
             Assert.Equal("Tyranno", _profile.Profile.Nickname);
             Assert.Equal("Tyranno", Live<HeaderPlayerInfoViewModel>().Nickname);
-            Assert.Equal("", window.LidError);
         }
 
         [Fact]

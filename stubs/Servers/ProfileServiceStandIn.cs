@@ -1,4 +1,5 @@
 // Stand-in for the profile server's ProfileService: the profile and each profile command, run with the game's shared commands on the stored profile.
+using System.Linq;
 using System.Threading.Tasks;
 using FullMetalMonsters.Matchmaking.Protocol;
 using FullMetalMonsters.Meta.Protocol;
@@ -6,11 +7,17 @@ using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.Shared.Commands;
 using Grpc.Core;
 using Newtonsoft.Json;
+using static FullMetalMonsters.Meta.Protocol.CheckNicknameResponse.Types;
 
 namespace Servers
 {
     internal class ProfileServiceStandIn : ProfileService.ProfileServiceBase
     {
+        // The config holds no nickname limits, so the stand-in states them.
+        private const int MinNicknameLength = 3;
+        private const int MaxNicknameLength = 16;
+        private const string NicknameSeparators = " _-.";
+
         private readonly ProfileStore _store;
 
         public ProfileServiceStandIn(ProfileStore store)
@@ -48,9 +55,21 @@ namespace Servers
             return _store.Apply<ChangeNicknameRequest, ChangeNicknameResponse>(new ChangeNicknameCommand(), request, context);
         }
 
+        /// <summary>
+        /// The server's check of a new nickname (the shared command leaves it to the server):
+        /// its length, its characters (letters, digits and the separators), another player's name.
+        /// </summary>
         public override Task<CheckNicknameResponse> CheckNickname(CheckNickNameRequest request, ServerCallContext context)
         {
-            return _store.Apply<CheckNickNameRequest, CheckNicknameResponse>(new CheckNicknameCommand(), request, context);
+            var name = request.Nickname;
+            return Task.FromResult(_store.Run(context, stored => new CheckNicknameResponse
+            {
+                Error = name.Length < MinNicknameLength ? Error.ShortName
+                    : name.Length > MaxNicknameLength ? Error.LongName
+                    : !name.All(c => char.IsLetterOrDigit(c) || NicknameSeparators.IndexOf(c) >= 0) ? Error.BadSymbols
+                    : _store.NicknameHeld(name, stored) ? Error.AlreadyUsed
+                    : Error.Ok
+            }));
         }
 
         public override Task<EquipWeaponResponse> EquipWeapon(EquipWeaponRequest request, ServerCallContext context)

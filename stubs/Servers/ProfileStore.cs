@@ -11,6 +11,7 @@ using FullMetalMonsters.Meta.Services;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.Shared.Commands;
 using Grpc.Core;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Servers
@@ -80,6 +81,17 @@ namespace Servers
         {
             return Task.FromResult(Run(context,
                 stored => command.Apply<TRequest, TResponse>(request, new ExecutionContext(stored, Config, Time))));
+        }
+
+        /// <summary>
+        /// Whether a stored profile other than the asking one holds the nickname, letter case
+        /// aside; every call saves its profile, so the folder's files hold them all.
+        /// </summary>
+        public bool NicknameHeld(string nickname, StoredProfile asking)
+        {
+            return Directory.GetFiles(_folder, "*.json")
+                .Where(path => Path.GetFileNameWithoutExtension(path) != asking.Secret)
+                .Any(path => string.Equals(JsonConvert.DeserializeObject<PlayerProfile>(File.ReadAllText(path)).Nickname, nickname, StringComparison.OrdinalIgnoreCase));
         }
 
         public static RpcException Refuse(StatusCode status, ErrorCode code, string message)
