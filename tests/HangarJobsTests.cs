@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
@@ -91,6 +92,7 @@ namespace Game.Tests
             Start.Scenes.RegisterAll();
             SceneManager.LoadScene("Bootstrap");
             PlayUntil(() => Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false);
+            Start.Hand.Play(0.5f);
             _profile = Live<IProfileProvider>();
         }
 
@@ -151,6 +153,7 @@ namespace Game.Tests
                 storage.Delete(key);
             }
             storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+            storage.Delete<PlayerProfileProviderBase.CachedSecretKey>();
             storage.Delete<SavedLanguage>();
             storage.Delete<MatchSettings>();
         }
@@ -346,17 +349,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job14_ANewNicknameIsCheckedAndSaved()
+        public void Job14_TheServerChecksANewNicknameAndOnlyAGoodOneIsSaved()
         {
-            ReachHangar();
+            ReachHangarOnline();
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "ProfileServer", "other.json"), @"{""Nickname"":""Taken""}");
+            var old = _profile.Profile.Nickname;
             Press<HeaderPlayerInfoViewModel>(h => h.ChangeNickname());
             var window = Live<ProfileWindowViewModel>();
             Assert.True(window.IsVisible);
-            window.Name = "Tyranno";
-            Press<ProfileWindowViewModel>(w => w.ChangeName());
+            void Submit(string name)
+            {
+                window.Name = name;
+                window.ChangeName();
+                Start.Hand.Play(0.5f);
+            }
+            foreach (var (name, error) in new[] { ("", "shortname"), ("Tyrannosaurus Rex1", "longname"), ("Rex!", "symbols"), ("taken", "used") })
+            {
+                Submit(name);
+                Assert.Equal("popup_change_name_" + error, window.LidError);
+                Assert.Equal(old, _profile.Profile.Nickname);
+            }
+            Submit("Tyranno");
             Assert.Equal("Tyranno", _profile.Profile.Nickname);
             Assert.Equal("Tyranno", Live<HeaderPlayerInfoViewModel>().Nickname);
-            Assert.Equal("", window.LidError);
         }
 
         [Fact]

@@ -109,6 +109,17 @@ namespace Servers
             });
         }
 
+        /// <summary>
+        /// Whether a stored profile other than the asking one holds the nickname, letter case
+        /// aside; every call saves its profile, so the folder's files hold them all.
+        /// </summary>
+        public bool NicknameHeld(string nickname, StoredProfile asking)
+        {
+            return Directory.GetFiles(_folder, "*.json")
+                .Where(path => Path.GetFileNameWithoutExtension(path) != asking.Secret)
+                .Any(path => string.Equals(JsonConvert.DeserializeObject<PlayerProfile>(File.ReadAllText(path)).Nickname, nickname, StringComparison.OrdinalIgnoreCase));
+        }
+
         public static RpcException Refuse(StatusCode status, ErrorCode code, string message)
         {
             return new RpcException(new Status(status, message), new Metadata
