@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads' Advertisement (UnityEngine.Advertisements): ads are unsupported and never ready; showing one reports Failed, so no reward is given.
+// Stand-in for Unity Ads' Advertisement (UnityEngine.Advertisements): once initialized, ads are supported and ready at every placement, and showing one plays it to its end (Finished) with no content.
 namespace UnityEngine.Advertisements
 {
     public static class Advertisement
@@ -9,7 +9,7 @@ namespace UnityEngine.Advertisements
 
         public static bool isSupported
         {
-            get { return false; }
+            get { return true; }
         }
 
         public static void Initialize(string gameId)
@@ -19,27 +19,27 @@ namespace UnityEngine.Advertisements
 
         public static PlacementState GetPlacementState()
         {
-            return PlacementState.NotAvailable;
+            return IsReady() ? PlacementState.Ready : PlacementState.NotAvailable;
         }
 
         public static PlacementState GetPlacementState(string placementId)
         {
-            return PlacementState.NotAvailable;
+            return IsReady(placementId) ? PlacementState.Ready : PlacementState.NotAvailable;
         }
 
         public static bool IsReady()
         {
-            return false;
+            return isInitialized;
         }
 
         public static bool IsReady(string placementId)
         {
-            return false;
+            return isInitialized;
         }
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            showOptions?.resultCallback?.Invoke(ShowResult.Failed);
+            showOptions?.resultCallback?.Invoke(IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed);
         }
     }
 }

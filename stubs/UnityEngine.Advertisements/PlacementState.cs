@@ -3,6 +3,7 @@ namespace UnityEngine.Advertisements
 {
     public enum PlacementState
     {
-        NotAvailable
+        NotAvailable,
+        Ready
     }
 }
