@@ -2,11 +2,13 @@ using System;
 using System.Linq;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
+using FullMetalMonsters.Core.Network;
 using FullMetalMonsters.GameNotifications;
 using FullMetalMonsters.Localization;
 using FullMetalMonsters.Meta;
 using FullMetalMonsters.Meta.Shared;
 using FullMetalMonsters.Meta.StoreActions;
+using FullMetalMonsters.Meta.Ui.PostGameScreen;
 using FullMetalMonsters.Meta.View;
 using FullMetalMonsters.Popups;
 using FullMetalMonsters.Quality;
@@ -21,8 +23,9 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     /// <summary>
-    /// The hangar's jobs as a returning player runs them offline: the start builds the hangar, the
-    /// test presses the view models' buttons and reads the profile and the screens.
+    /// The hangar's jobs as a returning player runs them offline (online where the profile server
+    /// does the work): the start builds the hangar, the test presses the view models' buttons and
+    /// reads the profile and the screens.
     /// </summary>
     public class HangarJobsTests : IDisposable
     {
@@ -67,6 +70,45 @@ namespace Game.Tests
             _profile = Live<IProfileProvider>();
         }
 
+        private Servers.RunningServers _servers;
+
+        /// <summary>
+        /// Starts the stand-in servers and the program online for a returning player (terms
+        /// accepted, tutorials done) whom the server gives a fresh profile, the config's default
+        /// one, and plays on the real clock until the hangar shows.
+        /// </summary>
+        private void ReachHangarOnline()
+        {
+            Engine.Reset();
+            _servers = Servers.StandInServers.Start();
+            Start.Scenes.ProfileServerPort = _servers.ProfilePort;
+            Start.Scenes.MatchmakingPort = _servers.MatchmakingPort;
+            var storage = PlayerPrefsUtils.Storage;
+            storage.Delete("ApplicationConfig.Mode");
+            storage.Delete<PlayerProfileProviderBase.CachedSecretKey>();
+            storage.Set("TermsAccepted", "yes");
+            var config = new ConfigService();
+            config.Load(Resources.Load<TextAsset>("Configs/Config").bytes, "");
+            storage.Set("CompletedTutorials", ";Tutorial_gameplay;" + string.Join(";", config.GetAll<TutorialStepConfig>().Select(t => t.Id)));
+
+            Start.Scenes.RegisterAll();
+            SceneManager.LoadScene("Bootstrap");
+            PlayUntil(() => Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false, 30);
+            Start.Hand.Play(0.5f);
+            _profile = Live<IProfileProvider>();
+        }
+
+        /// <summary>Plays frames on the real clock until the condition holds, so that the servers answer.</summary>
+        private static bool PlayUntil(Func<bool> done, double seconds = 10)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                Start.Hand.Play(Engine.FrameTime);
+            }
+            return done();
+        }
+
         private static T Live<T>()
         {
             return (T)Start.Hand.Find(typeof(T).FullName);
@@ -106,12 +148,14 @@ namespace Game.Tests
         public void Dispose()
         {
             Engine.Reset();
+            _servers?.Stop();
             var storage = PlayerPrefsUtils.Storage;
-            foreach (var key in new[] { "ApplicationConfig.Mode", "CompletedTutorials", "TermsAccepted", "RateUsConfirm", "RateUsTime" })
+            foreach (var key in new[] { "ApplicationConfig.Mode", "CompletedTutorials", "TermsAccepted", "RateUsConfirm", "RateUsTime", "_lastMatchInfo", "PingCache", "PingLastRequestTime" })
             {
                 storage.Delete(key);
             }
             storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+            storage.Delete<PlayerProfileProviderBase.CachedSecretKey>();
             storage.Delete<SavedLanguage>();
             storage.Delete<MatchSettings>();
         }
@@ -286,24 +330,66 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job13_NoAdIsEverReadySoNeitherFreeCurrencyNorAShorterUpgradeIsGiven()
+        public void Job13_AdsGiveFreeCurrencyAShorterUpgradeAndTheIncreasedMatchRewardOncePerBattle()
         {
-            ReachHangar();
+            ReachHangarOnline();
             Press<MetaUIViewModel>(m => m.ShowBank(BankTab.Soft));
             var card = Assert.IsType<VideoAdBankCard>(Live<BankScreen>().Cards.First());
+            Assert.True(card.Avaialble);
             card.BuyIt();
-            Engine.Run(0.5f);
-            Assert.Equal(1234, Currency("ID_SOFT_CURRENCY"));
-            Assert.Equal(5, Currency("ADS_TOKEN"));
+            Assert.True(PlayUntil(() => Currency("ID_SOFT_CURRENCY") == 1200));
+            Assert.Equal(4, Currency("ADS_TOKEN"));
 
             SelectDino("ID_DINO_RAPTOR_1");
+            Press<MetaUIViewModel>(m => m.OpenScreen(Live<DinoInfoScreen>()));
             var info = Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
-            Assert.True(info.IsVideoAdVisible);
+            Assert.True(PlayUntil(() => info.IsVideoAdSkipAvailable));
+            info.VideoAdSkipUpgrade();
+            // The boost (ADS_UpgradeBoostSeconds) is longer than the upgrade, which ends at once.
+            Assert.True(PlayUntil(() => _profile.Profile.GetDinos().Single().DataId == "ID_DINO_RAPTOR_2"));
+            Assert.Equal(3, Currency("ADS_TOKEN"));
+
+            var soft = Currency("ID_SOFT_CURRENCY");
+            var experience = Currency("ID_PRIMARY_EXP");
+            var mode = Live<ConfigService>().GetAll<MatchConfigData>().First(c => c.Objective == MatchObjective.TDM);
+            mode.MatchDuration = 2;
+            mode.Countdown = 0;
+            Live<MMService>().PreferredObjective = MatchObjective.TDM;
+            Live<HangarBattleViewModel>().StartMatch();
+            Assert.True(PlayUntil(() => Object.FindObjectOfType<VideoAdsPopup>()?.gameObject.activeInHierarchy ?? false, 30));
+            var result = Object.FindObjectOfType<MatchResultVM>();
+            var reward = Live<VideoAdsPopup>().Rewards.Single(r => r.ToString().StartsWith("MatchMultiplied"));
+            reward.GetType().GetMethod("Click").Invoke(reward, null);
+            Assert.True(PlayUntil(() => Currency("ID_SOFT_CURRENCY") >= soft + result.SoftCurrencyVip));
+            Exception again = null;
+            reward.Claim(Live<IProfileEditor>()).Catch(e => again = e);
+            Assert.True(PlayUntil(() => again != null));
+
+            result.LeaveToBoot();
+            Assert.True(PlayUntil(() => Object.FindObjectOfType<MatchResultVM>() == null && (Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false), 20));
+            Assert.Equal(soft + result.SoftCurrencyVip, Currency("ID_SOFT_CURRENCY"));
+            Assert.Equal(experience + result.ExpCurrencyVip, Currency("ID_PRIMARY_EXP"));
+        }
+
+        [Fact]
+        public void WithoutAnAdTokenNoAdRewardIsOfferedAndTheServerRefusesTheBoost()
+        {
+            ReachHangarOnline();
+            Live<ICheatProfileEditor>().AddCurrency("ADS_TOKEN", -5).Done();
+            Assert.True(PlayUntil(() => Currency("ADS_TOKEN") == 0));
+            Press<MetaUIViewModel>(m => m.ShowBank(BankTab.Soft));
+            Assert.False(((VideoAdBankCard)Live<BankScreen>().Cards.First()).Avaialble);
+
+            SelectDino("ID_DINO_RAPTOR_1");
+            Press<MetaUIViewModel>(m => m.OpenScreen(Live<DinoInfoScreen>()));
+            var info = Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
+            Assert.True(PlayUntil(() => info.IsVideoAdVisible));
             Assert.False(info.IsVideoAdSkipAvailable);
             var ends = _profile.Profile.UpgradesTimers.Single().untilStamp;
-            Press<DinoInfoScreen>(s => s.VideoAdSkipUpgrade());
+            info.VideoAdSkipUpgrade();
+            Start.Hand.Play(2f);
             Assert.Equal(ends, _profile.Profile.UpgradesTimers.Single().untilStamp);
-            Assert.Equal(5, Currency("ADS_TOKEN"));
+            Assert.Equal("ID_DINO_RAPTOR_1", _profile.Profile.GetDinos().Single().DataId);
         }
 
         [Fact]

@@ -281,6 +281,8 @@ namespace Game.Tests
             // Nobody scored: the tip for a team left at 0 points.
             Assert.Equal("battleend_type_2", result.EndTip);
             Assert.True(result.IsLose);
+            // The post-match ad popup waits for a choice; closed, the match's own reward is given.
+            Live<FullMetalMonsters.Popups.VideoAdsPopup>().Close();
             Assert.Equal(40, ProjectContext.Instance.Container.Resolve<IProfileProvider>().Profile.GetCurrency(PlayerProfileUtils.SoftCurrencyId) - soft);
 
             result.LeaveToBoot();
