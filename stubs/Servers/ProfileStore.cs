@@ -61,6 +61,7 @@ namespace Servers
                 var stored = Find(context.RequestHeaders.FirstOrDefault(e => e.Key == PlayerProfileUtils.SecretKeyId)?.Value);
                 try
                 {
+                    FinishUpgrades(stored.Profile);
                     var result = call(stored);
                     Save(stored);
                     return result;
@@ -156,6 +157,19 @@ namespace Servers
             return File.Exists(LinksPath)
                 ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(LinksPath))
                 : new Dictionary<string, string>();
+        }
+
+        /// <summary>
+        /// Every timed upgrade whose time has come moves its item to the next level, as the client's
+        /// timers do.
+        /// </summary>
+        private void FinishUpgrades(PlayerProfile profile)
+        {
+            foreach (var upgrade in profile.UpgradesTimers.FindAll(u => u.untilStamp <= Now))
+            {
+                profile.UpgradesTimers.Remove(upgrade);
+                PlayerProfileUtils.Apply(profile, Config, upgrade);
+            }
         }
 
         private void Save(StoredProfile stored)
