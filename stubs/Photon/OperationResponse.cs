@@ -1,4 +1,4 @@
-// Stand-in for Photon's OperationResponse (ExitGames.Client.Photon): a server's answer to an operation; never produced, as no server is reached.
+// Stand-in for Photon's OperationResponse (ExitGames.Client.Photon): a server's answer to an operation.
 namespace ExitGames.Client.Photon
 {
     public class OperationResponse

@@ -1,4 +1,4 @@
-// Stand-in for Photon's LoadBalancingPeer (ExitGames.Client.Photon.LoadBalancing): the client's peer; it never sends anything.
+// Stand-in for Photon's LoadBalancingPeer (ExitGames.Client.Photon.LoadBalancing): the client's peer; it keeps no command log.
 namespace ExitGames.Client.Photon.LoadBalancing
 {
     public class LoadBalancingPeer

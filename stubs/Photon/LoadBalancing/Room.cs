@@ -1,4 +1,4 @@
-// Stand-in for Photon's Room (ExitGames.Client.Photon.LoadBalancing): a joined room; never produced, as no server is reached.
+// Stand-in for Photon's Room (ExitGames.Client.Photon.LoadBalancing): the room the client has joined; its counts are not kept.
 namespace ExitGames.Client.Photon.LoadBalancing
 {
     public class Room
