@@ -1,4 +1,4 @@
-// Stand-in for the matchmaking server's ClientMatchmakingService: every search is answered with a local battle against bots, on a map of the shipped maps config.
+// Stand-in for the matchmaking server's ClientMatchmakingService: every search is answered with a local battle against bots, on a map of the shipped maps config, or, with GAME_ONLINE_BATTLES set, with the address of that battle's room on the room server stand-in.
 using System;
 using System.IO;
 using System.Linq;
@@ -12,6 +12,13 @@ namespace Servers
 {
     internal class MatchmakingServiceStandIn : ClientMatchmakingService.ClientMatchmakingServiceBase
     {
+        private readonly RoomServerStandIn _rooms;
+
+        public MatchmakingServiceStandIn(RoomServerStandIn rooms)
+        {
+            _rooms = rooms;
+        }
+
         /// <summary>
         /// The asked location and objective when the client names them (else the first map and
         /// its first objective), and the asked player count (else one per spawn point).
@@ -26,7 +33,7 @@ namespace Servers
             var mode = Attribute("Objective") ?? map.ObjectivesConfig[0].Mode.ToString();
             var objective = map.ObjectivesConfig.Find(o => o.Mode.ToString() == mode) ?? map.ObjectivesConfig[0];
             var players = Attribute("RequiredPlayers");
-            return responseStream.WriteAsync(new FindMatchResponseDto
+            var battle = new FindMatchResponseDto
             {
                 LocalBattle = new FindMatchResponseDto.Types.LocalBattleCommandDto
                 {
@@ -35,7 +42,9 @@ namespace Servers
                     Mode = mode,
                     MaxPlayers = players != null ? int.Parse(players) : objective.Presets[0].InitialSpawnPoints.Count
                 }
-            });
+            };
+            return responseStream.WriteAsync(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_ONLINE_BATTLES"))
+                ? battle : _rooms.Open(battle.LocalBattle, context));
         }
     }
 }

@@ -55,9 +55,15 @@ namespace Servers
         /// </summary>
         public T Run<T>(ServerCallContext context, Func<StoredProfile, T> call)
         {
+            return Run(context.RequestHeaders.FirstOrDefault(e => e.Key == PlayerProfileUtils.SecretKeyId)?.Value, call);
+        }
+
+        /// <summary>Runs a call on the profile of a secret key that the caller holds (a room's player).</summary>
+        public T Run<T>(string secret, Func<StoredProfile, T> call)
+        {
             lock (_profiles)
             {
-                var stored = Find(context.RequestHeaders.FirstOrDefault(e => e.Key == PlayerProfileUtils.SecretKeyId)?.Value);
+                var stored = Find(secret);
                 try
                 {
                     var result = call(stored);

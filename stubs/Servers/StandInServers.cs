@@ -1,4 +1,4 @@
-// Stand-in for the game's profile and matchmaking servers: gRPC servers on 127.0.0.1 with test TLS certificates, answering from the data the program ships.
+// Stand-in for the game's profile and matchmaking servers: gRPC servers on 127.0.0.1 with test TLS certificates, answering from the data the program ships, and the Photon room server beside them.
 using System;
 using System.IO;
 using FullMetalMonsters.Configs;
@@ -21,6 +21,8 @@ namespace Servers
             var config = new ConfigService();
             config.Load(Resources.Load<TextAsset>(ConfigService.ConfigXmlPath).bytes, string.Empty);
             var store = new ProfileStore(config);
+            var calculation = new BattleCalculationServiceStandIn(store);
+            var rooms = new RoomServerStandIn(store, calculation);
 
             var profile = new Server
             {
@@ -33,18 +35,20 @@ namespace Servers
                     SocialService.BindService(new SocialServiceStandIn()),
                     CheatsProfileService.BindService(new CheatsProfileServiceStandIn(store)),
                     AdsService.BindService(new AdsServiceStandIn(store)),
-                    BattleCalculationService.BindService(new BattleCalculationServiceStandIn(store))
+                    BattleCalculationService.BindService(calculation)
                 },
                 Ports = { new ServerPort(Host, profilePort, Credentials()) }
             };
             var matchmaking = new Server
             {
-                Services = { ClientMatchmakingService.BindService(new MatchmakingServiceStandIn()) },
+                Services = { ClientMatchmakingService.BindService(new MatchmakingServiceStandIn(rooms)) },
                 Ports = { new ServerPort(Host, matchmakingPort, Credentials()) }
             };
             profile.Start();
             matchmaking.Start();
-            return new RunningServers(profile, matchmaking);
+            // The Photon server's address, as the environment config names it.
+            rooms.Listen(Host);
+            return new RunningServers(profile, matchmaking, rooms);
         }
 
         /// <summary>
