@@ -570,6 +570,8 @@ namespace FullMetalMonsters.Core.Network
             _network.OnDisconnectError -= OnDisconnectError;
             _network.OnDataReceived -= OnNetworkDataReceived;
             _network.OnOpRespose -= OnOpResponse;
+            _network.OnGameNotExist -= OnGameNotExist;
+            _network.OnSwitchToRejoin -= OnSwitchToRejoin;
             _updateService.RemoveFromUpdateQueue(this);
             if (_network.IsRunning)
             {
