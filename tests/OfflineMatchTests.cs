@@ -54,7 +54,7 @@ namespace Game.Tests
         }
 
         /// <summary>Plays frames at the frame clock's pace until the condition holds.</summary>
-        private static bool PlayUntil(Func<bool> done, double seconds)
+        internal static bool PlayUntil(Func<bool> done, double seconds)
         {
             var clock = Stopwatch.StartNew();
             while (!done() && clock.Elapsed.TotalSeconds < seconds)
@@ -65,7 +65,7 @@ namespace Game.Tests
             return done();
         }
 
-        private static T Live<T>() where T : Component
+        internal static T Live<T>() where T : Component
         {
             var live = UnityEngine.Object.FindObjectOfType<T>();
             return live != null && live.gameObject.activeInHierarchy ? live : null;
@@ -76,7 +76,7 @@ namespace Game.Tests
         /// default one), shortens the mode's match through the live config, presses the battle
         /// button and plays until the match's scenes are up.
         /// </summary>
-        private static IMatch StartFromHangar(bool online, MatchObjective objective, int duration, Action<DominationConfigData> domination = null)
+        internal static IMatch StartFromHangar(bool online, MatchObjective objective, int duration, Action<DominationConfigData> domination = null)
         {
             var storage = PlayerPrefsUtils.Storage;
             if (online)
@@ -205,7 +205,7 @@ namespace Game.Tests
         }
 
         /// <summary>Plays until the bot has spawned, then spawns the player's only dino.</summary>
-        private static (GameState state, MatchPlayer bot) SpawnBotAndPlayer(IMatch match)
+        internal static (GameState state, MatchPlayer bot) SpawnBotAndPlayer(IMatch match)
         {
             var bot = FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>().Players.Single(p => p.PlayerType == PlayerType.Bot);
             var state = FullMetalMonsters.Core.Utils.TryToResolve<GameState>();
