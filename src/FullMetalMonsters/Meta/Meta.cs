@@ -260,7 +260,7 @@ namespace FullMetalMonsters.Meta
                 // Completion is reached once the tutorial weapon shows up among the dino's
                 // weapons, meaning it has been bought; while the hangar model cannot be resolved
                 // this reports not complete.
-                return hangarModel.DinoWeapons.Any(u => u.WeaponPrice.StoreItem.Id == id);
+                return hangarModel.DinoWeapons.Any(u => u.WeaponPrice?.StoreItem.Id == id);
             }
         }
 
