@@ -286,7 +286,10 @@ namespace Start
         private static Object TutorialHud()
         {
             var hud = UiTemplate<TutorialHUD>("TutorialHUD");
-            Set(hud, "_arrowTransform", Point(hud.gameObject, "Arrow", Vector3.zero));
+            var arrow = Point(hud.gameObject, "Arrow", Vector3.zero);
+            // The player's eye on the arrow: what it points at.
+            arrow.gameObject.AddComponent<TutorialArrow>();
+            Set(hud, "_arrowTransform", arrow);
             return hud.gameObject;
         }
 

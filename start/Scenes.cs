@@ -1,5 +1,6 @@
 using System.IO;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Reflection;
 using FullMetalMonsters;
@@ -17,6 +18,7 @@ using FullMetalMonsters.Social;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityWeld.Binding;
 using Zenject;
 
 namespace Start
@@ -31,6 +33,9 @@ namespace Start
         public const string ServerAddress = "127.0.0.1";
         public static int ProfileServerPort = 50013;
         public static int MatchmakingPort = 50053;
+
+        /// <summary>The places on the screen given to the tutorial's controls so far.</summary>
+        private static int _places;
 
         public static void RegisterAll()
         {
@@ -202,7 +207,10 @@ namespace Start
             var pane = Child<HangarViewPane>(ui, "ViewPane");
             var header = Child<HeaderViewModel>(ui, "Header");
             Child<HeaderPlayerInfoViewModel>(header.gameObject, "PlayerInfo");
-            Child<HeaderBackButtonViewModel>(header.gameObject, "BackButton");
+            var back = Child<HeaderBackButtonViewModel>(header.gameObject, "BackButton");
+            Navigation(back.gameObject, PredefinedConstants.ScreenId.EquipmentScreen, PredefinedConstants.ScreenId.HangarScreen, null);
+            Navigation(back.gameObject, PredefinedConstants.ScreenId.DinoInfoScreen, PredefinedConstants.ScreenId.HangarScreen, null);
+            Navigation(back.gameObject, PredefinedConstants.ScreenId.WeaponInfoScreen, PredefinedConstants.ScreenId.EquipmentScreen, null);
             var pilotButton = Child<PilotButtonViewModel>(header.gameObject, "PilotButton");
             Navigation(pilotButton.gameObject, PredefinedConstants.ScreenId.HangarScreen, PredefinedConstants.ScreenId.PilotsPopup, "openPilotButton");
             var hangar = Screen<HangarViewModel>(ui, "HangarScreen", true);
@@ -219,13 +227,16 @@ namespace Start
             store.ShopTab = Tab(store.gameObject, "ShopTab", false);
             store.GarageTab = Tab(store.gameObject, "GarageTab", false);
             Navigation(store.GarageTab.gameObject, PredefinedConstants.ScreenId.HangarScreen, PredefinedConstants.ScreenId.HangarScreen, "garage");
+            Cards(store.gameObject, store.DinoCards, card => card.InstanceId, PredefinedConstants.ScreenId.HangarScreen);
             var equipment = Screen<EquipmentViewModel>(ui, "EquipmentScreen", false);
             Child<EquipmentSwitchPanel>(equipment.gameObject, "SwitchPanel").gameObject.SetActive(false);
             var dinoWeapons = Child<EquipmentDinoWeaponViewModel>(equipment.gameObject, "DinoWeapons");
             var dinoWeaponPanel = Child<EquipmentWeaponPanelViewModel>(dinoWeapons.gameObject, "Panel");
             Navigation(dinoWeaponPanel.gameObject, PredefinedConstants.ScreenId.EquipmentScreen, PredefinedConstants.ScreenId.WeaponInfoScreen, null);
             var storeWeapons = Child<EquipmentStoreWeaponViewModel>(equipment.gameObject, "StoreWeapons");
+            Cards(storeWeapons.gameObject, storeWeapons.WeaponList, card => card.InstanceId, PredefinedConstants.ScreenId.EquipmentScreen);
             var storeWeaponPanel = Child<EquipmentStoreWeaponPanelViewModel>(storeWeapons.gameObject, "Panel");
+            Navigation(Node(storeWeaponPanel.gameObject, "CloseButton"), PredefinedConstants.ScreenId.EquipmentScreen, PredefinedConstants.ScreenId.HangarScreen, null);
             Navigation(Node(storeWeaponPanel.gameObject, "BuyButton"), PredefinedConstants.ScreenId.EquipmentScreen, PredefinedConstants.ScreenId.EquipmentScreen, "buyWeapon");
             Navigation(Node(storeWeaponPanel.gameObject, "EquipButton"), PredefinedConstants.ScreenId.EquipmentScreen, PredefinedConstants.ScreenId.EquipmentScreen, "equip");
             var weaponInfo = Child<WeaponInfoScreen>(ui, "WeaponInfoScreen");
@@ -234,9 +245,11 @@ namespace Start
             Set(weaponInfo, "_canvas", weaponCanvas);
             Navigation(Node(weaponInfo.gameObject, "UpgradeButton"), PredefinedConstants.ScreenId.WeaponInfoScreen, PredefinedConstants.ScreenId.WeaponInfoScreen, "upgradeButton");
             Navigation(Node(weaponInfo.gameObject, "SkipUpgradeButton"), PredefinedConstants.ScreenId.WeaponInfoScreen, PredefinedConstants.ScreenId.WeaponInfoScreen, "skipUpgrade");
+            Navigation(Node(weaponInfo.gameObject, "CloseButton"), PredefinedConstants.ScreenId.WeaponInfoScreen, PredefinedConstants.ScreenId.EquipmentScreen, null);
             var dinoInfo = Screen<DinoInfoScreen>(ui, "DinoInfoScreen", false);
             Navigation(Node(dinoInfo.gameObject, "UpgradeButton"), PredefinedConstants.ScreenId.DinoInfoScreen, PredefinedConstants.ScreenId.DinoInfoScreen, "upgradeDino");
             Navigation(Node(dinoInfo.gameObject, "SkipUpgradeButton"), PredefinedConstants.ScreenId.DinoInfoScreen, PredefinedConstants.ScreenId.DinoInfoScreen, "skipUpgrade");
+            Navigation(Node(dinoInfo.gameObject, "BackButton"), PredefinedConstants.ScreenId.DinoInfoScreen, PredefinedConstants.ScreenId.HangarScreen, null);
             Screen<BankScreen>(ui, "BankScreen", false);
             var profile = Screen<ProfileWindowViewModel>(ui, "ProfileScreen", false);
             Child<VKButtonViewModel>(profile.gameObject, "VKButton");
@@ -270,10 +283,44 @@ namespace Start
             return screen;
         }
 
-        /// <summary>A tutorial element: where pressing this control leads, from which screen.</summary>
+        /// <summary>
+        /// A tutorial element: where pressing this control leads, from which screen. Each control
+        /// has its own place on the screen, where the tutorial's arrow is put to point at it.
+        /// </summary>
         private static void Navigation(GameObject control, PredefinedConstants.ScreenId source, PredefinedConstants.ScreenId target, string targetInfo)
         {
-            control.AddComponent<TutorialElement>().Navigation.Add(new TutorialElement.NavigationInfo { SourceScreen = source, TargetScreen = target, TargetInfo = targetInfo });
+            var element = control.GetComponent<TutorialElement>() ?? control.AddComponent<TutorialElement>();
+            element.Navigation.Add(new TutorialElement.NavigationInfo { SourceScreen = source, TargetScreen = target, TargetInfo = targetInfo });
+            control.transform.position = new Vector3(++_places, 0, 0);
+        }
+
+        /// <summary>
+        /// The card objects that a list's collection binding makes: one per item, kept in step with
+        /// the list, each a tutorial element that points at its card's instance.
+        /// </summary>
+        private static void Cards<T>(GameObject parent, ObservableList<T> list, System.Func<T, string> instanceId, PredefinedConstants.ScreenId screen)
+        {
+            var cards = new List<GameObject>();
+            list.CollectionChanged += (sender, change) =>
+            {
+                if (change.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    cards.ForEach(Object.Destroy);
+                    cards.Clear();
+                }
+                if (change.OldItems != null)
+                {
+                    Object.Destroy(cards[change.OldStartingIndex]);
+                    cards.RemoveAt(change.OldStartingIndex);
+                }
+                if (change.NewItems != null)
+                {
+                    var id = instanceId((T)change.NewItems[0]);
+                    var card = Node(parent, id);
+                    Navigation(card, screen, screen, id);
+                    cards.Insert(change.NewStartingIndex, card);
+                }
+            };
         }
 
         private static DinoStoreTab Tab(GameObject parent, string name, bool on)
