@@ -20,6 +20,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.OfflineMatchTests;
 
 namespace Game.Tests
 {
@@ -97,17 +98,6 @@ namespace Game.Tests
             PlayUntil(() => Object.FindObjectOfType<MetaUIViewModel>()?.gameObject.activeInHierarchy ?? false, 30);
             Start.Hand.Play(0.5f);
             _profile = Live<IProfileProvider>();
-        }
-
-        /// <summary>Plays frames on the real clock until the condition holds, so that the servers answer.</summary>
-        private static bool PlayUntil(Func<bool> done, double seconds = 10)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!done() && clock.Elapsed.TotalSeconds < seconds)
-            {
-                Start.Hand.Play(Engine.FrameTime);
-            }
-            return done();
         }
 
         private static T Live<T>()

@@ -54,7 +54,7 @@ namespace Game.Tests
         }
 
         /// <summary>Plays frames at the frame clock's pace until the condition holds.</summary>
-        internal static bool PlayUntil(Func<bool> done, double seconds)
+        internal static bool PlayUntil(Func<bool> done, double seconds = 10)
         {
             var clock = Stopwatch.StartNew();
             while (!done() && clock.Elapsed.TotalSeconds < seconds)
