@@ -123,7 +123,7 @@ namespace Servers
         public bool NicknameHeld(string nickname, StoredProfile asking)
         {
             return Directory.GetFiles(_folder, "*.json")
-                .Where(path => Path.GetFileNameWithoutExtension(path) != asking.Secret)
+                .Where(path => path != LinksPath && Path.GetFileNameWithoutExtension(path) != asking.Secret)
                 .Any(path => string.Equals(JsonConvert.DeserializeObject<PlayerProfile>(File.ReadAllText(path)).Nickname, nickname, StringComparison.OrdinalIgnoreCase));
         }
 
