@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using FullMetalMonsters.Benchmark;
 using FullMetalMonsters.Configs;
 using FullMetalMonsters.Core;
@@ -82,6 +83,8 @@ namespace Game.Tests
             Engine.Run(0.2f);
             var viewer = Object.FindObjectOfType<FPSBenchmarkViewer>();
             Assert.Equal(files, viewer._filenames.options.Select(o => o.text).OrderBy(f => f));
+            var texture = (Texture2D) typeof(FPSBenchmarkViewer).GetField("_benchmarkTexture", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer);
+            Assert.Equal((10, 10), (texture.width, texture.height));
             viewer.OnSidesChanged(0);
         }
 
