@@ -376,6 +376,8 @@ namespace Game.Tests
             var info = Press<DinoInfoScreen>(s => s.OnBuyButtonClick());
             Assert.True(PlayUntil(() => info.IsVideoAdVisible));
             Assert.False(info.IsVideoAdSkipAvailable);
+            // The timed upgrade reloads the profile, and the server's stamp replaces the client's.
+            Start.Hand.Play(2f);
             var ends = _profile.Profile.UpgradesTimers.Single().untilStamp;
             info.VideoAdSkipUpgrade();
             Start.Hand.Play(2f);

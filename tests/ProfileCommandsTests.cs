@@ -160,6 +160,8 @@ namespace Game.Tests
         [Fact]
         public void ATimedUpgradeIsFinishedByTheTimerWhenItsTimeHasPassed()
         {
+            // Stamps are whole seconds: the upgrade starts on one, so 59 s and a frame stay short of it.
+            _time.SetTime(new DateTime(2026, 1, 1, 12, 0, 0, DateTimeKind.Utc));
             Settle(_editor.Upgrade(Raptor, false, Screen));
 
             Assert.Equal(600, Profile.GetCurrency(Soft));
