@@ -97,6 +97,8 @@ namespace Game.Tests
                 storage = PlayerPrefsUtils.Storage;
                 storage.Delete("CompletedTutorials");
                 storage.Delete("TermsAccepted");
+                storage.Delete<PlayerProfileProviderBase.CachedProfile>();
+                storage.Delete<PlayerProfileProviderBase.CachedSecretKey>();
             }
         }
 
