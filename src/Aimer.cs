@@ -71,7 +71,12 @@ public class Aimer : IUpdatable, System.IDisposable, IAimer
 				// Lead time is distance over the square root of projectile speed squared minus
 				// target speed squared, e.g. 50 m at 30 and 10 m/s gives about 1.77 s; a set
 				// PredictionTime overrides it.
-				var timeToUse = PredictionTime > 0 ? PredictionTime : (Root.position - pointToAim).magnitude / Mathf.Sqrt(ProjectileSpeed * ProjectileSpeed - AimingTarget.Velocity.sqrMagnitude);
+				var speedSq = ProjectileSpeed * ProjectileSpeed - AimingTarget.Velocity.sqrMagnitude;
+				if(PredictionTime <= 0 && speedSq <= 0)
+				{
+					return pointToAim;
+				}
+				var timeToUse = PredictionTime > 0 ? PredictionTime : (Root.position - pointToAim).magnitude / Mathf.Sqrt(speedSq);
 				return pointToAim + AimingTarget.Velocity * timeToUse;
             }
 
