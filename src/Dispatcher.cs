@@ -25,8 +25,9 @@ public class Dispatcher : MonoBehaviour
             var array = _pending.ToArray();
             _pending.Clear();
 
-            foreach(var fn in array)
+            for (int i = 0; i < array.Length; i++)
             {
+                var fn = array[i];
                 try
                 {
                     fn();
@@ -34,8 +35,12 @@ public class Dispatcher : MonoBehaviour
                 catch(System.Exception exc)
                 {
                     Debug.LogException(exc);
-                    // Rethrowing stops the rest of this batch; those actions are already cleared
-                    // and are lost.
+                    // Rethrowing stops the rest of this batch; those actions are put back at the
+                    // front of the queue and run next frame.
+                    for (int j = array.Length - 1; j > i; j--)
+                    {
+                        _pending.Insert(0, array[j]);
+                    }
                     throw;
                 }
             }
