@@ -179,7 +179,7 @@ namespace FullMetalMonsters.Ai
                 _currentDefinition = null;
             }
 
-            _currentDefinition?.ExitAction();
+            _currentDefinition?.ExitAction?.Invoke();
         }
 
         public void DoUpdate(float deltaTime)
