@@ -67,8 +67,10 @@ namespace FullMetalMonsters.Ai.States
         {
             var player = state.Player;
             if (player != null)
-                return player.GetComponent<BotDebugLabel>() ??
-                       player.gameObject.AddComponent<BotDebugLabel>();
+            {
+                var label = player.GetComponent<BotDebugLabel>();
+                return label != null ? label : player.gameObject.AddComponent<BotDebugLabel>();
+            }
 
             return new DummyDebugLabel();
         }
