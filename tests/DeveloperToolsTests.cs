@@ -78,6 +78,9 @@ namespace Game.Tests
             Assert.EndsWith("bench.png", files[0]);
             Assert.EndsWith("detail.png", files[1]);
             Assert.Null(FPSBenchmarkService.Params);
+            // The sides were sampled: an unsampled side keeps its placeholder, which is white.
+            var bench = BigGustave.Png.Open(File.ReadAllBytes(Path.Combine(Snapshots, files[0])));
+            Assert.NotEqual(255, bench.GetPixel(0, 0).R);
 
             SceneManager.LoadScene("FPSBenchmarkViewer");
             Engine.Run(0.2f);
@@ -128,7 +131,7 @@ namespace Game.Tests
         private static int RunUntilBootstrap()
         {
             var frames = 0;
-            while (Object.FindObjectOfType<MetaLoader>() == null && frames < 1000)
+            while (Object.FindObjectOfType<MetaLoader>() == null && frames < 2000)
             {
                 Engine.Frame();
                 frames++;

@@ -38,6 +38,7 @@ namespace FullMetalMonsters.Benchmark
                     FramesSkip = 2,
                     Sides = config.Sided,
                     Detail = config.Detail,
+                    Variants = (1 << _variants.Count) - 1,
                 };
             }
             
