@@ -32,8 +32,9 @@ namespace FX
 
 		protected void PlayInstanced(VisualEffectParams parameters)
 		{
-			// Instanced effects never attach, so the attach transform is cleared, and that change
-			// stays on the caller's params.
+			// Instanced effects never attach, so the attach transform is cleared while they play
+			// and put back afterwards.
+			var transformToAttach = parameters.TransformToAttach;
 			parameters.TransformToAttach = null;
 			for(int i = 0; i < _instancedProviders.Count; i++)
 			{
@@ -45,6 +46,7 @@ namespace FX
 					_particles.Add(new KeyValuePair<uint, uint>(parameters.Id, id));
 				}
 			}
+			parameters.TransformToAttach = transformToAttach;
 		}
 
 		protected virtual void PlayEmittable(VisualEffectParams parameters)
