@@ -137,7 +137,12 @@ namespace FullMetalMonsters.Configs
             Action<string> errorsChannel)
         {
             var storeDino = (StoreDinoConfigData) data;
-            var dino = (DinoConfigData) entities[storeDino.ItemId];
+            if (string.IsNullOrEmpty(storeDino.ItemId) || !entities.TryGetValue(storeDino.ItemId, out var dinoEntity))
+            {
+                errorsChannel("Can not find entity with id " + storeDino.ItemId);
+                return false;
+            }
+            var dino = (DinoConfigData) dinoEntity;
             if (dino.WeaponSlots.Count != storeDino.EquippedWeapons.Count)
             {
                 errorsChannel("Equipped weapons count must be equeals to weaponslots count");
@@ -148,7 +153,13 @@ namespace FullMetalMonsters.Configs
             for (var i = 0; i < dino.WeaponSlots.Count; i++)
             {
                 var slot = dino.WeaponSlots[i];
-                var weapon = (WeaponConfigData) entities[storeDino.EquippedWeapons[i]];
+                if (storeDino.EquippedWeapons[i] == null || !entities.TryGetValue(storeDino.EquippedWeapons[i], out var weaponEntity))
+                {
+                    errorsChannel("Can not find entity with id " + storeDino.EquippedWeapons[i]);
+                    valid = false;
+                    continue;
+                }
+                var weapon = (WeaponConfigData) weaponEntity;
                 if (slot != weapon.SlotType)
                 {
                     errorsChannel($"Slot {i} has {slot}, but equipped weapon {weapon.Id} has type {weapon.SlotType}");
