@@ -140,7 +140,7 @@ namespace FullMetalMonsters.Configs
                 var serializer = JsonSerializer.Create(new JsonSerializerSettings
                 {
                     TypeNameHandling = TypeNameHandling.Auto,
-                    DateFormatString = "hh:mm dd.MM.yyyy",
+                    DateFormatString = "HH:mm dd.MM.yyyy",
                     Binder = new NoAssemblyBinder()
                 });
                 
@@ -202,7 +202,7 @@ namespace FullMetalMonsters.Configs
                         // Each entry is written as {Key, Value}, the shape Load reads back.
                         var rawJson = JsonConvert.SerializeObject(entry, new JsonSerializerSettings
                         {
-                            DateFormatString = "hh:mm dd.MM.yyyy"
+                            DateFormatString = "HH:mm dd.MM.yyyy"
                         });
 
                         g.Add(JObject.Parse(rawJson));
