@@ -52,9 +52,13 @@ namespace FullMetalMonsters.Core
     }
 
     /// <summary>
-    /// Throws when no input has been assigned yet, since it writes into the existing object.
+    /// Writes into the existing object, creating one first when no input has been assigned yet.
     /// </summary>
-    public override void CopyFrom(AbilityInputData other) { _input.Value = ((FlightAbilityInput) other.Input).Value; }
+    public override void CopyFrom(AbilityInputData other)
+    {
+      if (_input == null) _input = new FlightAbilityInput();
+      _input.Value = ((FlightAbilityInput) other.Input).Value;
+    }
 
     public override AbilityState.AbilitiesMask GetAbilityMask() { return AbilityState.AbilitiesMask.Flight; }
   }
