@@ -25,7 +25,7 @@ namespace FullMetalMonsters.Core
         /// </summary>
         public int MaxFps => (int) (1f / _maxFps);
         /// <summary>
-        /// _minFps starts at 0 and is not reset in Begin, so before any slow frame this divides by
+        /// _minFps is reset to 0 in Begin, so before any frame this divides by
         /// zero and the float-to-int cast result is undefined.
         /// </summary>
         public int MinFps => (int) (1f / _minFps);
@@ -43,6 +43,7 @@ namespace FullMetalMonsters.Core
 
             _cacheIndex = 0;
             _maxFps = float.MaxValue;
+            _minFps = 0f;
             // Chunk length in frames from design config, default 100; a value of 0 makes every
             // DoUpdate write past the array.
             _cacheSize = _configService.GetDesignInt("BattlePerformanceCacheSize", 100);
@@ -92,10 +93,10 @@ namespace FullMetalMonsters.Core
 
         public void DoUpdate(float delta)
         {
-            // The else means a frame that sets a new maximum is never checked against the minimum,
-            // so the very first frame only updates _maxFps.
+            // Every frame is checked against both the best and the worst delta,
+            // so the very first frame updates both _maxFps and _minFps.
             if (delta < _maxFps) _maxFps = delta;
-            else if (delta > _minFps) _minFps = delta;
+            if (delta > _minFps) _minFps = delta;
 
             // Stores per-frame fps truncated to int; e.g. a delta of 0.017 s gives 58.
             _fpsCache[_cacheIndex] = (int)(1f / delta);
