@@ -151,8 +151,8 @@ namespace FullMetalMonsters.Core
 		}
 
 		/// <summary>
-		/// Returns null for an empty list, otherwise one entry of the list, starting from the
-		/// first.
+		/// Returns null for an empty list, otherwise the entry with the highest bite weight, the
+		/// first on a tie.
 		/// </summary>
 		private Player FindDamagedTarget(List<Player> targets)
 		{
@@ -166,7 +166,7 @@ namespace FullMetalMonsters.Core
 			for (int i = 1; i < targets.Count; i++)
 			{
 				Player player = targets[i];
-				float computeBiteWeight = 0f;
+				float computeBiteWeight = ComputeBiteWeight(player, own);
 				if (computeBiteWeight > resultWeight)
 				{
 					resultTarget = player;
