@@ -207,8 +207,8 @@ namespace FullMetalMonsters.Core
           }
         }
 
-        // Overwritten on every pass of the loop, so it holds whichever entry was iterated last.
-        _playerStatistic.ReceivedDamage = dam;
+        // dam stays 0 for entries whose key is not the local id, so only the local damage adds up.
+        _playerStatistic.ReceivedDamage += dam;
       }
 
       foreach (var pl in _state.PlayerStates)
