@@ -119,7 +119,7 @@ namespace FullMetalMonsters.Core
             
             var viewLocal = Vector3.ProjectOnPlane(localViewDirection, PlaneNormal);
             
-            _turnAmount = Mathf.Atan2(viewLocal.x, viewLocal.z);
+            _turnAmount = Mathf.Atan2(viewLocal.x, viewLocal.z) / Mathf.PI;
             _pitchAmount = Quaternion.LookRotation(localViewDirection).eulerAngles.x;
             
             // Yaw error as a share of a half turn (0 to 1), divided by _turnSpeed. _delta is never
