@@ -310,6 +310,7 @@ namespace FullMetalMonsters.Core.Network
                 if (!_matchParameters.InstancesMap.ContainsKey(sn.InstanceId))
                 {
                     Debug.Log("NoInstance in map:" + sn.InstanceId);
+                    return;
                 }
 
                 Configs.SerializableKeyValuePair<byte, byte> plIdHgId = _matchParameters.InstancesMap[sn.InstanceId];
