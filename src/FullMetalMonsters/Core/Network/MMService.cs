@@ -116,7 +116,7 @@ namespace FullMetalMonsters.Core.Network
 
         public static Promise<RegionConfig> FindRegion(ConfigService cfgService,string envName)
         {
-            if (_pingPromise != null)
+            if (_pingPromise != null && _pingPromise.CurState == PromiseState.Pending)
             {
                 return _pingPromise;
             }
@@ -878,6 +878,11 @@ namespace FullMetalMonsters.Core.Network
                     Debug.Log($"Local config {_configService.Hash} is same as server config {matchParams.ConfigHash}");
                     if (_state == State.JoinMaster || _state == State.RedirectedToGameRoom || _state==State.Reconnecting)
                     {
+                        if (matchParams.Players.Find(pl => pl.Id == _network.PlayerId) == null)
+                        {
+                            Debug.LogWarning("MatchParameters outdated received");
+                            return;
+                        }
                         _state = State.MatchParamsReceived;
                         if (_lastMatchInfo.MatchParameters == null)
                         {
@@ -891,11 +896,6 @@ namespace FullMetalMonsters.Core.Network
                         _lastMatchInfo.MatchParameters = matchParams;
                         _lastMatchInfo.MyId = _network.PlayerId;
                         Debug.Log($"PlayerId={_lastMatchInfo.MyId}");
-                        if (_lastMatchInfo.MatchParameters.Players.Find(pl => pl.Id == _network.PlayerId) == null)
-                        {
-                            Debug.LogWarning("MatchParameters outdated received");
-                            return;
-                        }
                         SaveReconnectData();
                         Debug.LogWarning("MatchParameters Received");
                         if (_coroutine == null)
