@@ -212,7 +212,13 @@ namespace FullMetalMonsters.Core.Network
                 return;
             }
 
-            PlayerScore = diffReference.PlayerScore;
+            PlayerScore = new List<SerializableKeyValuePair<byte, PersonalScore>>(diffReference.PlayerScore.Count);
+            foreach (var el in diffReference.PlayerScore)
+            {
+                var ps = new PersonalScore {Kills = el.Value.Kills};
+                foreach (var ds in el.Value.DeadSlots) ps.DeadSlots.Add(ds);
+                PlayerScore.Add(new SerializableKeyValuePair<byte, PersonalScore>(el.Key, ps));
+            }
             if (packer.ReadBool())
             {
                 var playerScoreLen = packer.ReadByte(5);
@@ -243,7 +249,11 @@ namespace FullMetalMonsters.Core.Network
                 }
             }
 
-            TeamScores = diffReference.TeamScores;
+            TeamScores = new List<SerializableKeyValuePair<byte, TeamScore>>(diffReference.TeamScores.Count);
+            foreach (var el in diffReference.TeamScores)
+            {
+                TeamScores.Add(new SerializableKeyValuePair<byte, TeamScore>(el.Key, new TeamScore {Score = el.Value.Score}));
+            }
             if (packer.ReadBool())
             {
                 var teamScoresLen = packer.ReadByte(3);
