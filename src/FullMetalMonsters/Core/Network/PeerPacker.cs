@@ -323,11 +323,12 @@ namespace FullMetalMonsters.Core.Network
         }
 
         /// <summary>
-        /// Reading fewer than 16 bits leaves buffer[1] holding stale bytes from an earlier read, so
-        /// bitsCount must equal the count used by WriteUShort.
+        /// The high byte is zeroed first so fewer than 16 bits read cleanly; bitsCount must equal
+        /// the count used by WriteUShort.
         /// </summary>
         public ushort ReadUShort(int bitsCount = 16)
         {
+            _buffer[1] = 0;
             Read(_buffer, bitsCount);
             return BitConverter.ToUInt16(_buffer, 0);
         }
@@ -421,12 +422,17 @@ namespace FullMetalMonsters.Core.Network
         }
 
         /// <summary>
-        /// Clear does not reset _bitPos or _lastByte, so a write left pending before Clear carries
-        /// into the new stream.
+        /// Clear resets _bitPos and _lastByte only after a read, so a write left pending before
+        /// Clear carries into the new stream.
         /// </summary>
         public void Clear()
         {
             _stream = new MemoryStream();
+            if (_readStarted)
+            {
+                _bitPos = 0;
+                _lastByte = 0;
+            }
             _readStarted = false;
         }
 
