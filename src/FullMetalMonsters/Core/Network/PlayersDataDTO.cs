@@ -77,6 +77,10 @@ namespace FullMetalMonsters.Core.Network
                     Damage[i].Deser(packer);
                 }
             }
+            else
+            {
+                Damage.Clear();
+            }
 
             if (packer.ReadBool())
             {
@@ -85,6 +89,10 @@ namespace FullMetalMonsters.Core.Network
                 {
                     StatusEffects[i].Deser(packer);
                 }
+            }
+            else
+            {
+                StatusEffects.Clear();
             }
 
             SnapShots.Resize(packer.ReadByte(4), () => new PlayerSnapshot());
