@@ -424,10 +424,18 @@ namespace FullMetalMonsters.Core
                         {
                             foreach (var resp in sample.Data.Response)
                             {
-                                // Denied or empty responses skip config setup; the denial branch
-                                // further down is not reached for them.
+                                // Denied or empty responses skip config setup and only release the
+                                // pending request.
                                 if (!resp.Approved || resp.State == null)
+                                {
+                                    if (resp.PlayerId == GetPlayerControlledId() || _hostedBots.Contains(resp.PlayerId))
+                                    {
+                                        Debug.Log($"Spawn Request for {resp.PlayerId} can't be done.");
+                                        HasSpawnRequest = false;
+                                    }
+
                                     continue;
+                                }
                                     var player = _settings.Players.Find(pl => pl.Id == resp.PlayerId);
                                 resp.State.Config = player.Config[resp.State.HangarId];
                                 resp.State.TeamId = player.Team;
@@ -450,12 +458,6 @@ namespace FullMetalMonsters.Core
                                         HasSpawnRequest = false;
                                         continue;
                                     }
-                                }
-
-                                if (resp.PlayerId == GetPlayerControlledId() || _hostedBots.Contains(resp.PlayerId))
-                                {
-                                    Debug.Log($"Spawn Request for {resp.PlayerId} can't be done.");
-                                    HasSpawnRequest = false;
                                 }
                             }
                         }
@@ -520,10 +522,9 @@ namespace FullMetalMonsters.Core
                         }
                     }
 
-                    var process = _gameState.PlayerStates.Find(st => st.PlayerId == stateSample.PlayerId);
                     // A different instance id means the player respawned; the old object is
                     // removed and respawned by ApplyState.
-                    if (player != null && process.InstanceId != stateSample.InstanceId)
+                    if (player != null && player.InstanceId != stateSample.InstanceId)
                     {
                         playersToRemove.Add(player);
                     }
@@ -598,8 +599,9 @@ namespace FullMetalMonsters.Core
                         playersToRemove.Add(pl);
                     }
                 });
-                playersToRemove.ForEach(RemovePlayer);
             }
+
+            playersToRemove.ForEach(RemovePlayer);
         }
 
         /// <summary>
