@@ -33,12 +33,10 @@ namespace FullMetalMonsters.Core
 
         private List<IAbility> _abilities = new List<IAbility>();
         
-        public bool IsStunned => _stunDuration > 0;
+        public bool IsStunned => _hpRecord != null && _hpRecord.StunDuration > 0;
         private Vector3 _aimPointShift;
 
         public HPRecord HpData => _hpRecord;
-
-        private byte _stunDuration;
 
         private bool _initialState = true; //перший ApplyState
         private float _posApplyPerFrame = 0.25f;
