@@ -130,7 +130,7 @@ namespace FullMetalMonsters.Core
                 if (value > _stunDuration + 0.1f && _isStunFxPlaying)
                 {
                     _visualEffectParams.TimeToLive = _stunDuration;
-                    _statusEffectsFx.StunVisualEffect.UpdateParams(_visualEffectParams);
+                    _statusEffectsFx.StunVisualEffect?.UpdateParams(_visualEffectParams);
                 }
                 _stunDuration = value;
             }
@@ -146,7 +146,7 @@ namespace FullMetalMonsters.Core
                 if (value > _rootDuration + 0.1f && _isRootFxPlaying)
                 {
                     _visualEffectParams.TimeToLive = _rootDuration;
-                    _statusEffectsFx.RootVisualEffect.UpdateParams(_visualEffectParams);
+                    _statusEffectsFx.RootVisualEffect?.UpdateParams(_visualEffectParams);
                 }
                 _rootDuration = value;
             }
@@ -162,7 +162,7 @@ namespace FullMetalMonsters.Core
                 if (value > _silenceDuration + 0.1f && _isSilenceFxPlaying)
                 {
                     _visualEffectParams.TimeToLive = _silenceDuration;
-                    _statusEffectsFx.SilenceVisualEffect.UpdateParams(_visualEffectParams);
+                    _statusEffectsFx.SilenceVisualEffect?.UpdateParams(_visualEffectParams);
                 }
                 _silenceDuration = value;
             }
@@ -178,7 +178,7 @@ namespace FullMetalMonsters.Core
                 if (value > _reflectDuration + 0.1f && _isReflectFxPlaying)
                 {
                     _visualEffectParams.TimeToLive = _reflectDuration;
-                    _statusEffectsFx.ReflectVisualEffect.UpdateParams(_visualEffectParams);
+                    _statusEffectsFx.ReflectVisualEffect?.UpdateParams(_visualEffectParams);
                 }
                 _reflectDuration = value;
             }
