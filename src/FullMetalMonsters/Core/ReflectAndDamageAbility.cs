@@ -88,7 +88,7 @@ namespace FullMetalMonsters.Core
 			    if (ticksToReplay < (_config.Duration*_config.LogicConfig.SimulationFreq))
 				{
 				    // The byte cast wraps above 255 ticks.
-				    _applySelfInfo.StatusEffect.Duration = (byte) ticksToReplay;
+				    _applySelfInfo.StatusEffect.Duration = (byte) (_config.Duration*_config.LogicConfig.SimulationFreq - ticksToReplay);
 				}
 
 			    TriggerAbility(input);
