@@ -74,16 +74,18 @@ namespace FullMetalMonsters.Core
                 {
                     return new Promise<T>((resolver, rejecter) =>
                     {
+                        T instance;
                         if(prefab is GameObject)
-                            resolver(_container.InstantiatePrefab(prefab) as T);
+                            instance = _container.InstantiatePrefab(prefab) as T;
                         else if (prefab is Component)
-                            resolver(_container.InstantiatePrefabForComponent<T>(prefab));
+                            instance = _container.InstantiatePrefabForComponent<T>(prefab);
                         else
-                            resolver(UnityEngine.Object.Instantiate<T>(prefab));
+                            instance = UnityEngine.Object.Instantiate<T>(prefab);
+                        resolver(instance);
                         
-                        // Registers the prefab, not the new instance, with DisposableManager.
-                        if (prefab is IDisposable)
-                            _container.Resolve<DisposableManager>().Add(prefab as IDisposable);
+                        // Registers the new instance with DisposableManager.
+                        if (instance is IDisposable)
+                            _container.Resolve<DisposableManager>().Add(instance as IDisposable);
                     });
                 })
                 .Catch(e =>
