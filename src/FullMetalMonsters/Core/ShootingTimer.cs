@@ -130,7 +130,7 @@ namespace FullMetalMonsters.Core
 		{
 			FiringUpdate(deltaTime, shotTimes, isShooting );
 
-			if (_currentAmmo == 0)
+			if (_currentAmmo == 0 && !_isInReloading)
 				StartReload(false);
 
 			if (_isInReloading)
