@@ -147,6 +147,7 @@ namespace FullMetalMonsters.Core
                     // A step that is already complete when it becomes startable is recorded
                     // without running; i-- compensates for its removal from the list.
                     FinishStep(step, true);
+                    completedStates = GetCompletedStates();
                     i--;
                 }
                 this.Log("Stop tutorial service, because has not active tutorial steps");
