@@ -56,11 +56,11 @@ namespace FullMetalMonsters.Core
         public bool IsTargetInRange {
             get
             {
-                if (!IsAiming)
+                if (!IsAiming || _aimer == null)
                 {
                     return false;
                 }
-                // Throws if IsAiming is true but this weapon has no aimer.
+                // A weapon without an aimer has no aim point, so it never reports in range.
                 float distanceToTarget = (_aimer.Target - Model.Root.position).sqrMagnitude;
                 return distanceToTarget <= MaxRange*MaxRange && distanceToTarget >= MinRange*MinRange;
             }
@@ -220,7 +220,7 @@ namespace FullMetalMonsters.Core
 
         public void SetDisarmDuration(float duration)
         {
-            _weaponView.PlayDisarmEffect(duration);
+            _weaponView?.PlayDisarmEffect(duration);
         }
 
         public virtual void DoUpdate(float delta)
