@@ -69,8 +69,8 @@ namespace FullMetalMonsters.FX
         bool meshInited;
 
         /// <summary>
-        /// The mesh is rebuilt only if the object was deactivated; an active instance keeps its
-        /// shape.
+        /// On stop the mesh is rebuilt only if the object was deactivated; an active instance keeps
+        /// its shape unless its segment count changes.
         /// </summary>
         public override void Stop() {
             base.Stop();
@@ -89,7 +89,10 @@ namespace FullMetalMonsters.FX
             _currentEffectRange = Mathf.Clamp((parameters.DestinationPosition - parameters.Position).magnitude,
                 _segmentLength * 3, _effectMaxRange);
             // E.g. range 95 with segment 10 gives 9 + 1 = 10 segments; at least 2 always.
-            _segmentCount = (int) Mathf.Max(_currentEffectRange / _segmentLength, 1) + 1;
+            var segmentCount = (int) Mathf.Max(_currentEffectRange / _segmentLength, 1) + 1;
+            if (segmentCount != _segmentCount)
+                meshInited = false;
+            _segmentCount = segmentCount;
 
             UpdateMesh(parameters);
         }
