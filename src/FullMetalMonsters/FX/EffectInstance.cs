@@ -115,6 +115,7 @@ namespace  FullMetalMonsters.FX
             // pool at once.
             if (IsBurst)
             {
+                _currentTimeToLive = 0f;
                 Stop();
                 return;
             }
