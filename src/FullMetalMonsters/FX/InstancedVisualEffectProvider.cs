@@ -40,7 +40,7 @@ namespace FullMetalMonsters.FX
                 pars.Size = Vector3.zero;
                 pars.Position = new Vector3(0f, 0f, -1000f);
 
-                for (int i = 0; i < total - _unusedInstances.Count - _usedInstances.Count; i++)
+                for (int i = 0, missing = total - _unusedInstances.Count - _usedInstances.Count; i < missing; i++)
                 {
                     // force makes a new instance each time, and Stop parks it in the unused list.
                     Emit(pars, true).Stop();
