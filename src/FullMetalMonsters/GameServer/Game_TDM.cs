@@ -474,6 +474,10 @@ namespace FullMetalMonsters.GameServer
                         foreach (var statusEffectRecord in data.StatusEffects)
                         {
                             _log.InfoFormat($"Status Effect Received: {statusEffectRecord.StatusEffect} | {statusEffectRecord.Duration} | {statusEffectRecord.SourceInstanceId} | {actorNr}");
+                            if (!_matchParameters.InstancesMap.ContainsKey(statusEffectRecord.SourceInstanceId))
+                            {
+                                continue;
+                            }
                             var playerId = _matchParameters.InstancesMap[statusEffectRecord.SourceInstanceId].Key;
                             var personalDamage = playerId == actorNr;
                             if (!personalDamage)
@@ -563,7 +567,7 @@ namespace FullMetalMonsters.GameServer
                 {
                     _log.ErrorFormat("WeaponsCount is'nt equals states count: Pl {0} Hg {1}", playerHangar.Key, playerHangar.Value);
                 }
-                for (var i = 0; i < dino.Weapons.Count; i++)
+                for (var i = 0; i < dino.Weapons.Count && i < newSample.Data.WeaponStates.Count; i++)
                 {
                     WeaponState weaponState = newSample.Data.WeaponStates[i];
                     if (weaponState == null)
@@ -782,7 +786,10 @@ namespace FullMetalMonsters.GameServer
 
             for (uint tick = oldTick + 1; tick <= _serverStateTick; tick++)
             {
-                UpdateMatchState(tick);
+                lock (_dataLocker)
+                {
+                    UpdateMatchState(tick);
+                }
                 CheckEndCondition(tick);
             }
 
