@@ -239,12 +239,13 @@ namespace FullMetalMonsters.GameServer
 				{
 					DinoConfigData dino = null;
 					// Repicks while the dino already appears MaxSameDino times, but only when the
-					// pool has at least MaxSameDino entries, so a small pool cannot loop forever
-					// on this limit.
+					// pool has at least MaxSameDino entries and some dino is still below the limit,
+					// so the pool cannot loop forever on this limit.
 					do
 					{
 						dino = preset.BotAvailableDinosData[rn.Next(0, preset.BotAvailableDinosData.Count)];
 					} while (preset.BotAvailableDinosData.Count >= preset.MaxSameDino &&
+					         preset.BotAvailableDinosData.Exists((d) => config.FindAll((el) => (object)el.Data == (object)d).Count < preset.MaxSameDino) &&
 					         config.FindAll((el) => (object)el.Data == (object)dino).Count >= preset.MaxSameDino);
 					var weapons = dino.WeaponSlots.ConvertAll((SlotType ws) =>
 					{
