@@ -109,9 +109,9 @@ namespace FullMetalMonsters.Meta.Advertisement
         public DateTime RestoreDateTime(string currencyId)
         {
             var restoreTimeInHours = _config.GetDesignInt(PredefinedConstants.DesignVariables.Ads.RestoreTime(currencyId), 0);
-            // DateTime.Today is local midnight but it is compared with UtcNow; e.g. a design value
-            // of 6 gives today 06:00, pushed to tomorrow 06:00 once that time has passed.
-            var restoreDate = DateTime.Today + TimeSpan.FromHours(restoreTimeInHours);
+            // The restore time is counted from UTC midnight and compared with UtcNow; e.g. a design
+            // value of 6 gives today 06:00, pushed to tomorrow 06:00 once that time has passed.
+            var restoreDate = DateTime.UtcNow.Date + TimeSpan.FromHours(restoreTimeInHours);
             if (restoreDate < DateTime.UtcNow)
             {
                 restoreDate += TimeSpan.FromDays(1);
