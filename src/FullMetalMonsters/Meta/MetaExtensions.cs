@@ -137,13 +137,15 @@ namespace FullMetalMonsters.Meta
             var result = new Promise();
             var channel = ChannelsMap[clientBase];
             Metadata meta = null;
+            var headersFailed = false;
             // Headers are awaited first so meta is set before handleResponse or handleError sees
             // it; it stays null if headers fail.
             asyncUnaryCall.ResponseHeadersAsync.ToPromise().Then(m => { meta = m; },
                     exception =>
                  {
-                     // A header failure rejects result here, yet the response step still runs
-                     // afterwards, so handleError can be called twice.
+                     // A header failure rejects result here; the response step still runs
+                     // afterwards but does not report its error again.
+                     headersFailed = true;
                      dispatcher.Invoke(() =>
                      {
                          CheckGrpcError(Utils.TryToResolve<AnalyticsDataProvider>(), exception, channel);
@@ -166,6 +168,8 @@ namespace FullMetalMonsters.Meta
                      }),
                     exception =>
                      {
+                         if (headersFailed)
+                             return;
                          dispatcher.Invoke(() =>
                          {
                              if (meta != null)
