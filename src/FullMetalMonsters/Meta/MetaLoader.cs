@@ -253,14 +253,18 @@ namespace FullMetalMonsters.Meta
                     var resPromise = new Promise();
                     // The result screen loads only after the "PostMatchResultTime" design value in
                     // seconds (2 if unset), and the gameplay scene's sounds are released only
-                    // after it finishes loading.
+                    // after it finishes or fails loading.
                     container.Resolve<CoroutineRunner>().ExecuteAfterSeconds(() =>
                     {
                         result.Load().Then(() =>
                         {
                             container.Resolve<ISoundManager>().ReleaseGameplayScene();
                             resPromise.Resolve();
-                        });
+                        }, e =>
+                        {
+                            container.Resolve<ISoundManager>().ReleaseGameplayScene();
+                            resPromise.Reject(e);
+                        }).Done();
                     }, container.Resolve<ConfigService>().GetDesignFloat("PostMatchResultTime", 2));
 
                     return resPromise;
@@ -292,7 +296,9 @@ namespace FullMetalMonsters.Meta
                         container.Resolve<IGeneralPopupService>().ShowNewVersionPopup()
                             .Then(button => Application.OpenURL(container.Resolve<ConfigService>()
                                 .Get<DesignVariableConfigData>("AndroidForceUpdateStoreLink").Value))
-                            .Then(checkVersion);
+                            .Then(checkVersion)
+                            .Then(() => result.Resolve(), e => result.Reject(e))
+                            .Done();
                         
                         Debug.LogError("Outdated version");
                     })
