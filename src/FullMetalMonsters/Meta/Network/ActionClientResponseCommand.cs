@@ -48,7 +48,7 @@ namespace FullMetalMonsters.Meta.Network
                 foreach (var entry in meta)
                 {
                     if (entry.Key == "rpc-error-code-bin")
-                        errorCode = int.Parse(entry.Value);
+                        errorCode = BitConverter.ToInt32(entry.ValueBytes, 0);
                     else if (entry.Key == "rpc-error-message")
                         errorMessage = entry.Value;
                 }

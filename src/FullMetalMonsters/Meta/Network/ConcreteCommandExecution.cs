@@ -77,9 +77,8 @@ namespace FullMetalMonsters.Meta.Network
                         switch (entry.Key)
                         {
                             case "rpc-error-code-bin":
-                                // int.Parse throws on a value that is not a number, and that
-                                // exception replaces the server error.
-                                errorCode = int.Parse(entry.Value);
+                                // The code is the entry's first four bytes, as MetaExtensions reads it.
+                                errorCode = BitConverter.ToInt32(entry.ValueBytes, 0);
                                 break;
                             case "rpc-error-message":
                                 errorMessage = entry.Value;
