@@ -110,7 +110,7 @@ namespace FullMetalMonsters.Meta.Shared
                     return InitProfile();
                 
                 case States.Connect:
-                    return _connectPromise;
+                    return InitProfile();
                 
                 default:
                     throw new Exception("Invalid state");
