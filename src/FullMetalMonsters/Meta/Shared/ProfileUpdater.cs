@@ -109,8 +109,8 @@ namespace FullMetalMonsters.Meta.Shared
                 Wallet = jObject["Wallet"].ToObject<List<PlayerCountable>>(),
                 UpgradesTimers = jObject["UpgradesTimers"].Select(u => new UpgradeInfo()
                 {
-                    ItemUid = u["Key"].ToObject<string>(),
-                    untilStamp = u["Value"].ToObject<long>(),
+                    ItemUid = u["ItemUid"].ToObject<string>(),
+                    untilStamp = u["untilStamp"].ToObject<long>(),
                     SkipPrice = null
                 }).ToList(),
             };
