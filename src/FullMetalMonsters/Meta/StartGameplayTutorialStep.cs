@@ -287,9 +287,10 @@ namespace FullMetalMonsters.Meta {
                     Utils.TryToResolve<IHudTargetFullInfo>().IsVisibleOverride = false;
                 }
 
-                // The spawn is requested again on every frame until a player monster exists, and
-                // each completed request schedules its own switch to Welcome.
-                if (_match.GetPlayerControlled() == null) {
+                // The spawn is requested once while no player monster exists, and the completed
+                // request schedules the switch to Welcome.
+                if (!_switchingState && _match.GetPlayerControlled() == null) {
+                    _switchingState = true;
                     _match.RequestPlayerSpawn(0, 0, 0).Then(() => {
                         _logicCoroutine = _runner.ExecuteAfterSeconds(() => {
                             StateFsm.Switch(states[(int) GameplayTutorial.Welcome]);
