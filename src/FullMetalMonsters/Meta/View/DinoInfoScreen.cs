@@ -228,7 +228,7 @@ namespace FullMetalMonsters.Meta.View
         [Binding] public float DinoShieldProgress => HaveShield ? data.GetMaxShield() / _config.GetMaxDinoValue(cfg => cfg.GetMaxShield()) : 0;
         [Binding] public bool HaveArmor => data.GetMaxArmor() > 0 || data.UseHpAsArmor;
         [Binding] public float DinoArmor => data.UseHpAsArmor ? DinoHealth : data.GetMaxArmor();
-        [Binding] public float DinoArmorProgress => HaveArmor ? data.GetMaxArmor() / _config.GetMaxDinoValue(cfg => cfg.GetMaxArmor()) : 0;
+        [Binding] public float DinoArmorProgress => HaveArmor ? (data.UseHpAsArmor ? DinoHealth / _config.GetMaxDinoHealth() : data.GetMaxArmor() / _config.GetMaxDinoValue(cfg => cfg.GetMaxArmor())) : 0;
         [Binding] public float DinoDamage => data.BiteDamage;
         [Binding] public float DinoBiteRange => data.BiteRange;
 
