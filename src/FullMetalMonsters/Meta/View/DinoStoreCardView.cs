@@ -30,7 +30,7 @@ namespace FullMetalMonsters.Meta.View
         }
 
         [Binding]
-        public string InstanceId => DinoPrice.GetInstance().Uid;
+        public string InstanceId => DinoPrice?.GetInstance().Uid;
 
         [Binding]
         public bool IsNormal => DinoPrice == null || DinoPrice.StoreItem.RareLevel == RareLevel.Normal;
@@ -107,10 +107,10 @@ namespace FullMetalMonsters.Meta.View
         public bool IsBought => DinoPrice?.Hangar != null;
         
         [Binding]
-        public bool NewBadge => DinoPrice.Hangar == null && DinoPrice.StoreItem.NewBadge;
+        public bool NewBadge => DinoPrice?.Hangar == null && DinoPrice?.StoreItem.NewBadge == true;
 
         [Binding]
-        public bool ComingSoonBadge => DinoPrice.Hangar == null && DinoPrice.StoreItem.ComingSoonBadge;
+        public bool ComingSoonBadge => DinoPrice?.Hangar == null && DinoPrice?.StoreItem.ComingSoonBadge == true;
 
         private bool _isDestroyed;
         private readonly IResourceFactory _factory;
@@ -160,11 +160,11 @@ namespace FullMetalMonsters.Meta.View
             CurrencyIcon = TransparencySprite.Sprite;
             if (!string.IsNullOrEmpty(DinoPrice.CurrencyIconPath))
                 _factory.Instantiate<Sprite>(DinoPrice.CurrencyIconPath, TransparencySprite.Sprite)
-                    .Then(sprite => CurrencyIcon = sprite);
+                    .Then(sprite => { if (DinoPrice == dinoPrice) CurrencyIcon = sprite; });
 
             DinoIcon = TransparencySprite.Sprite;
             _factory.Instantiate<Sprite>(DinoPrice.Item.IconPath, TransparencySprite.Sprite)
-                .Then(sprite => DinoIcon = sprite);
+                .Then(sprite => { if (DinoPrice == dinoPrice) DinoIcon = sprite; });
 
             // LevelUnlocked is assigned inside the expression. With a null profile, the lifted
             // comparison is false, so the card stays unlocked.
