@@ -123,6 +123,15 @@ namespace FullMetalMonsters.Meta.View
             InjectWeapon();
         }
 
+        private void OnDestroy()
+        {
+            if (_hangarModel == null)
+                return;
+
+            _hangarModel.StoreWeaponChanged -= InjectWeapon;
+            _hangarModel.DinoChanged -= DinoChanged;
+        }
+
         private void InjectWeapon()
         {
             _weaponInstances.Clear();
