@@ -263,6 +263,8 @@ namespace Game.Tests
 
             Press<EquipmentViewModel>(e => e.EquipWeapon());
             Assert.Equal("ID_WEAPON_ROCKET_1", _profile.Profile.GetDinos().Single().Weapons[1]?.DataId);
+            // The stand shows the monster rebuilt with its new weapon, and the old model is gone.
+            Assert.Single(Object.FindObjectsOfType<Player>());
             Assert.Empty(_profile.Profile.Storage.Weapons);
         }
 

@@ -114,10 +114,10 @@ namespace FullMetalMonsters.Meta.View
             {
                 selected.Weapons.Clear();
                 selected.Weapons.AddRange(instance.Weapons);
-                selected.Player = Spawn(instance);
+                var spawned = Spawn(instance);
                 // Add sees a different Player here and destroys the old model before storing the
                 // new one.
-                Add(instance, selected.Player);
+                Add(instance, spawned);
             }
 
             selected.SetVisiblity(true);
