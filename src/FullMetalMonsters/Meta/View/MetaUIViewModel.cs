@@ -176,6 +176,11 @@ namespace FullMetalMonsters.Meta.View
                                       UpdateScreens();
                                       _duringLevelup = false;
                                   }))
+                    .Catch(ex =>
+                    {
+                        _duringLevelup = false;
+                        throw ex;
+                    })
                     .Then(() => Utils.TryToResolve<TutorialService>().StartService());
 
             // The region lookup runs at the same time as the popups and only fills the overlay
