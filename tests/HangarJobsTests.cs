@@ -255,6 +255,7 @@ namespace Game.Tests
             ReachHangar();
             var model = Live<IHangarModel>();
             Press<MetaUIViewModel>(m => m.OpenScreen(Live<EquipmentViewModel>()));
+            Assert.False(model.DinoWeapons[1].NewBadge);
             model.DinoWeapons[1].OnCardClick();
             model.Weapons.First(w => w.Instance.DataId == "ID_WEAPON_ROCKET_1" && w.WeaponPrice.Hangar == null).OnCardClick();
             Press<EquipmentStoreWeaponPanelViewModel>(p => p.OnBuyButtonClick());

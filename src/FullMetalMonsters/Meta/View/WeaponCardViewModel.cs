@@ -54,14 +54,14 @@ namespace FullMetalMonsters.Meta.View
 
         private int _ammoCount;
         /// <summary>
-        /// Instance and StoreData give null when no weapon entry has been set; InstanceId and the
-        /// badges have no such guard.
+        /// Instance, StoreData and InstanceId give null when no weapon entry has been set; the
+        /// badges give false.
         /// </summary>
         public WeaponInstance Instance => WeaponPrice?.GetInstance();
         public StoreWeaponConfigData StoreData => WeaponPrice?.StoreItem;
 
         [Binding]
-        public string InstanceId => WeaponPrice.GetInstance().Uid;
+        public string InstanceId => WeaponPrice?.GetInstance().Uid;
 
         [Binding]
         public bool IsNormal
@@ -280,10 +280,10 @@ namespace FullMetalMonsters.Meta.View
         /// Badges show only for weapons not yet in the hangar, that is, still in the store.
         /// </summary>
         [Binding]
-        public bool NewBadge => WeaponPrice.Hangar == null && WeaponPrice.StoreItem.NewBadge;
+        public bool NewBadge => WeaponPrice != null && WeaponPrice.Hangar == null && WeaponPrice.StoreItem.NewBadge;
         
         [Binding]
-        public bool ComingSoonBadge => WeaponPrice.Hangar == null && WeaponPrice.StoreItem.ComingSoonBadge;
+        public bool ComingSoonBadge => WeaponPrice != null && WeaponPrice.Hangar == null && WeaponPrice.StoreItem.ComingSoonBadge;
 
         public WeaponCardViewModel(IResourceFactory factory, ConfigService config, ITimeProvider timeProvider,
             IProfileProvider profileProvider, Store.IStoreWeaponEntity weaponPrice, bool isLight)
@@ -319,8 +319,12 @@ namespace FullMetalMonsters.Meta.View
 
                 SetDamageTypeIcon(damageTypeIconPath);
 
-                // Only the flag matching the rarity is set to true; flags left over from an
-                // earlier entry are not cleared here.
+                // Flags left over from an earlier entry are cleared first, then only the flag
+                // matching the rarity is set to true.
+                IsNormal = false;
+                IsRare = false;
+                IsEpic = false;
+                IsLegendary = false;
                 switch (weaponPrice.StoreItem.RareLevel)
                 {
                     case RareLevel.Normal:
@@ -345,6 +349,7 @@ namespace FullMetalMonsters.Meta.View
                 if (WeaponPrice.Hangar == null)
                 {
                     // магазинное оружие
+                    IsUpgrading = false;
                     if (_profileProvider.Profile.GetLvl() < WeaponPrice.StoreItem.RequiredLevelForPurchase)
                     {
                         IsLevelNeeded = true;
@@ -363,7 +368,7 @@ namespace FullMetalMonsters.Meta.View
                     if (!String.IsNullOrEmpty(weaponPrice.CurrencyIconPath))
                     {
                         _factory.Instantiate(weaponPrice.CurrencyIconPath, TransparencySprite.Sprite)
-                            .Then(sprite => CurrencyIcon = sprite);
+                            .Then(sprite => { if (WeaponPrice == weaponPrice) CurrencyIcon = sprite; });
                     }
 
                     Price = weaponPrice.CurrencyValue;
@@ -371,6 +376,7 @@ namespace FullMetalMonsters.Meta.View
                 else
                 {
                     IsForBuying = false;
+                    IsLevelNeeded = false;
                     // Any remaining upgrade time greater than zero means the weapon is currently
                     // upgrading.
                     IsUpgrading = _profileProvider.Profile.GetUpgradeTime(_timeProvider, weaponPrice.GetInstance()) > 0;
@@ -386,6 +392,8 @@ namespace FullMetalMonsters.Meta.View
                 Range = 0;
                 WeaponIcon = TransparencySprite.Sprite;
                 DamageTypeIcon = TransparencySprite.Sprite;
+                _weaponIconPath = null;
+                _damageTypeIconPath = null;
                 IsNormal = true;
                 IsRare = false;
                 IsEpic = false;
@@ -419,7 +427,7 @@ namespace FullMetalMonsters.Meta.View
             if (!String.IsNullOrEmpty(_weaponIconPath))
             {
                 _factory.Instantiate(_weaponIconPath, TransparencySprite.Sprite)
-                    .Then(sprite => WeaponIcon = sprite);
+                    .Then(sprite => { if (_weaponIconPath == iconPath) WeaponIcon = sprite; });
             }
         }
 
@@ -433,7 +441,7 @@ namespace FullMetalMonsters.Meta.View
             if (!String.IsNullOrEmpty(_damageTypeIconPath))
             {
                 _factory.Instantiate(_damageTypeIconPath, TransparencySprite.Sprite)
-                    .Then(sprite => DamageTypeIcon = sprite);
+                    .Then(sprite => { if (_damageTypeIconPath == iconPath) DamageTypeIcon = sprite; });
             }
         }
 
