@@ -279,7 +279,7 @@ namespace FullMetalMonsters.Meta.View
         /// give 0.5. If max equals base, the result is a division by zero.
         /// </summary>
         [Binding]
-        public float DamageClipProgress => _weaponEntity?.Item.Level != 1 
+        public float DamageClipProgress => _weaponEntity != null && _weaponEntity.Item.Level != 1 
                                            ? (DamageClip - MinDamageClip) / (_configService.GetMaxWeaponDamageClip(_weaponEntity?.Item.BaseId) - MinDamageClip)
                                            : default;
         /// <summary>
@@ -297,7 +297,7 @@ namespace FullMetalMonsters.Meta.View
         /// </summary>
         [Binding]
         public string DamageClipDelta => !IsOnLastLevel 
-                                      && (WeaponConfigData)_weaponEntity?.GetInstance().GetUpgradeInfo() is var weaponParametersInfo
+                                      && (WeaponConfigData)_weaponEntity?.GetInstance().GetUpgradeInfo() is WeaponConfigData weaponParametersInfo
                                          ? $"{Mathf.RoundToInt(weaponParametersInfo.Damage * weaponParametersInfo.AmmoCount * weaponParametersInfo.ShotPelletsCount - DamageClip)}"
                                          : string.Empty;
         /// <summary>
@@ -306,7 +306,7 @@ namespace FullMetalMonsters.Meta.View
         /// </summary>
         [Binding]
         public float UnloadTimeDelta => !IsOnLastLevel 
-                                        && (WeaponConfigData)_weaponEntity?.GetInstance().GetUpgradeInfo() is var weaponParametersInfo
+                                        && (WeaponConfigData)_weaponEntity?.GetInstance().GetUpgradeInfo() is WeaponConfigData weaponParametersInfo
                                         ? 1.0f / weaponParametersInfo.FireRate * (weaponParametersInfo.AmmoCount - 1)
                                         : default;
         [Binding]
