@@ -23,6 +23,8 @@ namespace FullMetalMonsters.Pilot
         {
             // The pose is stored so OnEnable can restore it later. It doubles as the Animator bool
             // parameter name.
+            if (!string.IsNullOrEmpty(_pose))
+                _animator.SetBool(_pose, false);
             _pose = pose;
             _animator.SetBool(pose, true);
         }
