@@ -68,6 +68,10 @@ namespace FullMetalMonsters.Popups
 
         private void Finish(IAdReward reward)
         {
+            if (_visiblePromise == null)
+            {
+                return;
+            }
             gameObject.SetActive(false);
             // The field is cleared before resolving, so code run by the resolution sees no pending
             // popup.
