@@ -125,12 +125,12 @@ namespace FullMetalMonsters.Social
                     IsConnected = true;
                     Username = socialService.Username;
                     _profileProvider.AuthKey = response.Secret;
-                    // The result of reloading the profile is not checked, and a failed reload
-                    // leaves res pending.
+                    // res settles with the profile reload: resolved when it is done, rejected when
+                    // it fails.
                     _profileProvider.GetProfile(true, true).Then(_ =>
                     {
                         res.Resolve();
-                    });
+                    }, ex => { res.Reject(ex); });
                 },
 
                     (ex, meta) => {  res.Reject(ex); }
