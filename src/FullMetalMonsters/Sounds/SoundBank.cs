@@ -31,7 +31,7 @@ namespace FullMetalMonsters.Sounds
             // Each CleanUp must pair with a Load; calling it on a count of zero or less unloads
             // straight away.
             if (_counter > 0) return;
-            AkSoundEngine.UnloadBank(_soundBank, (IntPtr) _bankId);
+            AkSoundEngine.UnloadBank(_soundBank, IntPtr.Zero);
             _bankId = 0;
         }
     }
