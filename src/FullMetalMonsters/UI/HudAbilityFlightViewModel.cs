@@ -11,7 +11,7 @@ namespace FullMetalMonsters.UI
     /// up/down mode it sends the held directions to the click callback on every update.
     /// </summary>
     [Binding]
-    public class HudAbilityFlightViewModel : HudAbilityViewModel
+    public class HudAbilityFlightViewModel : HudAbilityViewModel, IHudAbility
     {
         private FlightAbilityInput _input = new FlightAbilityInput();
         private bool _up;

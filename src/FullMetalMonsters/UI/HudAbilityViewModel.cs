@@ -33,8 +33,8 @@ namespace FullMetalMonsters.UI
         }
 
         /// <summary>
-        /// This hides the base method. Through IHudAbility, the flight subclass's cleanup is
-        /// skipped.
+        /// Not virtual: the flight subclass hides it and implements IHudAbility again, so calls
+        /// through the interface still reach its cleanup.
         /// </summary>
         public void DestroyViewModel()
         {
