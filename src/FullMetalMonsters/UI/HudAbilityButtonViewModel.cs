@@ -234,9 +234,13 @@ namespace FullMetalMonsters.UI
             Icon = TransparencySprite.Sprite;
             if (!string.IsNullOrEmpty(_iconPath))
             {
-                // The load finishes later, so if the path changes quickly, an earlier load that
-                // finishes last can overwrite the icon.
-                _factory.Instantiate<Sprite>(_iconPath, TransparencySprite.Sprite).Then(sprite => Icon = sprite);
+                // The load finishes later, so a sprite is shown only while its path is still the
+                // current one.
+                var path = _iconPath;
+                _factory.Instantiate<Sprite>(path, TransparencySprite.Sprite).Then(sprite =>
+                {
+                    if (_iconPath == path) Icon = sprite;
+                });
             }
         }
 

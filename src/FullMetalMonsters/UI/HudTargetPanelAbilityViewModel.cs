@@ -31,7 +31,11 @@ namespace FullMetalMonsters.UI
                 // Shows a transparent sprite until the load ends. Unlike the button view model,
                 // this still loads when the path is empty.
                 Icon = TransparencySprite.Sprite;
-                _resourceFactory.Instantiate<Sprite>(_iconPath, TransparencySprite.Sprite).Then(sprite => Icon = sprite);
+                var path = _iconPath;
+                _resourceFactory.Instantiate<Sprite>(path, TransparencySprite.Sprite).Then(sprite =>
+                {
+                    if (_iconPath == path) Icon = sprite;
+                });
             }
         }
 
