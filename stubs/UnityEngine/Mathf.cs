@@ -62,12 +62,17 @@ namespace UnityEngine
 
         public static float LerpAngle(float a, float b, float t)
         {
-            float delta = Repeat(b - a, 360f);
+            return a + DeltaAngle(a, b) * Clamp01(t);
+        }
+
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
             if (delta > 180f)
             {
                 delta -= 360f;
             }
-            return a + delta * Clamp01(t);
+            return delta;
         }
 
         public static float Repeat(float t, float length)

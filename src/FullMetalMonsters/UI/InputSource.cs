@@ -58,7 +58,7 @@ namespace FullMetalMonsters.UI {
         /// </summary>
         public void SetRotation(Quaternion q)
         {
-            _angleY = q.eulerAngles.x;
+            _angleY = Mathf.DeltaAngle(0f, q.eulerAngles.x);
             _angleX = q.eulerAngles.y;
         }
 
