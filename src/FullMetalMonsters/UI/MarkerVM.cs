@@ -527,7 +527,7 @@ namespace FullMetalMonsters.UI
                 
                 screenPoint = pivotPoint;
                 
-                _arrow.localRotation = Quaternion.identity;
+                _arrow.localRotation = Quaternion.Euler(0, 0, angle);
             }
             
             // Same screen-to-parent conversion as HudWeaponViewModel, again assuming the parent's
