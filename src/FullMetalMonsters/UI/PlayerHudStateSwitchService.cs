@@ -528,7 +528,7 @@ namespace FullMetalMonsters.UI
 
             // This catches markers of players who left the match, since the loop above only visits
             // players who are still present.
-            if (_markers.Count > players.Count)
+            if (_markers.Count > 0)
             {
                 // Keys are collected first because removing entries while enumerating the
                 // dictionary would throw.
