@@ -157,9 +157,9 @@ namespace FullMetalMonsters.UI
                 }
             }
 
-            // More markers than remote players means some tracked player left the list; only then
-            // pay for the key scan.
-            if (_markers.Count > list.Count - (localPlayer != null ? 1 : 0))
+            // Any tracked player that left the list loses its marker; the key scan is skipped only
+            // when no markers exist.
+            if (_markers.Count > 0)
             {
                 // Keys are collected first because a Dictionary cannot be modified while its Keys
                 // are being enumerated.
