@@ -49,7 +49,7 @@ namespace FullMetalMonsters.UI
 				{
 					// Unity's overloaded null check is true once the object is destroyed, so late
 					// loads are dropped.
-					if (gameObject != null)
+					if (this != null)
 					{
 						call.Invoke(sprite, path);
 					}
