@@ -66,7 +66,7 @@ namespace FX
 
 		public void Update()
 		{
-			if(_loop)
+			if(_loop && _param != null)
 			{
 				_timePassed += Time.deltaTime;
 				// A loop time at or below epsilon never fires, which also keeps the subtraction
