@@ -105,7 +105,7 @@ public class ProjectRootInstaller : MonoInstaller
             .AsSingle()
             .NonLazy();
 
-        Container.BindInterfacesAndSelfTo<PerformanceStats>()
+        Container.BindInterfacesTo<PerformanceStats>()
             .FromInstance(gameObject.AddComponent<PerformanceStats>());
     
         Container.BindInterfacesAndSelfTo<MapsConfigsProvider>().AsSingle().NonLazy();
