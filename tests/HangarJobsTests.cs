@@ -152,7 +152,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job02_ScreensOpenAndGoBackAndTheBackKeyOnTheHangarAsksToQuit()
+        public void ScreensOpenAndGoBackAndTheBackKeyOnTheHangarAsksToQuit()
         {
             ReachHangar();
             var meta = Press<MetaUIViewModel>(m => m.OpenScreen(Live<EquipmentViewModel>()));
@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job03_TheStoreTabsSplitOwnedAndForSaleAndTheEquipmentStepsThroughTheOwnedMonsters()
+        public void TheStoreTabsSplitOwnedAndForSaleAndTheEquipmentStepsThroughTheOwnedMonsters()
         {
             ReachHangar(ptero: Ptero);
             var store = Press<HangarStoreViewModel>(s => s.OnShopButtonClick());
@@ -195,7 +195,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job04_TheInfoScreensShowTheMonsterAndTheWeaponParameters()
+        public void TheInfoScreensShowTheMonsterAndTheWeaponParameters()
         {
             ReachHangar();
             SelectDino("ID_DINO_PTERO_1");
@@ -217,7 +217,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job05_BuyingAMonsterPaysForItAndPutsItInTheHangar()
+        public void BuyingAMonsterPaysForItAndPutsItInTheHangar()
         {
             ReachHangar();
             SelectDino("ID_DINO_PTERO_1");
@@ -228,7 +228,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job06_AnUpgradeRunsOnItsTimerAndASecondOneMeetsTheConflictPopup()
+        public void AnUpgradeRunsOnItsTimerAndASecondOneMeetsTheConflictPopup()
         {
             ReachHangar();
             SelectDino("ID_DINO_RAPTOR_1");
@@ -250,7 +250,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job08_AWeaponBoughtForAnEmptySlotIsEquippedThere()
+        public void AWeaponBoughtForAnEmptySlotIsEquippedThere()
         {
             ReachHangar();
             var model = Live<IHangarModel>();
@@ -270,7 +270,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job09_ThePilotButtonOpensThePopupThatBuysTheNextPilot()
+        public void ThePilotButtonOpensThePopupThatBuysTheNextPilot()
         {
             ReachHangar();
             Assert.Equal(500, Live<PilotButtonViewModel>().Price);
@@ -285,7 +285,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job10_EnoughExperienceShowsTheLevelUpWithItsRewards()
+        public void EnoughExperienceShowsTheLevelUpWithItsRewards()
         {
             ReachHangar(Experienced(1, 120));
             var popup = Object.FindObjectOfType<LevelUpPopupViewModel>();
@@ -299,7 +299,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job11_TheBankShowsTheTabsAndOfflineSellsNoPacks()
+        public void TheBankShowsTheTabsAndOfflineSellsNoPacks()
         {
             ReachHangar();
             Press<HeaderPlayerInfoViewModel>(h => h.OnHardClick());
@@ -312,7 +312,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job12_OfflineTheStoreIsNotRunningSoNoOfferIsShown()
+        public void OfflineTheStoreIsNotRunningSoNoOfferIsShown()
         {
             ReachHangar();
             Assert.Null(Object.FindObjectOfType<OfferScreenPopup>());
@@ -324,7 +324,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job13_AdsGiveFreeCurrencyAShorterUpgradeAndTheIncreasedMatchRewardOncePerBattle()
+        public void AdsGiveFreeCurrencyAShorterUpgradeAndTheIncreasedMatchRewardOncePerBattle()
         {
             ReachHangarOnline();
             Press<MetaUIViewModel>(m => m.ShowBank(BankTab.Soft));
@@ -389,7 +389,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job14_TheServerChecksANewNicknameAndOnlyAGoodOneIsSaved()
+        public void TheServerChecksANewNicknameAndOnlyAGoodOneIsSaved()
         {
             ReachHangarOnline();
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "ProfileServer", "other.json"), @"{""Nickname"":""Taken""}");
@@ -415,7 +415,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job15_SigningInLinksTheProfileAndAFreshProfileSigningInToThatAccountLoadsItFromTheCloud()
+        public void SigningInLinksTheProfileAndAFreshProfileSigningInToThatAccountLoadsItFromTheCloud()
         {
             ReachHangarOnline();
             Environment.SetEnvironmentVariable(GooglePlayGames.PlayGamesPlatform.AccountVariable, "rex");
@@ -450,7 +450,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job16_TheCommunityLinkOpensAndAfterEnoughWinsAFiveStarRatingOpensTheStoreOnce()
+        public void TheCommunityLinkOpensAndAfterEnoughWinsAFiveStarRatingOpensTheStoreOnce()
         {
             ReachHangar();
             Assert.Equal("https://vk.com/", OpenedUrl(() => Press<VKButtonViewModel>(v => v.OnVKButtonClick())));
@@ -471,7 +471,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job17_ChoosingALanguageSwitchesTheTexts()
+        public void ChoosingALanguageSwitchesTheTexts()
         {
             ReachHangar();
             var settings = Live<MatchSettingsViewModel>();
@@ -484,7 +484,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job18_TheFrameRateSettingIsSavedAndTheDeviceQualityRisesWhileFramesAreFast()
+        public void TheFrameRateSettingIsSavedAndTheDeviceQualityRisesWhileFramesAreFast()
         {
             ReachHangar();
             var settings = Press<MatchSettingsViewModel>(s => s.OnHighQualityClick());
@@ -500,7 +500,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job19_BuyingShowsABoughtNotificationInTheHangar()
+        public void BuyingShowsABoughtNotificationInTheHangar()
         {
             ReachHangar();
             SelectDino("ID_DINO_PTERO_1");
