@@ -32,7 +32,7 @@ namespace FullMetalMonsters.Core
 
     [Inject] protected GameplayService _gameplayService;
 
-    [Inject] protected ClientPlayerStatistic eac;
+    [Inject] protected ClientPlayerStatistic _clientPlayerStatistic;
 
     [Inject] DominationConfigData _dominationConfigData;
 
@@ -203,14 +203,14 @@ namespace FullMetalMonsters.Core
 
       if (GetPlayerControlledId() == state.PlayerId)
       {
-        eac.PlayerId = state.PlayerId;
-        eac.SpawnPosition = state.Position;
-        eac.SpawnTime = Time.realtimeSinceStartup;
-        eac.WeaponDamages.Clear();
+        _clientPlayerStatistic.PlayerId = state.PlayerId;
+        _clientPlayerStatistic.SpawnPosition = state.Position;
+        _clientPlayerStatistic.SpawnTime = Time.realtimeSinceStartup;
+        _clientPlayerStatistic.WeaponDamages.Clear();
         foreach (var weapon in player.GetConfig().Weapons)
         {
           // Every weapon gets a slot at zero, so DamageSystem's += always finds its key.
-          eac.WeaponDamages[weapon.DataId] = 0;
+          _clientPlayerStatistic.WeaponDamages[weapon.DataId] = 0;
         }
       }
 
