@@ -78,10 +78,10 @@ namespace FullMetalMonsters.Core
 				deltaPostionFlat.y = 0;
 
 				// Aiming finish time
-				float OhMySpeed = deltaPostionFlat.magnitude / projectile.Speed;
+				float timeToTarget = deltaPostionFlat.magnitude / projectile.Speed;
 
 				// Move from 0 to 1 during the simulating
-				float trajectoryTime = Mathf.Clamp01( (projectile.Info.ProjectileLifetimeMax - projectile.Lifetime) / OhMySpeed );
+				float trajectoryTime = Mathf.Clamp01( (projectile.Info.ProjectileLifetimeMax - projectile.Lifetime) / timeToTarget );
 
 				float homingFactor = TrajectoryConfig.HomingFactor.Evaluate( trajectoryTime );
 				float randomTrajectory = TrajectoryConfig.RandomFactor.Evaluate( trajectoryTime );
@@ -110,10 +110,10 @@ namespace FullMetalMonsters.Core
 				direction = Quaternion.Euler( new Vector3( TrajectoryConfig.BehaviourDiversity.x * Mathf.Sin( sinusPhase ), TrajectoryConfig.BehaviourDiversity.y * Mathf.Cos( sinusPhase ), 0 ) * randomTrajectory ) * direction;
 
 				// SMOOTH
-				float ddd = Vector3.Angle( projectile.Direction, direction );
+				float turnAngle = Vector3.Angle( projectile.Direction, direction );
 				// Caps the turn per tick near MaxAngleSpeed degrees. The 0.001 avoids dividing by
 				// zero when no turn is needed.
-				float maxAngleTimeDelta = Mathf.Clamp01( TrajectoryConfig.MaxAngleSpeed / (ddd + 0.001f) );
+				float maxAngleTimeDelta = Mathf.Clamp01( TrajectoryConfig.MaxAngleSpeed / (turnAngle + 0.001f) );
 				projectile.Direction = Vector3.Lerp(projectile.Direction, direction, maxAngleTimeDelta);
 			}
 		}
