@@ -475,7 +475,7 @@ namespace FullMetalMonsters.Core
                     // Players simulated here are skipped; their state is authoritative locally and
                     // would be overwritten by stale remote samples.
                     if (_playerControlled != null && sampler.Id == _playerControlled.PlayerId) continue;
-                    if (_hostedBots.Contains((byte) sampler.Id)) continue;
+                    if (_hostedBots.Contains(sampler.Id)) continue;
                     var state = _gameState.PlayerStates.Find(st => st.PlayerId == sampler.Id);
                     var statelsampl = sampler.GetSample(_gameState.SimulationTick);
                     if (statelsampl?.Data == null)

@@ -394,16 +394,16 @@ namespace FullMetalMonsters.Core.Network
 
 
             long serverCurrentTick = (long)((_networkService.LocalTicks + _syncTicksDelta) / 1e+7f / (1f / 30));
-            if (serverCurrentTick > (uint)dto.ServerStateTick)
+            if (serverCurrentTick > dto.ServerStateTick)
             {
                 if (_simShift > 0)
                 {
                     _simShift = (_simShift * 9) / 10 +
-                                (_ping + (long)((serverCurrentTick - (uint)dto.ServerStateTick) * (1e+7f / 30))) / 10;
+                                (_ping + (long)((serverCurrentTick - dto.ServerStateTick) * (1e+7f / 30))) / 10;
                 }
                 else
                 {
-                    _simShift = _ping + (long)((serverCurrentTick - (uint)dto.ServerStateTick) * (1e+7f / 30));
+                    _simShift = _ping + (long)((serverCurrentTick - dto.ServerStateTick) * (1e+7f / 30));
                 }
 
                 _simShift = Math.Max(_simShift, 0);
@@ -525,7 +525,7 @@ namespace FullMetalMonsters.Core.Network
 
             avgPingLocal /= _pingSamples.Count > 0 ? _pingSamples.Count : 1;
             avgPing = (avgPingLocal) / (10f * 1000 * 1000);
-            maxPing = ((float)maxPing) / (10f * 1000 * 1000);
+            maxPing = maxPing / (10f * 1000 * 1000);
 
             float avPacketsPerTick = 0;
             _packetsPerTickSamples.ForEach(pack => { avPacketsPerTick += pack; });

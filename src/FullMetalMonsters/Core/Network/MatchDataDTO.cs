@@ -57,7 +57,7 @@ namespace FullMetalMonsters.Core.Network
 
         public void Ser(IBitPacker packer)
         {
-            packer.WriteByte((byte) Tick, 8);
+            packer.WriteByte(Tick, 8);
             packer.WriteBool(HasMatchData);
             if (HasMatchData)
             {
