@@ -36,8 +36,7 @@ namespace FullMetalMonsters.Core
 
                 case AbilityState.AbilitiesMask.Flight:
                 {
-                    var t = new FlightAbilityInputData();
-                    result = t;
+                    result = new FlightAbilityInputData();
                     break;
                 }
 
