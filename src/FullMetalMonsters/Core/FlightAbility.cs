@@ -179,8 +179,7 @@ namespace FullMetalMonsters.Core
 			if (canLand && _isFlying)
 			{
 				var flightinput = input.AbilitiesInput.GetAbilityInputByAbilityMask(AbilityState.AbilitiesMask.Flight) as FlightAbilityInput;
-				// The raw value 2 is compared here instead of an enum member.
-				if ((byte?) flightinput?.Value == 2)
+				if (flightinput?.Value == FlightAbilityInput.Direction.Down)
 				{
 					// Landing needs Down held for _landingDelay seconds. Releasing it resets the
 					// timer.
