@@ -25,11 +25,11 @@ using static Game.Tests.OfflineMatchTests;
 namespace Game.Tests
 {
     /// <summary>
-    /// The hangar's jobs as a returning player runs them offline (online where the profile server
+    /// What a returning player does in the hangar, offline (online where the profile server
     /// does the work): the start builds the hangar, the test presses the view models' buttons and
     /// reads the profile and the screens.
     /// </summary>
-    public class HangarJobsTests : IDisposable
+    public class HangarTests : IDisposable
     {
         private const string Wallet = @"[{""Key"":""ID_SOFT_CURRENCY"",""Value"":1234},{""Key"":""ID_HARD_CURRENCY"",""Value"":56},{""Key"":""ID_PRIMARY_LVL"",""Value"":3},{""Key"":""ID_PRIMARY_EXP"",""Value"":0},{""Key"":""ID_PILOTS_COUNT"",""Value"":1},{""Key"":""ADS_TOKEN"",""Value"":5}]";
 
