@@ -205,23 +205,23 @@ namespace FullMetalMonsters.Social
         public void GoTo_Fb()
         { 
             // Opens whatever string the config holds without checking it.
-            string configVariableName = _configService.Get<DesignVariableConfigData>("LinkToFBCommunity").Value;
-            Debug.Log("Open FbCommunityLink " + configVariableName);
-            Application.OpenURL(configVariableName);
+            string link = _configService.Get<DesignVariableConfigData>("LinkToFBCommunity").Value;
+            Debug.Log("Open FbCommunityLink " + link);
+            Application.OpenURL(link);
         }
         [Binding]
         public void GoTo_Vk()
         {
-            string configVariableName = _configService.Get<DesignVariableConfigData>("LinkToVKCommunity").Value;
-            Debug.Log("Open VkCommunityLink " + configVariableName);
-            Application.OpenURL(configVariableName);
+            string link = _configService.Get<DesignVariableConfigData>("LinkToVKCommunity").Value;
+            Debug.Log("Open VkCommunityLink " + link);
+            Application.OpenURL(link);
         }
         [Binding]
         public void GoTo_Twitter()
         {
-            string configVariableName = _configService.Get<DesignVariableConfigData>("LinkToTwitterCommunity").Value;
-            Debug.Log("Open TwitterCommunityLink " + configVariableName);
-            Application.OpenURL(configVariableName);
+            string link = _configService.Get<DesignVariableConfigData>("LinkToTwitterCommunity").Value;
+            Debug.Log("Open TwitterCommunityLink " + link);
+            Application.OpenURL(link);
         }
     }
 }
