@@ -104,8 +104,7 @@ namespace FullMetalMonsters.Store
                     if (instanceAlreadyPurchased != null && ((filter & FilterType.Hangar) != 0) ||
                         instanceAlreadyPurchased == null && (filter & FilterType.Store) != 0)
                     {
-                        var w = Create(instanceAlreadyPurchased, storeItem);
-                        result.Add(w);
+                        result.Add(Create(instanceAlreadyPurchased, storeItem));
                     }
                 }
             }
