@@ -20,13 +20,13 @@ namespace FullMetalMonsters.Configs
             return JsonConfigSource.Load(XmlConfigSource.GetAllSubTypes( typeof(EntityWithId)), config);
         }
         
-        public static void GenerateConfigSource(EntityWithId[] entities, StreamWriter xml)
+        public static void GenerateConfigSource(EntityWithId[] entities, StreamWriter writer)
         {
             var json = new JsonConfigSource(entities);
             var serializer = JsonSerializer.Create();
             // CloseOutput = true means the caller's StreamWriter is closed once serialization
             // finishes.
-            JsonWriter w = new JsonTextWriter(xml) { Formatting = Newtonsoft.Json.Formatting.Indented, CloseOutput = true, Indentation = 2, StringEscapeHandling = StringEscapeHandling.Default };
+            JsonWriter w = new JsonTextWriter(writer) { Formatting = Newtonsoft.Json.Formatting.Indented, CloseOutput = true, Indentation = 2, StringEscapeHandling = StringEscapeHandling.Default };
             serializer.Serialize(w, json.ToJson());
         }
         
