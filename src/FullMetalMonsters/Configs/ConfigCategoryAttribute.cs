@@ -7,9 +7,9 @@ namespace FullMetalMonsters.Configs
 	{
 		public string Category { get; private set; }
 				
-		public ConfigCategoryAttribute(string group)
+		public ConfigCategoryAttribute(string category)
 		{
-			this.Category = group;
+			this.Category = category;
 		}
 	}
 }
