@@ -46,20 +46,20 @@ namespace Quality
 				if ( availableNames.Count > 1 ) {
 					// Level -1 maps to the first available name's level and +1 to the last one's.
 					var normalizedLevel =
-						NormalizedToRange( level, -1, 1, settings.GetLevel( availableNames[0].Name ),
+						NormalizedToRange( level, QualityManager.MinAvailableLevel, QualityManager.MaxAvailableLevel, settings.GetLevel( availableNames[0].Name ),
 							settings.GetLevel( availableNames.Last().Name ) );
 					var foundRange = false;
 					// The first entry whose level is at or above the mapped level closes the
 					// bracket, so entries must be in ascending level order.
 					for ( var i = 1; i < availableNames.Count; ++i ) {
 						var curr = availableNames[i];
-						var max1 = settings.GetLevel( curr.Name );
-						if ( max1 < normalizedLevel ) {
+						var propertyLevel = settings.GetLevel( curr.Name );
+						if ( propertyLevel < normalizedLevel ) {
 							continue;
 						}
-						var low = settings.GetLevel( availableNames[i - 1].Name );
+						var prevLevel = settings.GetLevel( availableNames[i - 1].Name );
 						var current = Lerp( availableNames[i - 1], availableNames[i],
-							ToNormalized( normalizedLevel, low, max1 ) );
+							ToNormalized( normalizedLevel, prevLevel, propertyLevel ) );
 						current.Apply();
 						foundRange = true;
 						break;

@@ -41,7 +41,7 @@ namespace FullMetalMonsters.Quality
                 if (availableProperties.Count > 1) {
                     // Example: with an allowed span Low (1) to High (3), level 0 gives 2, which is
                     // Medium.
-                    var currentLevel = NormalizedToRange(level, -1, 1, settings.GetLevel(availableProperties[0].Name), settings.GetLevel(availableProperties.Last().Name));
+                    var currentLevel = NormalizedToRange(level, QualityManager.MinAvailableLevel, QualityManager.MaxAvailableLevel, settings.GetLevel(availableProperties[0].Name), settings.GetLevel(availableProperties.Last().Name));
                     var found = false;
                     for (var i = 1; i < availableProperties.Count; i++) {
                         var property = availableProperties[i];
