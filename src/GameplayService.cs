@@ -48,7 +48,7 @@ public class GameplayService : Service
         _highFps = (int) configService.GetDesignFloat("HighFpsInQualitySettings", 30f);
         _networkTimer = new Stopwatch();
         _networkTimer.Start();
-        _networkTick = (uint) 0;
+        _networkTick = 0;
     }
 
     private float _countdownTime = 5f;
