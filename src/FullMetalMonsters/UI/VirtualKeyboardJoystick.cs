@@ -25,14 +25,14 @@ namespace FullMetalMonsters.UI
 			}
 			_lastFrame = Time.frameCount;
 			// Needs at least four bindings, in the order used below.
-			var xPos = Input.GetKey(_bindings[0].Code) ? 1 : 0;
-			var xNeg = Input.GetKey(_bindings[1].Code) ? -1 : 0;
-			var yNeg = Input.GetKey(_bindings[2].Code) ? -1 : 0;
-			var yPos = Input.GetKey(_bindings[3].Code) ? 1 : 0;
+			var forward = Input.GetKey(_bindings[0].Code) ? 1 : 0;
+			var backward = Input.GetKey(_bindings[1].Code) ? -1 : 0;
+			var left = Input.GetKey(_bindings[2].Code) ? -1 : 0;
+			var right = Input.GetKey(_bindings[3].Code) ? 1 : 0;
 
 			// Bindings 2 and 3 feed X and bindings 0 and 1 feed Y. The result is normalized, so a
 			// diagonal gives about 0.707 per axis.
-			_result = new Vector2(yNeg + yPos, xPos + xNeg).normalized;
+			_result = new Vector2(left + right, forward + backward).normalized;
 		}
 
 		public float XAxis
