@@ -99,10 +99,10 @@ namespace FullMetalMonsters.Ai.States
 
         byte FindAimableEnemyId()
         {
-            var mr = Player.Weapons.MaxRange;
+            var maxRange = Player.Weapons.MaxRange;
             var position = Position;
-            var sq = this.FindEnemy(u => u.DistToPoint(position) < mr && CanAimAt(u));
-            return sq == null ? (byte)0 : sq.InstanceId;
+            var enemy = this.FindEnemy(u => u.DistToPoint(position) < maxRange && CanAimAt(u));
+            return enemy == null ? (byte)0 : enemy.InstanceId;
         }
     }
 }

@@ -235,12 +235,12 @@ namespace FullMetalMonsters.Ai.States
                 else
                     ViewDirection = Rotation;
 
-                var StunRange = this.GetAbility<StunAndDamageAbility>();
-                if (StunRange != null)
+                var stunAbility = this.GetAbility<StunAndDamageAbility>();
+                if (stunAbility != null)
                 {
                     // Stun is requested only while the target is inside the ability's configured
                     // distance.
-                    this.SetAbilityUse<StunAndDamageAbility>(delta.magnitude < StunRange.ConfigData.Distance);
+                    this.SetAbilityUse<StunAndDamageAbility>(delta.magnitude < stunAbility.ConfigData.Distance);
                 }
             }
             else
@@ -298,7 +298,7 @@ namespace FullMetalMonsters.Ai.States
                 player.AimPoint,
                 player.Weapons.MaxRange,
                 out var foundId,
-                out var aimPoint2,
+                out var friendly,
                 Utils.BotFireMask,
                 _data.GameState
             );

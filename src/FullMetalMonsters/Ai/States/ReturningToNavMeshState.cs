@@ -83,18 +83,18 @@ namespace FullMetalMonsters.Ai.States
 			Vector3 from = Position;
 			Vector3 to = Vector3.forward * findRange;
 			
-			float a1 = UnityEngine.Random.Range(0f, 360f / 12);
-			int num = 0;
-			for (float a2 = a1; a2 < a1 + 360f; a2 += 360f / 12)
+			float startAngle = UnityEngine.Random.Range(0f, 360f / 12);
+			int tries = 0;
+			for (float angle = startAngle; angle < startAngle + 360f; angle += 360f / 12)
 			{
-				var step = from + Quaternion.Euler(0f, a2, 0f)*to;
+				var step = from + Quaternion.Euler(0f, angle, 0f)*to;
 				NavMeshHit hit;
 				if (IsPointOnNavMesh(step, out hit))
 				{
 					// The point is also saved to the field, which the caller reads.
 					return (_targetPoint = hit.position);
 				}
-				++num;
+				++tries;
 			}
 			return null;
 		}
