@@ -147,13 +147,13 @@ namespace FullMetalMonsters.Ai.States
                 var rangeWeight = Mathf.Max(1f - players[i].DistToPoint(pos) / state.Settings.MaxAttackRange, 0);
 
                 //Check can see target
-                var deltaRotation = players[i].transform.position - pos;
+                var toTarget = players[i].transform.position - pos;
                 // Only yaw is compared, because turning happens in the horizontal plane.
-                deltaRotation.y = 0;
+                toTarget.y = 0;
                 forward.y = 0;
-                var canShootAtTarget =
+                var turnWeight =
                     Mathf.Abs(
-                        Utils.AngleBetweenVectors(deltaRotation, forward) /
+                        Utils.AngleBetweenVectors(toTarget, forward) /
                         state.PlayerState.Config.GetData().StationaryTurnSpeed);
 
                 var friendlyFireWeight = 0;
@@ -161,7 +161,7 @@ namespace FullMetalMonsters.Ai.States
                 weights.Add(
                     new KeyValuePair<Player, Weight>(
                         players[i],
-                        new Weight(rangeWeight, canShootAtTarget, friendlyFireWeight)
+                        new Weight(rangeWeight, turnWeight, friendlyFireWeight)
                     )
                 );
             }
@@ -234,19 +234,19 @@ namespace FullMetalMonsters.Ai.States
         private struct Weight
         {
             private float _range;
-            private float _canShootAt;
+            private float _turn;
             private float _friendlyFire;
 
-            public Weight(float range, float canShootAt, float friendlyFire)
+            public Weight(float range, float turn, float friendlyFire)
             {
                 _range = range;
-                _canShootAt = canShootAt;
+                _turn = turn;
                 _friendlyFire = friendlyFire;
             }
 
             public float GetSum()
             {
-                return _range + _canShootAt + _friendlyFire;
+                return _range + _turn + _friendlyFire;
             }
         }
     }
