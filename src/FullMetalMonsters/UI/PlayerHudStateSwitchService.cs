@@ -64,7 +64,7 @@ namespace FullMetalMonsters.UI
         private readonly float _spawnTimeNotification;
         private readonly MapCornersProvider _cornersProvider;
 
-        private float _startSpawnStateTime;
+        private float _autospawnTimeLeft;
         private int _deathCamStateCounter;
         /// <summary>
         /// Beacons can be captured only until the match countdown ends. After that the spawn map is
@@ -148,9 +148,8 @@ namespace FullMetalMonsters.UI
                 .In("Spawn")
                     .OnEnter(() =>
                     {
-                        // Despite its name, this field holds the remaining seconds of the
-                        // auto-spawn countdown, and it restarts on every entry to Spawn.
-                        _startSpawnStateTime = _spawnTime;
+                        // The auto-spawn countdown restarts on every entry to Spawn.
+                        _autospawnTimeLeft = _spawnTime;
                         foreach (var marker in _beaconMarkers.Values)
                             marker.IsSelected = false;
                         _selectedBeacon = 0;
@@ -186,14 +185,14 @@ namespace FullMetalMonsters.UI
                                 != _match.GetPlayerTeam();
                         _spawnPanel.NeedChangeSlot = needChangeSlot;
 
-                        _startSpawnStateTime -= dt;
-                        _spawnPanel.AutospwnTimerVisible = (_startSpawnStateTime <= _spawnTimeNotification) && CanSpawnOnDino(_selectedDino) && CanSpawnOnSlot(_selectedBeacon);
-                        _spawnPanel.TimeToAutospawn = Utils.ToTimerText(_startSpawnStateTime);
+                        _autospawnTimeLeft -= dt;
+                        _spawnPanel.AutospwnTimerVisible = (_autospawnTimeLeft <= _spawnTimeNotification) && CanSpawnOnDino(_selectedDino) && CanSpawnOnSlot(_selectedBeacon);
+                        _spawnPanel.TimeToAutospawn = Utils.ToTimerText(_autospawnTimeLeft);
                         _spawnPanel.IsButtonSpawnVisible = CanSpawnOnDino(_selectedDino);
                         // When the countdown reaches zero, the player is sent to battle
                         // automatically, but only if the current selection is valid. Otherwise the
                         // countdown keeps running below zero.
-                        if (_startSpawnStateTime <= 0)
+                        if (_autospawnTimeLeft <= 0)
                             _stateFsm.Raise(new EventTimeNonSpawned());
                     })
                     .On<EventSpawnPointSelected>((tr, ev) =>
@@ -678,10 +677,10 @@ namespace FullMetalMonsters.UI
         public override void DoUpdate(float delta)
         {
             var plId = _match.GetPlayerControlledId();
-            var plState = _state.MatchState.PlayerScore.Find(pl => pl.Key == plId);
+            var plScore = _state.MatchState.PlayerScore.Find(pl => pl.Key == plId);
 
             // No state changes happen until the server has sent this player's score entry.
-            if (plState == null)
+            if (plScore == null)
                 return;
             
             // The match state is raised first so that a stopped match moves to NotGame before the
