@@ -492,14 +492,14 @@ namespace FullMetalMonsters.UI
                 IsOnScreen = false;
                 // Off screen: the bearing from camera to target is taken in the horizontal plane,
                 // ignoring height.
-                var targetViewDirection = new Vector3(position.x, 0, position.z);
-                var camViewDirection = cam.transform.position;
-                camViewDirection.y = 0;
+                var targetPosition = new Vector3(position.x, 0, position.z);
+                var camPosition = cam.transform.position;
+                camPosition.y = 0;
                 var camForward = cam.transform.forward;
                 camForward.y = 0;
                 camForward.Normalize();
                 
-                var worldDir = (targetViewDirection - camViewDirection).normalized;
+                var worldDir = (targetPosition - camPosition).normalized;
 
                 // SignedAngle is positive for targets to the right seen from above. It is negated
                 // because a positive z rotation turns up toward the left. Example: -90 turns up
