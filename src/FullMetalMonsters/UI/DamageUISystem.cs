@@ -191,7 +191,7 @@ namespace FullMetalMonsters.UI
         private void ShowKillNotification(KeyValuePair<PlayerState, int> deadone)
         {
             // Colors each name with its team color. An unknown player gives null.
-            Func<MatchPlayer, string> materName = o =>
+            Func<MatchPlayer, string> coloredName = o =>
             {
                 if (o == null)
                 {
@@ -202,8 +202,8 @@ namespace FullMetalMonsters.UI
                 
                 return $"<color=#{colorString}>{o.UserName}</color>";
             };
-            var killed = materName(_matchParameters.Players.Find(u => u.Id == deadone.Key.PlayerId));
-            var killer = materName(_matchParameters.Players.Find(u => u.Id == deadone.Value));
+            var killed = coloredName(_matchParameters.Players.Find(u => u.Id == deadone.Key.PlayerId));
+            var killer = coloredName(_matchParameters.Players.Find(u => u.Id == deadone.Value));
             _notificationService.ShowKilledNotification(killed, killer);
         }
 
