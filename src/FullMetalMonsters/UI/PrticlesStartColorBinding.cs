@@ -16,8 +16,7 @@ namespace FullMetalMonsters.UI
                 // Writes go through the main module, which applies them to the particle system.
                 // The start colour becomes a constant colour.
                 var m = GetComponent<ParticleSystem>().main;
-                var color = value;
-                m.startColor = color;
+                m.startColor = value;
             }
         }
     }

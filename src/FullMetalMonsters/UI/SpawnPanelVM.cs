@@ -166,8 +166,8 @@ namespace FullMetalMonsters.UI
                 }
 
                 // A dino with no store config falls back to RareLevel 0.
-                var rareLevel = (RareLevel)(_configService.GetStoreDinoConfigDataByDinoInstance(config[i])
-                    ?.RareLevel ?? 0);
+                var rareLevel = _configService.GetStoreDinoConfigDataByDinoInstance(config[i])
+                    ?.RareLevel ?? 0;
                 DinoBattleCardViewModel item;
                 if (_initial)
                 {
