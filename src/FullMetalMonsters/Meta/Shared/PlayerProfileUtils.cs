@@ -517,7 +517,7 @@ namespace FullMetalMonsters.Meta.Shared
 			if (profile == null || profile.UpgradesTimers == null || instance == null)
 				return -1f;
 			// A lookup miss gives -1, the same value as the null guard.
-			var info = profile.UpgradesTimers.Find(owl => owl.ItemUid == instance.Uid);
+			var info = profile.UpgradesTimers.Find(timer => timer.ItemUid == instance.Uid);
 			return info == null ? -1f : (float) (info.untilStamp.ToDateTime() - timeProvider.GetNow()).TotalSeconds;
 		}
 
@@ -525,7 +525,7 @@ namespace FullMetalMonsters.Meta.Shared
 		{
 			if (profile == null || profile.UpgradesTimers == null || instance == null)
 				return TimeSpan.Zero;
-			var info = profile.UpgradesTimers.Find(owl => owl.ItemUid == instance.Uid);
+			var info = profile.UpgradesTimers.Find(timer => timer.ItemUid == instance.Uid);
 			return info == null ? TimeSpan.Zero : info.untilStamp.ToDateTime() - timeProvider.GetNow();
 		}
 		
