@@ -278,8 +278,7 @@ namespace FullMetalMonsters.Meta.View
                 float minHP = MinHealth;
                 // Same scale as DinoHealthProgressForUpgrade, but for the next level's health:
                 // base 400, max 1000, next 850 gives 0.75.
-                var result  = (float)(_nextUpgrade.Health - minHP) / (_config.GetMaxDinoHealth(DinoPrice.Item.BaseId) - minHP);
-                return result;
+                return (float)(_nextUpgrade.Health - minHP) / (_config.GetMaxDinoHealth(DinoPrice.Item.BaseId) - minHP);
             }
         }
 

@@ -97,7 +97,7 @@ namespace FullMetalMonsters.Meta.View
                 // reward.
                 foreach (var r in upgrad.Rewards.Where(u => u.Key is CurrencyConfigData && u.Key.Id != "ID_PRIMARY_LVL"))
                 {
-                    RewardList.Add((IViewModel)new RewardCurrencyViewModel(r.Value.ToString(), ((CurrencyConfigData)r.Key).IconPath, _factory));
+                    RewardList.Add(new RewardCurrencyViewModel(r.Value.ToString(), ((CurrencyConfigData)r.Key).IconPath, _factory));
                 }
             }
 

@@ -366,8 +366,7 @@ namespace FullMetalMonsters.Meta.Ui.PostGameScreen
 		{
 			var myProfile = _profileProvider.Profile;
 			// First throws if the response holds no entry for the profile's player.
-			var result = response.Results.First(u => u.PlayerId == myProfile.PlayerId);
-			return result;
+			return response.Results.First(u => u.PlayerId == myProfile.PlayerId);
 		}
 		
 		private void ProcessReward(CalculatedBattleResultDto response)
