@@ -70,8 +70,8 @@ namespace FullMetalMonsters.Meta
             // suffix on a node is ignored when expanding it.
             var path = Utils.FindPathAStar($"screen={currentScreen}", target, screen =>
             {
-                var srt = GetScreen(screen, out var element);
-                return _screensMap[srt];
+                var screenId = GetScreen(screen, out var element);
+                return _screensMap[screenId];
             }, description => description.Source, description => description.Target);
 
             if (path.Count == 0)

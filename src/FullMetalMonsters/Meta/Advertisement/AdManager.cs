@@ -250,10 +250,10 @@ namespace FullMetalMonsters.Meta.Advertisement
                         if (result != ShowResult.Failed)
                         {
                             return _popupService.ShowAdReward(this, adRewards)
-                                .Then(radr =>
+                                .Then(reward =>
                                 {
-                                    Log("Result of popup: " + (radr != null ? radr.ToString() : "null"));
-                                    return radr;
+                                    Log("Result of popup: " + (reward != null ? reward.ToString() : "null"));
+                                    return reward;
                                 });
                         }
 
@@ -288,10 +288,10 @@ namespace FullMetalMonsters.Meta.Advertisement
             {
                 // Rewarded order is the reverse: the player picks first and the video for that
                 // pick plays afterwards, so closing the popup skips the video entirely.
-                return _popupService.ShowAdReward(this, adRewards).Then(radr =>
+                return _popupService.ShowAdReward(this, adRewards).Then(reward =>
                     {
-                        Log("Result of popup: " + (radr != null ? radr.ToString() : "null"));
-                        return radr;
+                        Log("Result of popup: " + (reward != null ? reward.ToString() : "null"));
+                        return reward;
                     })
                     .Then(reward =>
                     {

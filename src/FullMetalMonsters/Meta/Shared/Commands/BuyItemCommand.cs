@@ -80,9 +80,9 @@ namespace FullMetalMonsters.Meta.Shared.Commands
 			{
 				// Weapons in the payload are rebuilt from config but keep their given uid. Dinos
 				// are used as deserialised, with only Data attached.
-				var i = (System.Collections.Generic.List<DinoInstance>) JsonConvert.DeserializeObject(ItemJson,
+				var instances = (System.Collections.Generic.List<DinoInstance>) JsonConvert.DeserializeObject(ItemJson,
 					typeof(System.Collections.Generic.List<DinoInstance>));
-				foreach (var dinoInstance in i) {
+				foreach (var dinoInstance in instances) {
 					EntityInstance instance = dinoInstance;
 					
 					instance.Data = context.Config.Get<UpgradableEntityConfigData>(instance.DataId);
