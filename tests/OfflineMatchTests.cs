@@ -76,7 +76,7 @@ namespace Game.Tests
         /// default one), shortens the mode's match (every mode's when none is named) through the
         /// live config, presses the battle button and plays until the match's scenes are up.
         /// </summary>
-        internal static IMatch StartFromHangar(bool online, MatchObjective? objective, int duration, Action<DominationConfigData> domination = null)
+        internal static IMatch StartFromHangar(bool online, MatchObjective? objective, int duration, Action<DominationConfigData> domination = null, int players = 0)
         {
             var storage = PlayerPrefsUtils.Storage;
             if (online)
@@ -108,6 +108,7 @@ namespace Game.Tests
                 domination(project.Resolve<ConfigService>().GetAll<DominationConfigData>().Single());
             }
             project.Resolve<MMService>().PreferredObjective = objective;
+            project.Resolve<MMService>().RequiredPlayersCount = players;
             Live<HangarBattleViewModel>().StartMatch();
             Assert.True(PlayUntil(() => FullMetalMonsters.Core.Utils.TryToResolve<IMatch>() != null, 10), "match");
             return FullMetalMonsters.Core.Utils.TryToResolve<IMatch>();
@@ -255,6 +256,34 @@ namespace Game.Tests
             match.RequestPlayerSpawn(match.GetPlayerControlledId(), 0).Done();
             Assert.True(PlayUntil(() => match.GetPlayerControlled() != null && state.Players.Count == 2, 3), "player spawned");
             Assert.IsType<FullMetalMonsters.Ai.States.AttackTargetState>(Goal(1));
+        }
+
+        [Fact]
+        public void OfTwoEnemiesAheadTheBotAttacksTheNearer()
+        {
+            var match = StartFromHangar(false, MatchObjective.TDM, 60, players: 3);
+            var parameters = FullMetalMonsters.Core.Utils.TryToResolve<MatchParameters>();
+            var state = FullMetalMonsters.Core.Utils.TryToResolve<GameState>();
+            Assert.True(PlayUntil(() => state.Players.Count == 2, 8), "bots spawned");
+            match.RequestPlayerSpawn(match.GetPlayerControlledId(), 0).Done();
+            Assert.True(PlayUntil(() => state.Players.Count == 3, 3), "player spawned");
+            Player Unit(Func<MatchPlayer, bool> which) => state.Players.Single(u => u.PlayerId == parameters.Players.Single(which).Id);
+            var bot = Unit(p => p.Team == 2);
+            var player = Unit(p => p.PlayerType != PlayerType.Bot);
+            var allyBot = Unit(p => p.PlayerType == PlayerType.Bot && p.Team == 1);
+
+            // Both enemies straight ahead of the bot: the player, and farther off the player's teammate.
+            bot.transform.SetPositionAndRotation(Vector3.zero, Quaternion.identity);
+            player.transform.position = new Vector3(0, 0, 5);
+            allyBot.transform.position = new Vector3(0, 0, 12);
+            var fsm = FullMetalMonsters.Core.Utils.TryToResolve<FullMetalMonsters.Ai.States.IBotFsmFactory>()
+                .Create(new FullMetalMonsters.Ai.States.BotData { GameState = state, PlayerState = state.PlayerStates.Single(p => p.PlayerId == bot.PlayerId) });
+            fsm.Data.Config = new BotSettingsConfigData { Aggression = 1 };
+            fsm.DoUpdate(10);
+            fsm.DoUpdate(0.03f);
+            fsm.DoUpdate(0.03f);
+            var attack = Assert.IsType<FullMetalMonsters.Ai.States.AttackTargetState>(fsm.State);
+            Assert.Equal(player.InstanceId, attack.AimingTarget);
         }
 
         [Fact]

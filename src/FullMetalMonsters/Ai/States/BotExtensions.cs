@@ -123,9 +123,9 @@ namespace FullMetalMonsters.Ai.States
         }
         
         /// <summary>
-        /// Picks the enemy with the lowest score. Range weight falls from 1 at zero distance to 0
+        /// Picks the enemy with the lowest score. Range weight rises from 0 at zero distance to 1
         /// at MaxAttackRange, and the turn term is angle divided by turn speed, so a lower score
-        /// means an enemy that is nearer in angle but farther away.
+        /// means an enemy that is nearer in angle and in distance.
         /// </summary>
         public static Player FindBestEnemy(this BaseBotState state)
         {
@@ -144,7 +144,7 @@ namespace FullMetalMonsters.Ai.States
             for (var i = 0; i < players.Count; i++)
             {
                 //Check range
-                var rangeWeight = Mathf.Max(1f - players[i].DistToPoint(pos) / state.Settings.MaxAttackRange, 0);
+                var rangeWeight = Mathf.Min(players[i].DistToPoint(pos) / state.Settings.MaxAttackRange, 1f);
 
                 //Check can see target
                 var toTarget = players[i].transform.position - pos;
