@@ -148,15 +148,9 @@ namespace FullMetalMonsters.Core
             ReportEvent(message, new Dictionary<string, object> { {key, value} }, forced);
         }
         
-        /// <summary>
-        /// Mutates the caller's dictionary by adding a "test" entry, so passing the same dictionary
-        /// twice, or one that already has "test", throws on Add. Because of that entry Count is
-        /// never zero here and the parameterless ReportEvent branch is not reached.
-        /// </summary>
         public void ReportEvent(string message, Dictionary<string, object> parameters, bool forced = false)
         {
             if (!IsRunning) return;
-            parameters.Add("test", false);
             if (parameters.Count == 0)
             {
                 _appMetrica.ReportEvent(message);
@@ -172,13 +166,9 @@ namespace FullMetalMonsters.Core
             Debug.Log( $"Yandex appmetrica event sent");
         }
 
-        /// <summary>
-        /// Appends a "test" attribute to the caller's list, so the list grows by one on every call.
-        /// </summary>
         public void OnProfileUpdated(List<ProfileAttribute> attributes)
         {
             if (!IsRunning) return;
-            attributes.Add(new ProfileBoolAttribute() { Key = "test", Value = false});
             var profile = new YandexAppMetricaUserProfile();
             var updates = new List<YandexAppMetricaUserProfileUpdate>();
             foreach (var attr in attributes)
