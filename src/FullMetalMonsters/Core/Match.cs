@@ -258,9 +258,9 @@ namespace FullMetalMonsters.Core
             playersToRemove.Add(pl);
           }
         });
-
-        playersToRemove.ForEach(RemovePlayer);
       }
+
+      playersToRemove.ForEach(RemovePlayer);
     }
 
     protected virtual void RemovePlayer(Player player)
