@@ -12,7 +12,7 @@ namespace FullMetalMonsters.Core.Network
         public List<SpawnRequest> SpawnRequests = new List<SpawnRequest>(); //spawn requests
         public byte Tick;
 
-        public void Ser(IBitPacker packer, bool withTick = false)
+        public void Ser(IBitPacker packer, bool withTick = true)
         {
             packer.WriteBool(SpawnRequests.Count > 0);
             if (SpawnRequests.Count > 0)

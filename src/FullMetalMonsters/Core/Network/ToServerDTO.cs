@@ -31,7 +31,7 @@ namespace FullMetalMonsters.Core.Network
                     packer.WriteByte((byte) PlayersData.Count, 4);
                     for (var i = 0; i < PlayersData.Count; i++)
                     {
-                        PlayersData[i].Ser(packer, false);
+                        PlayersData[i].Ser(packer, true);
                     }
                 }
             }
