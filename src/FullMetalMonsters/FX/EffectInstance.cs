@@ -94,10 +94,6 @@ namespace  FullMetalMonsters.FX
                     _slaveParticleSystems.Add(slave);
                 }
 
-                // World systems are only needed for this setup pass and are not tracked
-                // afterwards.
-                _worldSystems.Clear();
-
                 if (_rend == null && _localSystems.Count == 0 && IsBurst)
                 {
                     IsBurst = true;
