@@ -497,6 +497,11 @@ namespace Game.Tests
             var level = quality.CurrentLevel;
             Engine.Run(2f);
             Assert.True(quality.CurrentLevel > level);
+
+            // A preset that lists its own tags keeps only those.
+            var shipped = Resources.Load<TextAsset>(QualityManager.AssetPath).text;
+            var preset = FullMetalMonsters.Quality.QualitySettings.Load(shipped.Replace(@"[ ""Gameplay"", ""Meta"" ]", @"[ ""Meta"" ]")).Presets.Single();
+            Assert.Equal(new[] { "Meta" }, preset.Tags);
         }
 
         [Fact]

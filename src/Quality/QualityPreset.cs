@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Quality
@@ -11,6 +12,7 @@ namespace Quality
 		/// <summary>
 		/// Default tags let a preset match both the Gameplay and Meta contexts.
 		/// </summary>
+		[JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
 		public List<string> Tags = new List<string>() {"Gameplay","Meta"};
 		/// <summary>
 		/// Readonly, yet a serializer may still fill it with items.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace FullMetalMonsters.Quality
 {
@@ -9,6 +10,7 @@ namespace FullMetalMonsters.Quality
         /// <summary>
         /// Serialized tags replace this default. A null is refilled by QualityManager.Load.
         /// </summary>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public List<string> Tags = new List<string>() {"Gameplay", "Meta"};
         public readonly List<QualityPropertyInfo> Properties = new List<QualityPropertyInfo>();
     }
