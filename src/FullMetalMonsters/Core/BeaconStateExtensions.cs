@@ -63,9 +63,6 @@ namespace FullMetalMonsters.Core
             other.AimedTargetId = me.AimedTargetId;
             other.IsTargetLocked = me.IsTargetLocked;
             other.IsTargetAimed = me.IsTargetAimed;
-            // This assigns the source list itself to the target, so the resize and the loop below
-            // work on that shared list.
-            other.AbilitiesData = me.AbilitiesData;
             other.AbilitiesData.Resize(me.AbilitiesData.Count, () => null);
             for (var i = 0; i < me.AbilitiesData.Count; i++)
             {
