@@ -178,7 +178,7 @@ namespace FullMetalMonsters.Meta
                 else
                 {
                     // Moves on once the hangar shows the same unit the arrow pointed at.
-                    if (_dinoSpawn.DinoPrice.Item.BaseId == _dinoCard.DinoPrice.Item.BaseId)
+                    if (_dinoSpawn.DinoPrice.Item.BaseId == _dinoCard?.DinoPrice.Item.BaseId)
                     {
                         TutorialHud.ShowTutorialArrow = false;
                         TutorialHud.ApplyChanges();
