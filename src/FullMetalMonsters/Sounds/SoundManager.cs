@@ -134,15 +134,11 @@ namespace FullMetalMonsters.Sounds
 
         public void LoadBank(string id)
         {
-            // A load skipped while sound is off leaves its count unmatched if ReleaseBank later
-            // runs with sound on.
-            if (!IsSoundEnabled) return;
             GetBank(id).Load();
         }
 
         public void ReleaseBank(string id)
         {
-            if (!IsSoundEnabled) return;
             GetBank(id).CleanUp();
         }
 
