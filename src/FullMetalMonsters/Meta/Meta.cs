@@ -238,11 +238,13 @@ namespace FullMetalMonsters.Meta
         }
 
         /// <summary>
-        /// Level 2 or higher, the same threshold as the pilot step, which uses &gt; 1.
+        /// Level 2 or higher, the same threshold as the pilot step, which uses &gt; 1, in the menu
+        /// with the hangar model there for OnStart to read the weapon from.
         /// </summary>
         public override bool IsStartConditionReady =>
             ProfileProvider.Profile.GetLvl() >= 2 &&
-            _gameStateMachine.CurrentState == GameStateMachineService.GameStates.Menu;
+            _gameStateMachine.CurrentState == GameStateMachineService.GameStates.Menu &&
+            Utils.TryToResolve<IHangarModel>() != null;
 
         public override bool IsCompleteConditionReady
         {
